@@ -26,7 +26,6 @@ using Newtonsoft.Json.Linq;
 using OfficeOpenXml.ConditionalFormatting.Contracts;
 using Org.Json;
 using PriceChecker;
-using PriceChecker.Activities;
 using static Android.Icu.Text.CaseMap;
 
 namespace Ecadencier
@@ -1161,9 +1160,9 @@ namespace Ecadencier
                             cmd.ExecuteNonQuery();
                         }
                         catch { }
-                        cmd.CommandText = "INSERT INTO dodatkowe (ean,ilosc_min,ilosc_max,ilosc_opt,opis,kolor,nazwa) VALUES (@ean,@ilosc_min,@ilosc_max,@ilosc_opt,@opis,@kolor,@nazwa)";
                         foreach (DataRow dr in dtDodatkowe.Rows)
                         {
+                            cmd.CommandText = "INSERT INTO dodatkowe (ean,ilosc_min,ilosc_max,ilosc_opt,opis,kolor,nazwa) VALUES (@ean,@ilosc_min,@ilosc_max,@ilosc_opt,@opis,@kolor,@nazwa)";
                             ClassItem item = new ClassItem();
                             item.EAN = dr["ean"].ToString();
                             item.IlosciOpis = dr["opis"].ToString();

@@ -17,7 +17,6 @@ using Android.Views;
 using Ecadencier.Activities.Settings;
 using Android.Views.InputMethods;
 
-using Ecadencier.Adapters;
 using Newtonsoft.Json;
 using System.Net.Http;
 using Android.Content.Res;
@@ -317,10 +316,10 @@ namespace Ecadencier
 					catch {
 
 					}
-					cmd.CommandText = "INSERT INTO dodatkowe (ean,ilosc_min,ilosc_max,ilosc_opt,opis,kolor,nazwa) VALUES (@ean,@ilosc_min,@ilosc_max,@ilosc_opt,@opis,@kolor,@nazwa)";
 					// dodawanie
 					foreach (DataRow r in dtDodatkowe.Rows)
 					{
+						cmd.CommandText = "INSERT INTO dodatkowe (ean,ilosc_min,ilosc_max,ilosc_opt,opis,kolor,nazwa) VALUES (@ean,@ilosc_min,@ilosc_max,@ilosc_opt,@opis,@kolor,@nazwa)";
 						ClassItem ti = new ClassItem();
 						ti.EAN = r["ean"].ToString();
 						ti.IlosciOpis = r["opis"].ToString();

@@ -1,10 +1,6 @@
 using Android.Hardware.Camera2;
 using Ecadencier.Klasy;
-using Ecadencier.MainF;
-using Ecadencier.Tools;
 using Jalvezo;
-using Jalvezo.Datamax.Printer;
-using Jalvezo.Datamax.Printer.Tools;
 using Mono.Data.Sqlite;
 using Newtonsoft.Json;
 using Symbol.XamarinEMDK;
@@ -210,7 +206,7 @@ namespace Ecadencier
                 Program.ListaRodzajeEtykiet.Rows.Add(new object[] { "Zwykła" });
                 Program.ListaRodzajeEtykiet.Rows.Add(new object[] { "Promocyjna" });
                 Program.ListaRodzajeEtykiet.Rows.Add(new object[] { "Bocian" });
-                Program.ListaRodzajeEtykiet.WriteXml(Path.Combine(Program.ApplicationPath, "rodzajeetykiet.txt"));
+                Program.ListaRodzajeEtykiet.WriteXml(Path.Combine(Program.ApplicationPath, "rodzajeetykiet.txt"), XmlWriteMode.WriteSchema);
             }
 
             try
@@ -226,7 +222,7 @@ namespace Ecadencier
                 Program.ListaPrzyczynPrzeceny.Rows.Add(new object[] { "Promocje" });
                 Program.ListaPrzyczynPrzeceny.Rows.Add(new object[] { "Przecena zwykła" });
                 Program.ListaPrzyczynPrzeceny.Rows.Add(new object[] { "Przecena na krótkich kodach" });
-                Program.ListaPrzyczynPrzeceny.WriteXml(Path.Combine(Program.ApplicationPath, "przyczynyprzecen.txt"));
+                Program.ListaPrzyczynPrzeceny.WriteXml(Path.Combine(Program.ApplicationPath, "przyczynyprzecen.txt"), XmlWriteMode.WriteSchema);
             }
 
             try
@@ -242,7 +238,7 @@ namespace Ecadencier
                 Program.ListaDostawcowBaza.Rows.Add(new object[] { "SCA" });
                 Program.ListaDostawcowBaza.Rows.Add(new object[] { "MGI" });
                 Program.ListaDostawcowBaza.Rows.Add(new object[] { "SCAPR POLSKA SP.Z.O.O." });
-                Program.ListaDostawcowBaza.WriteXml(Path.Combine(Program.ApplicationPath, "dostawcybaza.txt"));
+                Program.ListaDostawcowBaza.WriteXml(Path.Combine(Program.ApplicationPath, "dostawcybaza.txt"), XmlWriteMode.WriteSchema);
             }
 
             String dbPath = System.IO.Path.Combine(Program.ApplicationPath, Program.SQLLITEFile);
@@ -276,7 +272,7 @@ namespace Ecadencier
                 dr["typ"] = 1;
                 dr["hash"] = new Klasy.Common().getMd5Hash("1234");
                 Program.ListaUzytkownikow.Rows.Add(dr);
-                Program.ListaUzytkownikow.WriteXml(Path.Combine(Program.ApplicationPath, "users.txt"));
+                Program.ListaUzytkownikow.WriteXml(Path.Combine(Program.ApplicationPath, "users.txt"), XmlWriteMode.WriteSchema);
             }
 
             try
@@ -292,7 +288,7 @@ namespace Ecadencier
                 Program.ListaPowodStrat.Rows.Add(new object[] { "Uszkodzone" });
                 Program.ListaPowodStrat.Rows.Add(new object[] { "Przeterminowane" });
                 Program.ListaPowodStrat.Rows.Add(new object[] { "Inne" });
-                Program.ListaPowodStrat.WriteXml(Path.Combine(Program.ApplicationPath, "powodystrat.txt"));
+                Program.ListaPowodStrat.WriteXml(Path.Combine(Program.ApplicationPath, "powodystrat.txt"), XmlWriteMode.WriteSchema);
             }
 
             foreach (var vat in Parametry.stawkiVAT.Split('|'))

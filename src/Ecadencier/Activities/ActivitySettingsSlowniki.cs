@@ -6,7 +6,6 @@ using Android.Content;
 using Android.Views;
 using Android.Widget;
 using Ecadencier.Klasy;
-using Ecadencier.Adapters;
 using System.Data;
 using Newtonsoft.Json;
 

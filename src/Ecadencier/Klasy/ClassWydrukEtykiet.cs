@@ -24,6 +24,10 @@ namespace Ecadencier.Klasy
         {
 
         }
+        public ClassWydrukEtykiet(Context _context)
+        {
+
+        }
 
         /// <summary>
         /// wysylka synchroniczna polecenia do drukarki

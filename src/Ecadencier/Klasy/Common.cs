@@ -496,9 +496,9 @@ namespace Ecadencier.Klasy
 
                 info += "\r\n";
 
-                info += "ETYKIETY: " + new PriceChecker.SqlFx().IleEtykiet + "\n";
-                info += "STRATY: " + new PriceChecker.SqlFx().IleStraty + "\n";
-                if (Ecadencier.Klasy.Parametry.StacjaPaliw) info += "TOWARY STACJA PALIW: " + new PriceChecker.SqlFx().IleTowarySp + "\n";
+                info += "ETYKIETY: " + new SqlFx().IleEtykiet + "\n";
+                info += "STRATY: " + new SqlFx().IleStraty + "\n";
+                if (Ecadencier.Klasy.Parametry.StacjaPaliw) info += "TOWARY STACJA PALIW: " + new SqlFx().IleTowarySp + "\n";
             }
             catch { }
             return info;

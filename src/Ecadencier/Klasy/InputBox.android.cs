@@ -50,6 +50,11 @@ namespace Ecadencier.Klasy
         {
             mcontext = activity;
         }
+        public InputBox(Activity activity, string napis_info)
+        {
+            mcontext = activity;
+            NapisInfo = napis_info;
+        }
         public InputBox(Activity activity, string napis_info, string wartosc_domyslna, bool password)
         {
             mcontext = activity;

@@ -1,0 +1,9 @@
+using Android.App;
+
+namespace Ecadencier.Activities
+{
+    [Activity(Label = "ActivityImport")]
+    public class ActivityImport : Activity
+    {
+    }
+}

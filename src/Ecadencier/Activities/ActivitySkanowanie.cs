@@ -1,0 +1,9 @@
+using Android.App;
+
+namespace Ecadencier.Activities
+{
+    [Activity(Label = "ActivitySkanowanie")]
+    public class ActivitySkanowanie : Activity
+    {
+    }
+}

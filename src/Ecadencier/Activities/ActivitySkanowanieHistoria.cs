@@ -1,0 +1,9 @@
+using Android.App;
+
+namespace Ecadencier.Activities
+{
+    [Activity(Label = "ActivitySkanowanieHistoria")]
+    public class ActivitySkanowanieHistoria : Activity
+    {
+    }
+}
