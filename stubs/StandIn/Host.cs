@@ -289,7 +289,12 @@ namespace StandIn
             int id = Identyfikator("Id", nazwa);
             var v = okna.AsEnumerable().Reverse().Select(o => Zawartosc(o)?.FindViewById(id)).FirstOrDefault(x => x != null)
                 ?? Biezaca?.FindViewById(id);
-            return v ?? throw new BladPolecenia("no view " + nazwa);
+            if (v == null) throw new BladPolecenia("no view " + nazwa);
+            // a person can't reach a view that isn't shown, nor use a disabled one
+            for (var w = v; w != null; w = w.Parent)
+                if (w.Visibility != ViewStates.Visible) throw new BladPolecenia(nazwa + " is hidden");
+            if (!v.Enabled) throw new BladPolecenia(nazwa + " is disabled");
+            return v;
         }
 
         static void Wykonaj(string linia)
