@@ -281,6 +281,8 @@ namespace Ecadencier {
 			public const int txtOstatniaAktualizacjaTekst = 0x7f0300e8;
 			public const int txtTowaryIloscTowarow = 0x7f0300e9;
 			public const int txtWersjaTekst = 0x7f0300ea;
+			public const int listViewHistoria = 0x7f0300eb;
+			public const int listViewPromocje = 0x7f0300ec;
 			
 			static Id() {
 				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
@@ -344,6 +346,8 @@ namespace Ecadencier {
 			public const int popuplayout = 0x7f040031;
 			public const int setting_informacje = 0x7f040032;
 			public const int setting_informacje_et40 = 0x7f040033;
+			public const int ActivityPromocjeWSystemie = 0x7f040034;
+			public const int ActivitySkanowanieHistoria = 0x7f040035;
 			
 			static Layout() {
 				global::Android.Runtime.ResourceIdManager.UpdateIdValues();

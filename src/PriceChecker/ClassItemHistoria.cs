@@ -19,7 +19,7 @@ namespace PriceChecker
 		public int Ilewcoli;
 		public bool Promocyjne;
 		/// <summary>
-		/// dokument jeszcze niezrealizowany (data_end w przyszłości)
+		/// tak ustawia SearchH: true, gdy Date()&lt;data_end daje 0 (data_end nie jest późniejsza niż dziś)
 		/// </summary>
 		public bool Future;
 		/// <summary>
