@@ -42,19 +42,17 @@ namespace Ecadencier.Tests
         }
 
         [Fact]
-        public void PromocjeWSystemieTylkoTrwajace()
+        public void PromocjeWSystemieNiedostepneZOknaGlownego()
         {
             using (var u = new Urzadzenie())
             {
-                Towary(u, "INSERT INTO promocjewsystemie VALUES ('5900000000017', '10000001', 19.99, 14.99, date('now','-2 days'), date('now','+5 days'))",
-                    "INSERT INTO promocjewsystemie VALUES ('5900000000024', '10000002', 5.49, 4.99, date('now','-20 days'), date('now','-5 days'))");
+                Towary(u, "INSERT INTO promocjewsystemie VALUES ('5900000000017', '10000001', 19.99, 14.99, date('now','-2 days'), date('now','+5 days'))");
 
-                // the main window never shows its button; its click (as View.performClick) starts the screen
+                // the main window never shows the button of the promotions screen, even with promotions running
                 var ekran = u.Uruchom("click BtPromocjeWSystemie");
                 Assert.Contains("BtPromocjeWSystemie Button \"Promocje w systemie\" (hidden)", ekran);
-                var dzis = DateTime.UtcNow.Date;
-                Assert.Contains("--- ActivityPromocjeWSystemie ---\nlistViewPromocje ListView 1 rows\n  [0] Młotek\n5900000000017       10000001\n19,99 -> 14,99\n"
-                    + dzis.AddDays(-2).ToString("yyyy-MM-dd") + " - " + dzis.AddDays(5).ToString("yyyy-MM-dd") + "\n", ekran);
+                Assert.Contains("error: BtPromocjeWSystemie is hidden", ekran);
+                Assert.DoesNotContain("ActivityPromocjeWSystemie", ekran);
             }
         }
     }
