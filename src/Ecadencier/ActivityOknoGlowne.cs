@@ -40,10 +40,12 @@ namespace Ecadencier
         Button btSprawdzanieCen;
 
         bool NaWierzchu = true;
+        internal static ActivityOknoGlowne OknoGlowne;
 
         protected override void OnCreate(Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
+            OknoGlowne = this;
             BuildVersionCodes build = Build.VERSION.SdkInt;
             string serial_num = "";
 
@@ -1001,7 +1003,7 @@ namespace Ecadencier
         }
 
 
-        void ImportDanych()
+        internal string ImportDanych()
         {
             String napis = "";
             try
@@ -1263,6 +1265,7 @@ namespace Ecadencier
 
             RunOnUiThread(() => { Program.Demo = new Common().CheckDemo(); });
             RunOnUiThread(() => { WyswietlInfo(); });
+            return napis;
         }
     }
 }

@@ -281,6 +281,16 @@ namespace Ecadencier {
 			public const int txtOstatniaAktualizacjaTekst = 0x7f0300e8;
 			public const int txtTowaryIloscTowarow = 0x7f0300e9;
 			public const int txtWersjaTekst = 0x7f0300ea;
+			public const int btEksportEtykiety = 0x7f0300eb;
+			public const int btEksportIlosci = 0x7f0300ec;
+			public const int btEksportInwentury = 0x7f0300ed;
+			public const int btEksportKompletacje = 0x7f0300ee;
+			public const int btEksportNaklejki = 0x7f0300ef;
+			public const int btEksportPrzeceny = 0x7f0300f0;
+			public const int btEksportStacjaPaliw = 0x7f0300f1;
+			public const int btEksportStraty = 0x7f0300f2;
+			public const int btEksportZamowienia = 0x7f0300f3;
+			public const int listViewPodglad = 0x7f0300f4;
 			
 			static Id() {
 				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
@@ -344,6 +354,10 @@ namespace Ecadencier {
 			public const int popuplayout = 0x7f040031;
 			public const int setting_informacje = 0x7f040032;
 			public const int setting_informacje_et40 = 0x7f040033;
+			public const int layout_eksport_wybor = 0x7f040034;
+			public const int layout_import = 0x7f040035;
+			public const int layout_podglad = 0x7f040036;
+			public const int layout_send_online = 0x7f040037;
 			
 			static Layout() {
 				global::Android.Runtime.ResourceIdManager.UpdateIdValues();

@@ -993,7 +993,7 @@ namespace Ecadencier.Activities
             {
                 bt05.Visibility = Android.Views.ViewStates.Invisible;
             }
-            if (!Parametry.RepozytoriumOnline)
+            else if (!Parametry.RepozytoriumOnline)
             {
                 bt05.Visibility = Android.Views.ViewStates.Invisible;
             }
@@ -1014,7 +1014,7 @@ namespace Ecadencier.Activities
                 {
                     bt04.Visibility = Android.Views.ViewStates.Invisible;
                 }
-                if (!Parametry.RepozytoriumOnline)
+                else if (!Parametry.RepozytoriumOnline)
                 {
                     bt04.Visibility = Android.Views.ViewStates.Invisible;
                 }
