@@ -281,6 +281,16 @@ namespace Ecadencier {
 			public const int txtOstatniaAktualizacjaTekst = 0x7f0300e8;
 			public const int txtTowaryIloscTowarow = 0x7f0300e9;
 			public const int txtWersjaTekst = 0x7f0300ea;
+			public const int buttonZapisz = 0x7f0300eb;
+			public const int checkAutoImportDanych = 0x7f0300ec;
+			public const int checkBoxAdministrator = 0x7f0300ed;
+			public const int checkPlayDecodeBeep = 0x7f0300ee;
+			public const int checkRemoveFromRecent = 0x7f0300ef;
+			public const int checkRepozytoriumOnline = 0x7f0300f0;
+			public const int checkStacjaPaliw = 0x7f0300f1;
+			public const int checkUzyjLogowania = 0x7f0300f2;
+			public const int checkZenvenix = 0x7f0300f3;
+			public const int textBoxPin = 0x7f0300f4;
 			
 			static Id() {
 				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
@@ -344,6 +354,8 @@ namespace Ecadencier {
 			public const int popuplayout = 0x7f040031;
 			public const int setting_informacje = 0x7f040032;
 			public const int setting_informacje_et40 = 0x7f040033;
+			public const int ActivityAddUser = 0x7f040034;
+			public const int LayoutSettingsOgolne = 0x7f040035;
 			
 			static Layout() {
 				global::Android.Runtime.ResourceIdManager.UpdateIdValues();

@@ -109,11 +109,12 @@ namespace Android.Views
     {
         internal View Zawartosc;
         public View DecorView => Zawartosc ?? new View(null);
-        public void SetSoftInputMode(SoftInput mode)
+        // the state applies when the window next gets the focus, after what is already queued
+        public void SetSoftInputMode(SoftInput mode) => new Android.OS.Handler(Android.OS.Looper.MainLooper).Post(() =>
         {
             if (mode == SoftInput.StateVisible || mode == SoftInput.StateAlwaysVisible) StandIn.Host.Klawiatura(true);
             if (mode == SoftInput.StateHidden || mode == SoftInput.StateAlwaysHidden) StandIn.Host.Klawiatura(false);
-        }
+        });
         public void AddFlags(WindowManagerFlags flags) { }
     }
     [Flags] public enum WindowManagerFlags { KeepScreenOn = 128 }

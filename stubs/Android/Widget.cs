@@ -341,10 +341,10 @@ namespace Android.Widget
         public void Show() => StandIn.Host.Otworz(this);
         public void Dismiss() => StandIn.Host.Zamknij(this);
 
-        internal IEnumerable<string> Tytuly => menu.Pozycje.Where(p => p.Widoczna).Select(p => p.Tytul);
+        internal IEnumerable<string> Tytuly => menu.Pozycje.Where(p => p.Widoczna).Select(p => p.Aktywna ? p.Tytul : p.Tytul + " (disabled)");
         internal bool Wybierz(string tytul)
         {
-            var p = menu.Pozycje.FirstOrDefault(x => x.Widoczna && x.Tytul == tytul);
+            var p = menu.Pozycje.FirstOrDefault(x => x.Widoczna && x.Aktywna && x.Tytul == tytul);
             if (p == null) return false;
             Dismiss();
             MenuItemClick?.Invoke(this, new MenuItemClickEventArgs(true, p));

@@ -287,9 +287,19 @@ namespace StandIn
         static View Widok(string nazwa)
         {
             int id = Identyfikator("Id", nazwa);
-            var v = okna.AsEnumerable().Reverse().Select(o => Zawartosc(o)?.FindViewById(id)).FirstOrDefault(x => x != null)
-                ?? Biezaca?.FindViewById(id);
-            return v ?? throw new BladPolecenia("no view " + nazwa);
+            var v = okna.AsEnumerable().Reverse().Select(o => Zawartosc(o)?.FindViewById(id)).FirstOrDefault(x => x != null);
+            // an open dialog is modal: the views behind it get no touches
+            if (v == null && okna.OfType<Dialog>().Any() && Biezaca?.FindViewById(id) != null) throw new BladPolecenia(nazwa + " is behind the open dialog");
+            return v ?? Biezaca?.FindViewById(id) ?? throw new BladPolecenia("no view " + nazwa);
+        }
+
+        // a person touches only what is shown and enabled
+        static View Dotyk(string nazwa)
+        {
+            var v = Widok(nazwa);
+            for (var p = v; p != null; p = p.Parent)
+                if (p.Visibility != ViewStates.Visible) throw new BladPolecenia(nazwa + " is hidden");
+            return v.Enabled ? v : throw new BladPolecenia(nazwa + " is disabled");
         }
 
         static void Wykonaj(string linia)
@@ -304,10 +314,10 @@ namespace StandIn
                 {
                     case "click":
                     case "check":
-                        Widok(arg(1)).PerformClick();
+                        Dotyk(arg(1)).PerformClick();
                         break;
                     case "type":
-                        var pole = (TextView)Widok(arg(1));
+                        var pole = (TextView)Dotyk(arg(1));
                         pole.RequestFocus();
                         pole.Text = arg(2);
                         break;
@@ -321,10 +331,10 @@ namespace StandIn
                         else ((TextView)w).PodajAkcje((Android.Views.InputMethods.ImeAction)Enum.Parse(typeof(Android.Views.InputMethods.ImeAction), arg(2), true));
                         break;
                     case "select":
-                        ((Spinner)Widok(arg(1))).SetSelection(int.Parse(arg(2)));
+                        ((Spinner)Dotyk(arg(1))).SetSelection(int.Parse(arg(2)));
                         break;
                     case "item":
-                        ((AdapterView)Widok(arg(1))).KliknijPozycje(int.Parse(arg(2)));
+                        ((AdapterView)Dotyk(arg(1))).KliknijPozycje(int.Parse(arg(2)));
                         break;
                     case "menu":
                         var menu = okna.OfType<PopupMenu>().LastOrDefault() ?? throw new BladPolecenia("no menu open");

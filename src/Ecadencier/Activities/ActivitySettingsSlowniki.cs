@@ -46,7 +46,7 @@ namespace Ecadencier.Activities
 
 		void Lista_ItemClick(object sender, AdapterView.ItemClickEventArgs e)
 		{
-			string text = ((Java.Lang.Object)e.View.GetTag(Resource.Id.textViewTryb)).ToString();
+			string text = ((Java.Lang.Object)e.View.GetTag(Resource.Id.id_zamowienia)).ToString();
 
 			PopupMenu popup = new PopupMenu(this, e.View, GravityFlags.Right);
 			popup.MenuInflater.Inflate(Resource.Menu.menu_edittek, popup.Menu);
@@ -216,7 +216,7 @@ namespace Ecadencier.Activities
 					}
 				}
 				Program.ListaPowodStrat.Rows.Add(new object[] { nazwa });
-				Program.ListaPowodStrat.WriteXml(System.IO.Path.Combine(Program.ApplicationPath, "powodystrat.txt"));
+				Program.ListaPowodStrat.WriteXml(System.IO.Path.Combine(Program.ApplicationPath, "powodystrat.txt"), XmlWriteMode.WriteSchema);
 				LoadView();
 				return;
 			}
@@ -239,7 +239,7 @@ namespace Ecadencier.Activities
 					}
 				}
 				Program.ListaRodzajeEtykiet.Rows.Add(new object[] { nazwa });
-				Program.ListaRodzajeEtykiet.WriteXml(System.IO.Path.Combine(Program.ApplicationPath, "rodzajeetykiet.txt"));
+				Program.ListaRodzajeEtykiet.WriteXml(System.IO.Path.Combine(Program.ApplicationPath, "rodzajeetykiet.txt"), XmlWriteMode.WriteSchema);
 				LoadView();
 				return;
 			}
@@ -262,7 +262,7 @@ namespace Ecadencier.Activities
 					}
 				}
 				Program.ListaPrzyczynPrzeceny.Rows.Add(new object[] { nazwa });
-				Program.ListaPrzyczynPrzeceny.WriteXml(System.IO.Path.Combine(Program.ApplicationPath, "przyczynyprzecen.txt"));
+				Program.ListaPrzyczynPrzeceny.WriteXml(System.IO.Path.Combine(Program.ApplicationPath, "przyczynyprzecen.txt"), XmlWriteMode.WriteSchema);
 				LoadView();
 				return;
 			}
@@ -285,7 +285,7 @@ namespace Ecadencier.Activities
 					}
 				}
 				Program.ListaDostawcowBaza.Rows.Add(new object[] { nazwa });
-				Program.ListaDostawcowBaza.WriteXml(System.IO.Path.Combine(Program.ApplicationPath, "dostawcybaza.txt"));
+				Program.ListaDostawcowBaza.WriteXml(System.IO.Path.Combine(Program.ApplicationPath, "dostawcybaza.txt"), XmlWriteMode.WriteSchema);
 				LoadView();
 				return;
 			}
@@ -311,7 +311,7 @@ namespace Ecadencier.Activities
 					if (dr["nazwa"].ToString() == nazwa)
 					{
 						Program.ListaPowodStrat.Rows.Remove(dr);
-						Program.ListaPowodStrat.WriteXml(System.IO.Path.Combine(Program.ApplicationPath, "powodystrat.txt"));
+						Program.ListaPowodStrat.WriteXml(System.IO.Path.Combine(Program.ApplicationPath, "powodystrat.txt"), XmlWriteMode.WriteSchema);
 						break;
 					}
 				}
@@ -326,7 +326,7 @@ namespace Ecadencier.Activities
 					if (dr["nazwa"].ToString() == nazwa)
 					{
 						Program.ListaRodzajeEtykiet.Rows.Remove(dr);
-						Program.ListaRodzajeEtykiet.WriteXml(System.IO.Path.Combine(Program.ApplicationPath, "rodzajeetykiet.txt"));
+						Program.ListaRodzajeEtykiet.WriteXml(System.IO.Path.Combine(Program.ApplicationPath, "rodzajeetykiet.txt"), XmlWriteMode.WriteSchema);
 						break;
 					}
 				}
@@ -341,7 +341,7 @@ namespace Ecadencier.Activities
 					if (dr["nazwa"].ToString() == nazwa)
 					{
 						Program.ListaPrzyczynPrzeceny.Rows.Remove(dr);
-						Program.ListaPrzyczynPrzeceny.WriteXml(System.IO.Path.Combine(Program.ApplicationPath, "przyczynyprzecen.txt"));
+						Program.ListaPrzyczynPrzeceny.WriteXml(System.IO.Path.Combine(Program.ApplicationPath, "przyczynyprzecen.txt"), XmlWriteMode.WriteSchema);
 						break;
 					}
 				}
@@ -356,7 +356,7 @@ namespace Ecadencier.Activities
 					if (dr["nazwa"].ToString() == nazwa)
 					{
 						Program.ListaDostawcowBaza.Rows.Remove(dr);
-						Program.ListaDostawcowBaza.WriteXml(System.IO.Path.Combine(Program.ApplicationPath, "dostawcybaza.txt"));
+						Program.ListaDostawcowBaza.WriteXml(System.IO.Path.Combine(Program.ApplicationPath, "dostawcybaza.txt"), XmlWriteMode.WriteSchema);
 						break;
 					}
 				}

@@ -99,7 +99,6 @@ namespace Ecadencier.Klasy
 
         private void Zapisz()
         {
-            Program.ListaUzytkownikow.AcceptChanges();
             Program.ListaUzytkownikow.WriteXml(Path.Combine(Program.ApplicationPath, "users.txt"), XmlWriteMode.WriteSchema);
         }
     }

@@ -1,9 +1,64 @@
 using Android.App;
+using Android.Content;
+using Android.Content.PM;
+using Android.OS;
+using Ecadencier.Klasy;
 
 namespace Ecadencier.Activities.Settings
 {
-    [Activity(Label = "ActivitySettingsOgolne")]
+    [Activity(Label = "ActivitySettingsOgolne", ScreenOrientation = ScreenOrientation.Portrait)]
     public class ActivitySettingsOgolne : Activity
     {
+        private Android.Widget.CheckBox checkAutoImportDanych;
+        private Android.Widget.CheckBox checkUzyjLogowania;
+        private Android.Widget.CheckBox checkStacjaPaliw;
+        private Android.Widget.CheckBox checkRemoveFromRecent;
+        private Android.Widget.CheckBox checkRepozytoriumOnline;
+        private Android.Widget.CheckBox checkPlayDecodeBeep;
+        private Android.Widget.CheckBox checkZenvenix;
+        protected override void OnCreate(Bundle savedInstanceState)
+        {
+            base.OnCreate(savedInstanceState);
+            SetContentView(Resource.Layout.LayoutSettingsOgolne);
+
+            checkAutoImportDanych = FindViewById<Android.Widget.CheckBox>(Resource.Id.checkAutoImportDanych);
+            checkUzyjLogowania = FindViewById<Android.Widget.CheckBox>(Resource.Id.checkUzyjLogowania);
+            checkStacjaPaliw = FindViewById<Android.Widget.CheckBox>(Resource.Id.checkStacjaPaliw);
+            checkRemoveFromRecent = FindViewById<Android.Widget.CheckBox>(Resource.Id.checkRemoveFromRecent);
+            checkRepozytoriumOnline = FindViewById<Android.Widget.CheckBox>(Resource.Id.checkRepozytoriumOnline);
+            checkPlayDecodeBeep = FindViewById<Android.Widget.CheckBox>(Resource.Id.checkPlayDecodeBeep);
+            checkZenvenix = FindViewById<Android.Widget.CheckBox>(Resource.Id.checkZenvenix);
+
+            LoadStartState();
+        }
+
+        public override void OnBackPressed()
+        {
+            SaveEndState();
+            base.OnBackPressed();
+        }
+
+        private void LoadStartState()
+        {
+            checkAutoImportDanych.Checked = Parametry.AutoImportDanych;
+            checkUzyjLogowania.Checked = Parametry.UzyjLogowania;
+            checkStacjaPaliw.Checked = Parametry.StacjaPaliw;
+            checkRemoveFromRecent.Checked = Parametry.RemoveFromRecentAfterExit;
+            checkRepozytoriumOnline.Checked = Parametry.RepozytoriumOnline;
+            checkPlayDecodeBeep.Checked = Parametry.PlayDecodeBeep;
+            checkZenvenix.Checked = Parametry.Zenvenix;
+        }
+
+        private void SaveEndState()
+        {
+            Parametry.AutoImportDanych = checkAutoImportDanych.Checked;
+            Parametry.UzyjLogowania = checkUzyjLogowania.Checked;
+            Parametry.StacjaPaliw = checkStacjaPaliw.Checked;
+            Parametry.RemoveFromRecentAfterExit = checkRemoveFromRecent.Checked;
+            Parametry.RepozytoriumOnline = checkRepozytoriumOnline.Checked;
+            Parametry.PlayDecodeBeep = checkPlayDecodeBeep.Checked;
+            Parametry.Zenvenix = checkZenvenix.Checked;
+            Parametry.SaveParameters();
+        }
     }
 }
