@@ -293,6 +293,16 @@ namespace Ecadencier {
 			public const int btEksportStraty = 0x7f0300f4;
 			public const int btEksportZamowienia = 0x7f0300f5;
 			public const int listViewPodglad = 0x7f0300f6;
+			public const int buttonZapisz = 0x7f0300f7;
+			public const int checkAutoImportDanych = 0x7f0300f8;
+			public const int checkBoxAdministrator = 0x7f0300f9;
+			public const int checkPlayDecodeBeep = 0x7f0300fa;
+			public const int checkRemoveFromRecent = 0x7f0300fb;
+			public const int checkRepozytoriumOnline = 0x7f0300fc;
+			public const int checkStacjaPaliw = 0x7f0300fd;
+			public const int checkUzyjLogowania = 0x7f0300fe;
+			public const int checkZenvenix = 0x7f0300ff;
+			public const int textBoxPin = 0x7f030100;
 			
 			static Id() {
 				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
@@ -362,6 +372,8 @@ namespace Ecadencier {
 			public const int layout_import = 0x7f040037;
 			public const int layout_podglad = 0x7f040038;
 			public const int layout_send_online = 0x7f040039;
+			public const int ActivityAddUser = 0x7f04003a;
+			public const int LayoutSettingsOgolne = 0x7f04003b;
 			
 			static Layout() {
 				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
