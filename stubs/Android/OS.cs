@@ -26,7 +26,8 @@ namespace Android.OS
         {
             get
             {
-                System.IO.Directory.CreateDirectory(StandIn.Device.StorageRoot);
+                // a device's storage has its standard Download folder
+                System.IO.Directory.CreateDirectory(System.IO.Path.Combine(StandIn.Device.StorageRoot, "Download"));
                 return new Java.IO.File(StandIn.Device.StorageRoot);
             }
         }

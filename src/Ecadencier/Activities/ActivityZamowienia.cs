@@ -312,7 +312,7 @@ namespace Ecadencier.Activities
         void ListView_ItemClick(object sender, AdapterView.ItemClickEventArgs e)
         {
 
-            var tag = e.View.GetTag(Resource.String.tag_idDok);
+            var tag = e.View.GetTag(Resource.Id.id_zamowienia);
             int idDok = (int)tag;
 
             PopupMenu menu = new PopupMenu(this, e.View, GravityFlags.Right);
