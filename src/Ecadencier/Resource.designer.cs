@@ -303,6 +303,10 @@ namespace Ecadencier {
 			public const int checkUzyjLogowania = 0x7f0300fe;
 			public const int checkZenvenix = 0x7f0300ff;
 			public const int textBoxPin = 0x7f030100;
+			public const int editTextIlosc = 0x7f030101;
+			public const int listViewPozycjeZam = 0x7f030102;
+			public const int textViewIlosc = 0x7f030103;
+			public const int textViewSuma = 0x7f030104;
 			
 			static Id() {
 				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
@@ -374,6 +378,8 @@ namespace Ecadencier {
 			public const int layout_send_online = 0x7f040039;
 			public const int ActivityAddUser = 0x7f04003a;
 			public const int LayoutSettingsOgolne = 0x7f04003b;
+			public const int ActivitySkanowanie = 0x7f04003c;
+			public const int ListaTowarowZamowieniaView = 0x7f04003d;
 			
 			static Layout() {
 				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
