@@ -87,7 +87,7 @@ namespace Ecadencier
 
           private void ListView_ItemClick(object sender, AdapterView.ItemClickEventArgs e)
           {
-               int IdDok = (int)e.View.GetTag(Resource.Id.anyIndexField1);
+               int IdDok = (int)e.View.GetTag(Resource.Id.id_zamowienia);
 
                PopupMenu menu = new PopupMenu(this, e.View, GravityFlags.Right);
                menu.MenuInflater.Inflate(Resource.Menu.popUp_menu_inw, menu.Menu);

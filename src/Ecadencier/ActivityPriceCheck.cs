@@ -1184,19 +1184,7 @@ namespace Ecadencier
             #endregion
 
             Items = new List<ClassItem>();
-            Items = ClassSearch.SearchList(code);
-            if (Items.Count == 0)
-            {
-                if (Parametry.SzukajPoITM8 == true)
-                {
-                    Items = ClassSearch.SearchITM8List(code);
-                }
-
-                if (Items.Count == 0)
-                {
-                    Items = ClassSearch.SearchDodatkoweList(code);
-                }
-            }
+            Items = ClassSearch.SearchListWszedzie(code);
 
 
             CurrentItem = 0;

@@ -281,6 +281,7 @@ namespace Ecadencier {
 			public const int txtOstatniaAktualizacjaTekst = 0x7f0300e8;
 			public const int txtTowaryIloscTowarow = 0x7f0300e9;
 			public const int txtWersjaTekst = 0x7f0300ea;
+			public const int textViewIlosc = 0x7f0300eb;
 			
 			static Id() {
 				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
@@ -344,6 +345,7 @@ namespace Ecadencier {
 			public const int popuplayout = 0x7f040031;
 			public const int setting_informacje = 0x7f040032;
 			public const int setting_informacje_et40 = 0x7f040033;
+			public const int ActivitySkanowanieInw = 0x7f040034;
 			
 			static Layout() {
 				global::Android.Runtime.ResourceIdManager.UpdateIdValues();

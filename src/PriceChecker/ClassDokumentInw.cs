@@ -1119,7 +1119,7 @@ namespace PriceChecker
             try
             {
                 CMD.ExecuteNonQuery();
-                flaga = wartosc;
+                flaga = flaga | wartosc;
             }
             catch { }
             CMD.Dispose();

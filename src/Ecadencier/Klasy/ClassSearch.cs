@@ -605,6 +605,16 @@ namespace Ecadencier.Klasy
             cmd.Dispose();
             return ret;
         }
+        /// <summary>
+        /// Szuka towaru jak sprawdzanie cen: EAN, potem ITM8 (SzukajPoITM8), potem kody dodatkowe
+        /// </summary>
+        public static List<PriceChecker.ClassItem> SearchListWszedzie(string code)
+        {
+            var lista = SearchList(code);
+            if (lista.Count == 0 && Parametry.SzukajPoITM8 == true) lista = SearchITM8List(code);
+            if (lista.Count == 0) lista = SearchDodatkoweList(code);
+            return lista;
+        }
         public static List<PriceChecker.ClassItem> SearchList(string ean)
         {
             var lista = new List<PriceChecker.ClassItem>();
