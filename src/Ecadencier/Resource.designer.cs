@@ -380,6 +380,7 @@ namespace Ecadencier {
 			public const int LayoutSettingsOgolne = 0x7f04003b;
 			public const int ActivitySkanowanie = 0x7f04003c;
 			public const int ListaTowarowZamowieniaView = 0x7f04003d;
+			public const int ActivitySkanowanieInw = 0x7f04003e;
 			
 			static Layout() {
 				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
