@@ -121,19 +121,7 @@ namespace Ecadencier.Activities
 
         private void Searchitem(string code)
         {
-            List<ClassItem> Items = ClassSearch.SearchList(code);
-            if (Items.Count == 0)
-            {
-                if (Parametry.SzukajPoITM8 == true)
-                {
-                    Items = ClassSearch.SearchITM8List(code);
-                }
-
-                if (Items.Count == 0)
-                {
-                    Items = ClassSearch.SearchDodatkoweList(code);
-                }
-            }
+            List<ClassItem> Items = ClassSearch.SearchListWszedzie(code);
 
             if (Parametry.PlaySound == true)
             {
