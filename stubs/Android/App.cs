@@ -81,6 +81,7 @@ namespace Android.App
             }
         }
         internal void Wynik(int requestCode, Result resultCode, Intent data) => OnActivityResult(requestCode, resultCode, data);
+        internal void NowyZamiar(Intent intent) => OnNewIntent(intent);
 
         public void SetContentView(int layoutResID)
         {
@@ -278,6 +279,14 @@ namespace Android.Content
     {
         internal readonly Intent Zamiar;
         internal IntentSender(Intent intent) { Zamiar = intent; }
+        /// <summary>Starts the intent with the extras of fillIn added, as IntentSender.sendIntent does.</summary>
+        internal void Wyslij(Intent fillIn)
+        {
+            var i = new Intent { Cel = Zamiar.Cel, Action = Zamiar.Action, Data = Zamiar.Data, Flags = Zamiar.Flags };
+            if (Zamiar.Extras != null) i.PutExtras(Zamiar.Extras);
+            if (fillIn.Extras != null) i.PutExtras(fillIn.Extras);
+            StandIn.Host.Uruchom(null, i, -1);
+        }
     }
 
     public class Intent : Java.Lang.Object

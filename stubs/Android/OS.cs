@@ -26,7 +26,7 @@ namespace Android.OS
         {
             get
             {
-                System.IO.Directory.CreateDirectory(StandIn.Device.StorageRoot);
+                System.IO.Directory.CreateDirectory(System.IO.Path.Combine(StandIn.Device.StorageRoot, "Download")); // with its standard Download folder
                 return new Java.IO.File(StandIn.Device.StorageRoot);
             }
         }

@@ -1,11 +1,15 @@
 // Stand-in for Android.Content.PM on the text-mode device: the package manager answers for the
 // one installed app, whose package name and android:versionName are read from the app's manifest
-// (the AndroidManifest.xml copied next to the app, StandIn.Device.ManifestPath). The package
-// installer writes a committed session's package to <device storage>/installed/ and says so on
-// the screen. Also the PM enums the app names in [Activity] attributes and permission checks.
+// (the AndroidManifest.xml copied next to the app, StandIn.Device.ManifestPath) and whose signing
+// certificate is META-INF/CERT.RSA next to it (stubs/StandIn/CERT.RSA). A package archive (.apk)
+// here is a zip of the same two: AndroidManifest.xml and META-INF/CERT.RSA. The package installer
+// writes a committed session's package to <device storage>/installed/<package name>.apk, says so on
+// the screen and sends the status to the session's status receiver. Also the PM enums the app names
+// in [Activity] attributes and permission checks.
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.IO.Compression;
 using System.Xml;
 
 namespace Android.Content.PM
@@ -56,6 +60,7 @@ namespace Android.Content.PM
     public enum PackageInstallStatus
     {
         PendingUserAction = -1,
+        Success = 0,
         Failure = 1,
         FailureBlocked = 2,
         FailureAborted = 3,
@@ -91,17 +96,37 @@ namespace Android.Content.PM
             AppManifest manifest = AppManifest.Read();
             if (packageName != manifest.PackageName)
                 throw new NameNotFoundException(packageName);
-            return new PackageInfo(manifest.PackageName, manifest.VersionName,
-                (flags & PackageInfoFlags.Signatures) != 0 ? new List<Signature>() : null);
+            return new PackageInfo(manifest.PackageName, manifest.VersionName, (flags & PackageInfoFlags.Signatures) != 0
+                ? new List<Signature> { new Signature(File.ReadAllBytes(Path.Combine(StandIn.Host.Katalog, "META-INF", "CERT.RSA"))) } : null);
         }
 
         /// <summary>
-        /// Reads a package archive. The stand-in has no package format of its own yet and parses
-        /// no .apk, so, as Android does for an archive it cannot parse, the answer is null.
+        /// Reads a package archive: a zip holding AndroidManifest.xml and META-INF/CERT.RSA (the
+        /// signer's certificate). An archive that can't be read so (or is unsigned) gives null, as on Android.
         /// </summary>
         public PackageInfo GetPackageArchiveInfo(string archiveFilePath, PackageInfoFlags flags)
         {
-            return null;
+            try
+            {
+                using (ZipArchive zip = ZipFile.OpenRead(archiveFilePath))
+                {
+                    ZipArchiveEntry manifestEntry = zip.GetEntry("AndroidManifest.xml"), certificateEntry = zip.GetEntry("META-INF/CERT.RSA");
+                    if (manifestEntry == null || certificateEntry == null)
+                        return null;
+                    AppManifest manifest;
+                    using (Stream s = manifestEntry.Open())
+                        manifest = AppManifest.Read(s);
+                    var certificate = new MemoryStream();
+                    using (Stream s = certificateEntry.Open())
+                        s.CopyTo(certificate);
+                    return new PackageInfo(manifest.PackageName, manifest.VersionName,
+                        (flags & PackageInfoFlags.Signatures) != 0 ? new List<Signature> { new Signature(certificate.ToArray()) } : null);
+                }
+            }
+            catch (Exception e) when (e is IOException || e is InvalidDataException || e is XmlException || e is UnauthorizedAccessException)
+            {
+                return null;
+            }
         }
     }
 
@@ -120,7 +145,6 @@ namespace Android.Content.PM
 
         /// <summary>
         /// The signing certificates, when asked for with PackageInfoFlags.Signatures, else null.
-        /// The app on the text-mode device was not signed, so the list is empty.
         /// </summary>
         public IList<Signature> Signatures { get; }
     }
@@ -212,8 +236,9 @@ namespace Android.Content.PM
             }
 
             /// <summary>
-            /// Installs what was written: each file goes to installed/&lt;name&gt;.apk under the
-            /// device's storage and a line says so. The status is not sent through statusReceiver.
+            /// Installs what was written: each package goes to installed/&lt;package name&gt;.apk
+            /// under the device's storage and a line says so; then the status (ExtraStatus,
+            /// ExtraStatusMessage) is sent through statusReceiver, as the system's installer does.
             /// </summary>
             public void Commit(IntentSender statusReceiver)
             {
@@ -222,18 +247,33 @@ namespace Android.Content.PM
                 committed = true;
                 lock (Gate)
                     Sessions.Remove(id);
+                PackageInstallStatus status = PackageInstallStatus.Success;
+                string message = "INSTALL_SUCCEEDED";
                 if (names.Count == 0)
                 {
-                    StandIn.Screen.Line("package installer: session " + id + " has no package, nothing installed");
-                    return;
+                    status = PackageInstallStatus.FailureInvalid;
+                    message = "INSTALL_FAILED_INVALID_APK: No packages staged";
                 }
                 foreach (string name in names)
                 {
-                    string target = Path.Combine(InstalledFolder, name + ".apk");
+                    PackageInfo info = new PackageManager().GetPackageArchiveInfo(Path.Combine(Folder, name), PackageInfoFlags.Signatures);
+                    if (info == null)
+                    {
+                        status = PackageInstallStatus.FailureInvalid;
+                        message = "INSTALL_FAILED_INVALID_APK: " + name + " is no package";
+                        break;
+                    }
+                    string target = Path.Combine(InstalledFolder, info.PackageName + ".apk");
                     File.Copy(Path.Combine(Folder, name), target, true);
-                    StandIn.Screen.Line("package installer: installed " + target + " (" + new FileInfo(target).Length + " bytes)");
+                    StandIn.Screen.Line("package installer: installed " + info.PackageName + " " + info.VersionName + " as " + target);
                 }
-                Directory.Delete(Folder, true);
+                if (Directory.Exists(Folder))
+                    Directory.Delete(Folder, true);
+                StandIn.Screen.Line("package installer: session " + id + " status " + status + " (" + message + ")");
+                var result = new Intent();
+                result.PutExtra(ExtraStatus, (int)status);
+                result.PutExtra(ExtraStatusMessage, message);
+                statusReceiver?.Wyslij(result);
             }
         }
 
@@ -281,10 +321,14 @@ namespace Android.Content.PM
 
         internal string VersionName { get; }
 
-        internal static AppManifest Read()
+        /// <summary>The app's manifest, or the one in the stream given (a package's).</summary>
+        internal static AppManifest Read(Stream stream = null)
         {
             var document = new XmlDocument();
-            document.Load(StandIn.Device.ManifestPath);
+            if (stream == null)
+                document.Load(StandIn.Device.ManifestPath);
+            else
+                document.Load(stream);
             XmlElement root = document.DocumentElement;
             if (root == null || root.Name != "manifest")
                 throw new InvalidDataException(StandIn.Device.ManifestPath + " is not an Android manifest");

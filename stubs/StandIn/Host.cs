@@ -56,6 +56,9 @@ namespace StandIn
             Looper.PrepareMainLooper();
             glowny = new Handler(Looper.MainLooper);
             Looper.MyQueue().Bezczynny = Bezczynny;
+            // as on Xamarin.Android, the UI thread's SynchronizationContext (WebClient's events...) posts to the main looper
+            SynchronizationContext.SetSynchronizationContext(new KontekstGlowny());
+            UpdateServer.Start();
             var launcher = app.GetTypes().First(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true);
             Uruchom(null, new Intent(Application.Context, launcher), -1);
             new Thread(() => Czytaj(input)) { IsBackground = true }.Start();
@@ -95,6 +98,12 @@ namespace StandIn
             gotowy.Release();
         }
 
+        class KontekstGlowny : SynchronizationContext
+        {
+            public override void Post(SendOrPostCallback d, object state) => glowny.Post(() => d(state));
+            public override SynchronizationContext CreateCopy() => this;
+        }
+
         public static void NaWatkuUI(Action action)
         {
             if (Looper.NaGlownymWatku) action();
@@ -120,6 +129,14 @@ namespace StandIn
             }
             glowny.Post(() =>
             {
+                // singleTop/singleTask/singleInstance: the instance on top gets the intent through OnNewIntent
+                if (Biezaca?.GetType() == intent.Cel && intent.Cel.GetCustomAttribute<ActivityAttribute>()?.LaunchMode > Android.Content.PM.LaunchMode.Multiple)
+                {
+                    Biezaca.Cykl("pause");
+                    Biezaca.NowyZamiar(intent);
+                    Biezaca.Cykl("resume");
+                    return;
+                }
                 var a = (Activity)Activator.CreateInstance(intent.Cel);
                 a.Intent = intent;
                 a.Wywolujacy = wywolujacy;
