@@ -237,7 +237,7 @@ namespace Ecadencier
 
         private void LabelInfo_Click(object sender, EventArgs e)
         {
-            if (Items[0] == null) return;
+            if (Items.Count == 0 || Items[0] == null) return;
             if (Items[0].Found == false) return;
             if (Items[0].Nazwa == "") return;
 
@@ -1156,7 +1156,7 @@ namespace Ecadencier
 
         private async void Searchitem(string code, string code2d)
         {
-            pictureBoxTowarTop.Visibility = pictureBoxTowarCadencier.Visibility = pictureBoxTowarCC.Visibility = pictureBoxTowarN.Visibility = ViewStates.Invisible;
+            pictureBoxTowarTop.Visibility = pictureBoxTowarCadencier.Visibility = pictureBoxTowarCC.Visibility = pictureBoxTowarN.Visibility = pictureBoxTowarNK.Visibility = ViewStates.Invisible;
             label30dni.Text = "";
             labelDLV.Visibility = labelOkresy.Visibility = labelLikwidacje.Visibility = ViewStates.Invisible;
             labelDodatkowe.Visibility = labelITM.Visibility = labelCenaZ.Visibility = ViewStates.Invisible;

@@ -281,6 +281,20 @@ namespace Ecadencier {
 			public const int txtOstatniaAktualizacjaTekst = 0x7f0300e8;
 			public const int txtTowaryIloscTowarow = 0x7f0300e9;
 			public const int txtWersjaTekst = 0x7f0300ea;
+			public const int checkBoxPlanogramyWszystkie = 0x7f0300eb;
+			public const int checkBoxTylkoAktywne = 0x7f0300ec;
+			public const int checkBoxTylkoPrio = 0x7f0300ed;
+			public const int checkBoxZapamietaj = 0x7f0300ee;
+			public const int editTextCenaDo = 0x7f0300ef;
+			public const int editTextCenaOd = 0x7f0300f0;
+			public const int editTextMaxStan = 0x7f0300f1;
+			public const int radioButton301 = 0x7f0300f2;
+			public const int radioButton302 = 0x7f0300f3;
+			public const int radioButton303 = 0x7f0300f4;
+			public const int radioButton304 = 0x7f0300f5;
+			public const int radioButton305 = 0x7f0300f6;
+			public const int radioButton306 = 0x7f0300f7;
+			public const int radioButton307 = 0x7f0300f8;
 			
 			static Id() {
 				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
@@ -344,6 +358,7 @@ namespace Ecadencier {
 			public const int popuplayout = 0x7f040031;
 			public const int setting_informacje = 0x7f040032;
 			public const int setting_informacje_et40 = 0x7f040033;
+			public const int activity_search_settings = 0x7f040034;
 			
 			static Layout() {
 				global::Android.Runtime.ResourceIdManager.UpdateIdValues();

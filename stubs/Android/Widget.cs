@@ -45,7 +45,7 @@ namespace Android.Widget
 
         internal override string Opis()
         {
-            var s = "\"" + (InputType.HasFlag(Android.Text.InputTypes.TextVariationPassword) ? new string('*', Text.Length) : Text).Replace("\n", "\\n") + "\"";
+            var s = "\"" + (InputType.HasFlag(Android.Text.InputTypes.TextVariationPassword) ? new string('*', Text.Length) : Text).Replace("\r", "\\r").Replace("\n", "\\n") + "\"";
             if (KolorTekstu.HasValue) s += " color=#" + ((uint)KolorTekstu.Value).ToString("x8");
             if (KolorTla.HasValue) s += " bg=#" + ((uint)KolorTla.Value).ToString("x8");
             if (PaintFlags.HasFlag(Android.Graphics.PaintFlags.StrikeThruText)) s += " struck";

@@ -115,7 +115,7 @@ namespace Ecadencier.Activities
             Item = new ClassItem();
 
             SortOrder = "ASC";
-            SortColumn = "nazwa";
+            SortColumn = "Nazwa";
         }
 
         private void BtClearNom_Click(object sender, EventArgs e)
@@ -409,7 +409,7 @@ namespace Ecadencier.Activities
 
             if (Parametry.SearchR400 == 1) { warunek1 += warunek1 == "" ? " aktywny='Tak'" : " AND aktywny='Tak'"; }
 
-            if (Parametry.SearchPrioOnly) { warunek1 += warunek1 == "" ? "" : " AND priorytet=1"; }
+            if (Parametry.SearchPrioOnly) { warunek1 += warunek1 == "" ? " priorytet=1" : " AND priorytet=1"; }
 
             if (warunek1 == ""){ warunek1 = "1=1"; }
             sql = sql.Replace("[warunek1]", warunek1);
@@ -545,11 +545,11 @@ namespace Ecadencier.Activities
                         textBoxNazwa.Text = "";
                         textBoxMarka.Text = "";
                     }
-                    else if (Parametry.SearchTNom.Length == 6)
+                    else if (Parametry.SearchTNom.Length == 8)
                     {
-                        textBoxn1.Text = Parametry.SearchTNom.Substring(0, 2);
-                        textBoxn2.Text = Parametry.SearchTNom.Substring(3, 2);
-                        textBoxn3.Text = Parametry.SearchTNom.Substring(6, 2);
+                        textBoxn1.Text = Parametry.SearchTNom.Substring(0, 2).Replace("  ", "");
+                        textBoxn2.Text = Parametry.SearchTNom.Substring(3, 2).Replace("  ", "");
+                        textBoxn3.Text = Parametry.SearchTNom.Substring(6, 2).Replace("  ", "");
                     }
                 }
             }
@@ -635,7 +635,6 @@ CAST (Replace(czakupu,',','.') as decimal) as [czakupu],
 itm8,stan2,roznica,priorytet,nom,dostawca,aktywny,vat FROM towary WHERE nazwa=@nazwa AND marka=@marka AND stan=@stan";
                 }
 
-                _nazwa = _nazwa.Replace(((char)128).ToString(), "");
             }
 
 

@@ -77,6 +77,7 @@ namespace Ecadencier.klasy
             SqliteCommand cmd = new SqliteCommand("SELECT date(t.creationtime),CAST(Replace(p.c_przekreslona,',','.') as decimal),CAST(Replace(p.c_promocyjna,',','.') as decimal),date(p.data_start),date(p.data_end) FROM pozycje_traceart p JOIN traceart t ON p.IdTraceart=t.Id WHERE p.ean=@ean ORDER BY t.creationtime", Program.SqlConnTowary);
             cmd.Parameters.AddWithValue("@ean", ean);
             SqliteDataReader read = null;
+            decimal cena_na_poczatek = 0;
             try
             {
                 read = cmd.ExecuteReader();
@@ -98,6 +99,11 @@ namespace Ecadencier.klasy
                         {
                             Elementy.Add(new ElementCeny(data_zapisu, c_przekreslona));
                         }
+                        //ostatnia cena zapisana przed okresem obowiązuje jeszcze na jego początku
+                        if (c_przekreslona > 0 && data_zapisu <= od)
+                        {
+                            cena_na_poczatek = c_przekreslona;
+                        }
                     }
                     catch
                     {
@@ -114,6 +120,10 @@ namespace Ecadencier.klasy
                 read.Dispose();
             }
             cmd.Dispose();
+            if (cena_na_poczatek > 0)
+            {
+                Elementy.Add(new ElementCeny(od, cena_na_poczatek));
+            }
 
             //ceny z bazy towarów
             if (IsPromo)
