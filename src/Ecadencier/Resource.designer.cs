@@ -307,6 +307,20 @@ namespace Ecadencier {
 			public const int listViewPozycjeZam = 0x7f030102;
 			public const int textViewIlosc = 0x7f030103;
 			public const int textViewSuma = 0x7f030104;
+			public const int checkBoxPlanogramyWszystkie = 0x7f030105;
+			public const int checkBoxTylkoAktywne = 0x7f030106;
+			public const int checkBoxTylkoPrio = 0x7f030107;
+			public const int checkBoxZapamietaj = 0x7f030108;
+			public const int editTextCenaDo = 0x7f030109;
+			public const int editTextCenaOd = 0x7f03010a;
+			public const int editTextMaxStan = 0x7f03010b;
+			public const int radioButton301 = 0x7f03010c;
+			public const int radioButton302 = 0x7f03010d;
+			public const int radioButton303 = 0x7f03010e;
+			public const int radioButton304 = 0x7f03010f;
+			public const int radioButton305 = 0x7f030110;
+			public const int radioButton306 = 0x7f030111;
+			public const int radioButton307 = 0x7f030112;
 			
 			static Id() {
 				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
@@ -381,6 +395,7 @@ namespace Ecadencier {
 			public const int ActivitySkanowanie = 0x7f04003c;
 			public const int ListaTowarowZamowieniaView = 0x7f04003d;
 			public const int ActivitySkanowanieInw = 0x7f04003e;
+			public const int activity_search_settings = 0x7f04003f;
 			
 			static Layout() {
 				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
