@@ -283,6 +283,12 @@ namespace Ecadencier {
 			public const int txtWersjaTekst = 0x7f0300ea;
 			public const int listViewHistoria = 0x7f0300eb;
 			public const int listViewPromocje = 0x7f0300ec;
+			public const int checkBoxSleepMode = 0x7f0300ed;
+			public const int checkBoxWiFi = 0x7f0300ee;
+			public const int comboBoxHeadAction = 0x7f0300ef;
+			public const int numericUpDownPrinterOff = 0x7f0300f0;
+			public const int numericUpDownSleepTimeout = 0x7f0300f1;
+			public const int textBoxPIN = 0x7f0300f2;
 			
 			static Id() {
 				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
@@ -348,6 +354,7 @@ namespace Ecadencier {
 			public const int setting_informacje_et40 = 0x7f040033;
 			public const int ActivityPromocjeWSystemie = 0x7f040034;
 			public const int ActivitySkanowanieHistoria = 0x7f040035;
+			public const int activity_settings_printer2 = 0x7f040036;
 			
 			static Layout() {
 				global::Android.Runtime.ResourceIdManager.UpdateIdValues();

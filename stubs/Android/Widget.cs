@@ -228,6 +228,7 @@ namespace Android.Widget
 
         internal void KliknijPozycje(int position)
         {
+            if (position < 0 || position >= GetAdapter().Count) throw new StandIn.BladPolecenia("no row " + position);
             var row = Wiersz(position);
             ItemClick?.Invoke(this, new ItemClickEventArgs(this, row, position, GetAdapter().GetItemId(position)));
         }
@@ -236,7 +237,8 @@ namespace Android.Widget
             ItemSelected?.Invoke(this, new ItemSelectedEventArgs(this, Wiersz(position), position, position));
         }
         internal abstract IAdapter GetAdapter();
-        internal View Wiersz(int position) => GetAdapter().GetView(position, null, this);
+        // a list's shown row (as a device passes it), else a new one from the adapter
+        internal View Wiersz(int position) => GetChildAt(position) ?? GetAdapter().GetView(position, null, this);
 
         public class ItemClickEventArgs : EventArgs
         {

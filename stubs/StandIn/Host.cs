@@ -410,7 +410,7 @@ namespace StandIn
             {
                 int i = 0;
                 foreach (var wiersz in lista.Dzieci)
-                    Screen.Line("  [" + i++ + "] " + string.Join(" | ", Wiersze(wiersz).OfType<TextView>().Where(t => t.Visibility == ViewStates.Visible).Select(t => t.Text)));
+                    Screen.Line("  [" + i++ + "] " + string.Join(" | ", Wiersze(wiersz).OfType<TextView>().Where(t => t.Visibility == ViewStates.Visible).Select(t => t is CheckedTextView c ? (c.Checked ? "[x] " : "[ ] ") + c.Text : t.Text)));
                 return;
             }
             foreach (var dziecko in v.Dzieci) DrukujWidoki(dziecko, znaczniki);

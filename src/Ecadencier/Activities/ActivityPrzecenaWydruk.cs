@@ -325,7 +325,7 @@ namespace Ecadencier.Activities
 			decimal NowaCena = 0;
 			string Przyczyna = "";
 
-			Przyczyna = comboBoxPrzyczyna.SelectedItem.ToString();
+			Przyczyna = comboBoxPrzyczyna.SelectedItem?.ToString() ?? "";
 
 			try
 			{

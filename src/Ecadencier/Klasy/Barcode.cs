@@ -9,7 +9,7 @@ namespace Ecadencier.Klasy
 
             for (int i = EAN.Length - 1; i >= 0; i--)
             {
-                if (i % 2 == 0) // odd
+                if ((EAN.Length - i) % 2 == 0) // odd
                 {
                     isSum += int.Parse(EAN.Substring(i, 1));
                 }
@@ -31,7 +31,7 @@ namespace Ecadencier.Klasy
 
             for (int i = EAN.Length - 1; i >= 0; i--)
             {
-                if (i % 2 == 0) // odd
+                if ((EAN.Length - i) % 2 == 0) // odd
                 {
                     isSum += int.Parse(EAN.Substring(i, 1));
                 }
