@@ -321,6 +321,12 @@ namespace Ecadencier {
 			public const int radioButton305 = 0x7f030110;
 			public const int radioButton306 = 0x7f030111;
 			public const int radioButton307 = 0x7f030112;
+			public const int checkBoxSleepMode = 0x7f030113;
+			public const int checkBoxWiFi = 0x7f030114;
+			public const int comboBoxHeadAction = 0x7f030115;
+			public const int numericUpDownPrinterOff = 0x7f030116;
+			public const int numericUpDownSleepTimeout = 0x7f030117;
+			public const int textBoxPIN = 0x7f030118;
 			
 			static Id() {
 				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
@@ -396,6 +402,7 @@ namespace Ecadencier {
 			public const int ListaTowarowZamowieniaView = 0x7f04003d;
 			public const int ActivitySkanowanieInw = 0x7f04003e;
 			public const int activity_search_settings = 0x7f04003f;
+			public const int activity_settings_printer2 = 0x7f040040;
 			
 			static Layout() {
 				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
