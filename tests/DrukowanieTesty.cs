@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Ecadencier.Tests
 {
-    /// <summary>Shelf labels and price-reduction stickers on the Bluetooth printer (JOBS.md C1, C2, C3, C5).</summary>
+    /// <summary>Shelf labels and price-reduction stickers on the Bluetooth printer (JOBS.md C1 to C5).</summary>
     public class DrukowanieTesty
     {
         const string Zebra = "Zebra ZD|AC:3F:A4:11:22:33|Imaging";
@@ -126,6 +126,17 @@ namespace Ecadencier.Tests
                 // the sticker is saved, and the new reason joined the dictionary
                 Assert.Contains("<przyczyna>Koniec serii</przyczyna>", File.ReadAllText(Path.Combine(u.Dane, "naklejki.txt")));
                 Assert.Contains("Koniec serii", File.ReadAllText(Path.Combine(u.Dane, "przyczynyprzecen.txt")));
+
+                // C4: the saved sticker printed again from the export screen's stickers list, the ticked one, then all
+                File.Delete(Path.Combine(u.Zewnetrzny, "printer-output", "AC3FA4112233.zpl"));
+                u.Uruchom("click ButtonEksport", "click btEksportNaklejki", "click button2", "click bt1", "wait 500");
+                Assert.Equal("", Wydruk(u));
+                ekran = u.Uruchom("click ButtonEksport", "click btEksportNaklejki", "click button2", "item lv_NaklejkiInw 0", "click bt1", "wait 500", "click bt2", "wait 500");
+                Assert.Contains("  [0] ", ekran);
+                naklejki = Wydruk(u).Split(new[] { "^XZ" }, StringSplitOptions.None);
+                Assert.Equal(3, naklejki.Length);
+                Assert.Contains("^FDKoniec serii^FS", naklejki[0]);
+                Assert.Contains("^FDKoniec serii^FS", naklejki[1]);
             }
         }
 

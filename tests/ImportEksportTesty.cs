@@ -133,7 +133,7 @@ namespace Ecadencier.Tests
                     "click btEksportNaklejki", "click button2");
                 Assert.Contains("=== dialog: Ostrzeżenie ===\nCzy wyczyścić listę etykiet?", ekran);
                 Assert.Equal(0L, Urzadzenie.Wartosc(Zamowienia(u), "SELECT COUNT(*) FROM etykiety"));
-                Assert.Contains("--- ActivityNaklejki ---\nlv_NaklejkiInw ListView 1 rows\n  [0] 20240101120000 | Klej\n5900000000031", ekran);
+                Assert.Contains("--- ActivityNaklejki ---\nlv_NaklejkiInw ListView 1 rows\n  [0] 20240101120000 | [ ] Klej\n5900000000031", ekran);
             }
         }
 
