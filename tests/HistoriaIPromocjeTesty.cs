@@ -36,7 +36,7 @@ namespace Ecadencier.Tests
                 Assert.Contains("> scan 5900000000017\n--- ActivitySkanowanieHistoria ---\neditText1 EditText \"\"\nbutton1 Button \"Szukaj\"\ntextViewNazwa TextView \"Młotek\"\n" + historia, ekran);
                 // a code of the same article from kodyean brings its whole history
                 Assert.Contains("textViewNazwa TextView \"Młotek duży\"\n" + historia, ekran);
-                Assert.Contains("textViewNazwa TextView \"Gwoździe\\nBrak w dokumentach\"\nlistViewHistoria ListView 0 rows", ekran);
+                Assert.Contains("textViewNazwa TextView \"Gwoździe\"\nlistViewHistoria ListView 0 rows", ekran);
                 Assert.Contains("textViewNazwa TextView \"Nieznany towar\"\nlistViewHistoria ListView 0 rows", ekran);
             }
         }

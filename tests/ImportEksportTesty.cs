@@ -49,7 +49,7 @@ namespace Ecadencier.Tests
         {
             using (var u = new Urzadzenie())
             {
-                Ustaw(u, "StacjaPaliw=True\n");
+                Ustaw(u, "");
                 var przyciski = new[] { "Zamowienia", "Inwentury", "StacjaPaliw", "Etykiety", "Straty", "Ilosci", "Kompletacje", "Przeceny", "Naklejki" };
                 var liczniki = new[] { "Zamówienia:0", "Inwentury:0", "Dokumenty PZ:0", "Etykiety:0", "Straty:0", "Ilość dodatkowe:0", "Kompletacja:0", "Przecena:0", "Naklejki:0" };
                 var polecenia = new List<string> { "click ButtonEksport" };

@@ -2,8 +2,6 @@ using Android.App;
 using Android.Content;
 using Android.Content.PM;
 using Android.OS;
-using Android.Views;
-using Ecadencier.Klasy;
 
 namespace Ecadencier.Activities
 {
@@ -23,7 +21,6 @@ namespace Ecadencier.Activities
             FindViewById(Resource.Id.btEksportKompletacje).Click += (s, e) => Eksport("kompletacje");
             FindViewById(Resource.Id.btEksportPrzeceny).Click += (s, e) => Eksport("przeceny");
             FindViewById(Resource.Id.btEksportNaklejki).Click += (s, e) => Eksport("naklejki");
-            FindViewById(Resource.Id.btEksportStacjaPaliw).Visibility = (Parametry.StacjaPaliw) ? ViewStates.Visible : ViewStates.Invisible;
         }
 
         void Eksport(string akcja)

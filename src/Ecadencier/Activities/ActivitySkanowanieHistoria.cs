@@ -84,8 +84,6 @@ namespace Ecadencier.Activities
                 labelNazwa.Text = historia[0].Nazwa;
             else
                 labelNazwa.Text = "Nieznany towar";
-            if (labelNazwa.Text != "Nieznany towar" && historia.Count == 0)
-                labelNazwa.Text += "\nBrak w dokumentach";
             textBox1.Text = "";
         }
 
