@@ -83,7 +83,7 @@ namespace Ecadencier.Activities
 
         private void ListView_ItemClick(object sender, AdapterView.ItemClickEventArgs e)
         {
-            int id = (int)e.View.GetTag(Resource.Id.textViewTagID);
+            int id = (int)e.View.GetTag(Resource.Id.id_zamowienia);
 
             PopupMenu menu = new PopupMenu(this, e.View, GravityFlags.Left);
             menu.Inflate(Resource.Menu.menuDokumentEdytujDetalicznyView);
@@ -129,7 +129,7 @@ namespace Ecadencier.Activities
                 string OpisTowaru = "";
                 string EAN = "";
                 decimal IloscAktualna = 0;
-                DokD.ZnajdzPozycje(ref OpisTowaru, id, ref IloscAktualna, ref EAN);
+                DokD.ZnajdzPozycje(ref EAN, id, ref IloscAktualna, ref OpisTowaru);
 
 
                 Ecadencier.Klasy.InputBox Dialog = new Ecadencier.Klasy.InputBox(this, EAN + "\nAktualna ilość:" + IloscAktualna.ToString() + "\nPodaj nową ilosć dla tej pozycji", "", false);
@@ -164,10 +164,10 @@ namespace Ecadencier.Activities
                     DokD.ZMienIloscPozycji(id, Int32.Parse(Dialog.Tekst));
 
                     listView.Invalidate();
-                    ListViewTools.SimpleListItemAdapterListaPozycjiZamowienia Adapter = (ListViewTools.SimpleListItemAdapterListaPozycjiZamowienia)listView.Adapter;
+                    ListViewTools.SimpleListItemAdapterListaPozycjiZamowieniaDetal Adapter = (ListViewTools.SimpleListItemAdapterListaPozycjiZamowieniaDetal)listView.Adapter;
                     int IndeksItemu = Adapter._items.FindIndex(x => x.id == id);
 
-                    DokD.ZnajdzPozycje(ref OpisTowaru, id, ref IloscAktualna, ref EAN);
+                    DokD.ZnajdzPozycje(ref EAN, id, ref IloscAktualna, ref OpisTowaru);
                     Adapter._items[IndeksItemu].ilosc = IloscAktualna;
 
                     Adapter.NotifyDataSetChanged();
