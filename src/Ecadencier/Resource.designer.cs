@@ -327,6 +327,8 @@ namespace Ecadencier {
 			public const int numericUpDownPrinterOff = 0x7f030116;
 			public const int numericUpDownSleepTimeout = 0x7f030117;
 			public const int textBoxPIN = 0x7f030118;
+			public const int checkBoxDataWaznosci = 0x7f030119;
+			public const int textBoxIlosc = 0x7f03011a;
 			
 			static Id() {
 				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
@@ -403,6 +405,7 @@ namespace Ecadencier {
 			public const int ActivitySkanowanieInw = 0x7f04003e;
 			public const int activity_search_settings = 0x7f04003f;
 			public const int activity_settings_printer2 = 0x7f040040;
+			public const int ActivityPrzecena = 0x7f040041;
 			
 			static Layout() {
 				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
