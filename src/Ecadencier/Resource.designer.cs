@@ -73,7 +73,6 @@ namespace Ecadencier {
 			public const int TextView30dni = 0x7f030018;
 			public const int action_copy_ean = 0x7f030019;
 			public const int action_copy_name = 0x7f03001a;
-			public const int anyIndexField1 = 0x7f03001b;
 			public const int bt1 = 0x7f03001c;
 			public const int bt2 = 0x7f03001d;
 			public const int btActivate = 0x7f03001e;
@@ -274,7 +273,6 @@ namespace Ecadencier {
 			public const int textViewProm2 = 0x7f0300e1;
 			public const int textViewPromData = 0x7f0300e2;
 			public const int textViewResult = 0x7f0300e3;
-			public const int textViewTagID = 0x7f0300e4;
 			public const int textViewTryb = 0x7f0300e5;
 			public const int tv1 = 0x7f0300e6;
 			public const int tvPodstawowa = 0x7f0300e7;
@@ -451,7 +449,6 @@ namespace Ecadencier {
 		public partial class String {
 			
 			public const int app_name = 0x7f070000;
-			public const int tag_idDok = 0x7f070001;
 			
 			static String() {
 				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
