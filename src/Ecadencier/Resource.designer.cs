@@ -327,6 +327,7 @@ namespace Ecadencier {
 			public const int numericUpDownPrinterOff = 0x7f030116;
 			public const int numericUpDownSleepTimeout = 0x7f030117;
 			public const int textBoxPIN = 0x7f030118;
+			public const int spinnerStacjaPaliwTyp = 0x7f030119;
 			
 			static Id() {
 				global::Android.Runtime.ResourceIdManager.UpdateIdValues();

@@ -73,7 +73,10 @@ namespace Ecadencier.Activities
 
         private void Searchitem(string code)
         {
-            List<ClassItem> Items = ClassSearch.SearchListWszedzie(code);
+            ClassItemStacjaPaliw ItemSP = new ClassItemStacjaPaliw();
+            List<ClassItem> Items = new List<ClassItem>();
+            if (dok.TrybStacji) { if (ItemSP.Wczytaj(code)) Items.Add(new ClassItem() { EAN = ItemSP.Ean, Nazwa = ItemSP.Nazwa }); }
+            else Items = ClassSearch.SearchListWszedzie(code);
             if (Items.Count == 0)
             {
                 labelNazwa.Text = "Nieznany towar";
@@ -114,7 +117,11 @@ namespace Ecadencier.Activities
             {
                 dok.ZnajdzPozycje(Item.EAN, ref id, ref iloscAktualna, ref nazwa, ref itm8);
             }
-            if (id < 0)
+            if (id < 0 && dok.TrybStacji)
+            {
+                dok.DodajPozycje(ItemSP, ilosc, 0, "", false);
+            }
+            else if (id < 0)
             {
                 dok.DodajPozycje(Item, ilosc, Item.IlewCOLI, Item.ITM8, false);
             }

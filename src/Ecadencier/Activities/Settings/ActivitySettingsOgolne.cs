@@ -12,6 +12,7 @@ namespace Ecadencier.Activities.Settings
         private Android.Widget.CheckBox checkAutoImportDanych;
         private Android.Widget.CheckBox checkUzyjLogowania;
         private Android.Widget.CheckBox checkStacjaPaliw;
+        private Android.Widget.Spinner spinnerStacjaPaliwTyp;
         private Android.Widget.CheckBox checkRemoveFromRecent;
         private Android.Widget.CheckBox checkRepozytoriumOnline;
         private Android.Widget.CheckBox checkPlayDecodeBeep;
@@ -24,6 +25,8 @@ namespace Ecadencier.Activities.Settings
             checkAutoImportDanych = FindViewById<Android.Widget.CheckBox>(Resource.Id.checkAutoImportDanych);
             checkUzyjLogowania = FindViewById<Android.Widget.CheckBox>(Resource.Id.checkUzyjLogowania);
             checkStacjaPaliw = FindViewById<Android.Widget.CheckBox>(Resource.Id.checkStacjaPaliw);
+            spinnerStacjaPaliwTyp = FindViewById<Android.Widget.Spinner>(Resource.Id.spinnerStacjaPaliwTyp);
+            spinnerStacjaPaliwTyp.Adapter = new Android.Widget.ArrayAdapter<string>(this, Android.Resource.Layout.SimpleSpinnerDropDownItem, new string[] { "Plik PZ: XML", "Plik PZ: TXT", "Plik PZ: TXT Market" });
             checkRemoveFromRecent = FindViewById<Android.Widget.CheckBox>(Resource.Id.checkRemoveFromRecent);
             checkRepozytoriumOnline = FindViewById<Android.Widget.CheckBox>(Resource.Id.checkRepozytoriumOnline);
             checkPlayDecodeBeep = FindViewById<Android.Widget.CheckBox>(Resource.Id.checkPlayDecodeBeep);
@@ -43,6 +46,7 @@ namespace Ecadencier.Activities.Settings
             checkAutoImportDanych.Checked = Parametry.AutoImportDanych;
             checkUzyjLogowania.Checked = Parametry.UzyjLogowania;
             checkStacjaPaliw.Checked = Parametry.StacjaPaliw;
+            spinnerStacjaPaliwTyp.SetSelection(Parametry.StacjaPaliwTyp);
             checkRemoveFromRecent.Checked = Parametry.RemoveFromRecentAfterExit;
             checkRepozytoriumOnline.Checked = Parametry.RepozytoriumOnline;
             checkPlayDecodeBeep.Checked = Parametry.PlayDecodeBeep;
@@ -54,6 +58,7 @@ namespace Ecadencier.Activities.Settings
             Parametry.AutoImportDanych = checkAutoImportDanych.Checked;
             Parametry.UzyjLogowania = checkUzyjLogowania.Checked;
             Parametry.StacjaPaliw = checkStacjaPaliw.Checked;
+            Parametry.StacjaPaliwTyp = spinnerStacjaPaliwTyp.SelectedItemPosition;
             Parametry.RemoveFromRecentAfterExit = checkRemoveFromRecent.Checked;
             Parametry.RepozytoriumOnline = checkRepozytoriumOnline.Checked;
             Parametry.PlayDecodeBeep = checkPlayDecodeBeep.Checked;
