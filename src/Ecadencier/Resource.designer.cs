@@ -327,6 +327,7 @@ namespace Ecadencier {
 			public const int textBoxPIN = 0x7f030118;
 			public const int checkBoxDataWaznosci = 0x7f030119;
 			public const int textBoxIlosc = 0x7f03011a;
+			public const int spinnerStacjaPaliwTyp = 0x7f03011b;
 			
 			static Id() {
 				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
