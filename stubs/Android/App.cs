@@ -19,13 +19,9 @@ namespace Android.App
         public string Label { get; set; }
         public bool MainLauncher { get; set; }
         public string Theme { get; set; }
-        public string Icon { get; set; }
-        public bool NoHistory { get; set; }
-        public bool Exported { get; set; }
         public Android.Content.PM.ScreenOrientation ScreenOrientation { get; set; }
         public Android.Content.PM.LaunchMode LaunchMode { get; set; }
         public Android.Content.PM.ConfigChanges ConfigurationChanges { get; set; }
-        public Android.Views.SoftInput WindowSoftInputMode { get; set; }
     }
 
     public class Application : Android.Content.Context
@@ -48,7 +44,6 @@ namespace Android.App
         public LayoutInflater LayoutInflater => new LayoutInflater(this);
         public MenuInflater MenuInflater { get; } = new MenuInflater();
         public View CurrentFocus => StandIn.Host.Fokus;
-        public string Title { get; set; }
         public Android.Content.Context ApplicationContext => Application.Context;
         public Android.Content.Context BaseContext => this;
         public Application Application => (Application)Application.Context;
@@ -64,7 +59,6 @@ namespace Android.App
         protected virtual void OnActivityResult(int requestCode, Result resultCode, Intent data) { }
         public virtual void OnBackPressed() => Finish();
         public virtual void OnWindowFocusChanged(bool hasFocus) { }
-        public virtual void OnRequestPermissionsResult(int requestCode, string[] permissions, Android.Content.PM.Permission[] grantResults) { }
 
         // the host runs the life cycle through these
         internal void Cykl(string etap, Bundle b = null)
@@ -100,7 +94,6 @@ namespace Android.App
         public void SetResult(Result resultCode, Intent data) { KodWyniku = resultCode; DaneWyniku = data; }
         public void Finish() => StandIn.Host.Zakoncz(this);
         public void FinishAndRemoveTask() => StandIn.Host.ZakonczWszystkie();
-        public void FinishAffinity() => StandIn.Host.ZakonczWszystkie();
         public void RunOnUiThread(Action action) => StandIn.Host.NaWatkuUI(action);
         public Android.Content.PM.Permission CheckSelfPermission(string permission) => Android.Content.PM.Permission.Granted;
         public void RequestPermissions(string[] permissions, int requestCode) { }
@@ -112,7 +105,6 @@ namespace Android.App
             i.PutExtra("plugged", StandIn.Device.Plugged ? (int)BatteryStatus.Charging : 0);
             return i;
         }
-        public void UnregisterReceiver(Android.Content.BroadcastReceiver receiver) { }
     }
 
     public class PendingIntent : Java.Lang.Object
@@ -245,7 +237,6 @@ namespace Android.Content
         public const string InputMethodService = "input_method";
         public const string ClipboardService = "clipboard";
         public const string ConnectivityService = "connectivity";
-        public const string VibratorService = "vibrator";
 
         public virtual object GetSystemService(string name)
         {
@@ -282,7 +273,7 @@ namespace Android.Content
         /// <summary>Starts the intent with the extras of fillIn added, as IntentSender.sendIntent does.</summary>
         internal void Wyslij(Intent fillIn)
         {
-            var i = new Intent { Cel = Zamiar.Cel, Action = Zamiar.Action, Data = Zamiar.Data, Flags = Zamiar.Flags };
+            var i = new Intent { Cel = Zamiar.Cel, Action = Zamiar.Action, Data = Zamiar.Data };
             if (Zamiar.Extras != null) i.PutExtras(Zamiar.Extras);
             if (fillIn.Extras != null) i.PutExtras(fillIn.Extras);
             StandIn.Host.Uruchom(null, i, -1);
@@ -292,7 +283,6 @@ namespace Android.Content
     public class Intent : Java.Lang.Object
     {
         public const string ActionBatteryChanged = "android.intent.action.BATTERY_CHANGED";
-        public const string ActionView = "android.intent.action.VIEW";
         public const string ExtraText = "android.intent.extra.TEXT";
         public const string ExtraIntent = "android.intent.extra.INTENT";
 
@@ -305,13 +295,10 @@ namespace Android.Content
         public Intent(Context packageContext, Java.Lang.Class cls) { Cel = cls.Type; }
         public string Action { get; set; }
         public Android.Net.Uri Data { get; set; }
-        public ActivityFlags Flags { get; set; }
         public Android.OS.Bundle Extras => extras;
         Android.OS.Bundle E => extras ?? (extras = new Android.OS.Bundle());
 
         public Intent SetAction(string action) { Action = action; return this; }
-        public Intent SetFlags(ActivityFlags flags) { Flags = flags; return this; }
-        public Intent AddFlags(ActivityFlags flags) { Flags |= flags; return this; }
         public Intent PutExtra(string name, string value) { E.PutString(name, value); return this; }
         public Intent PutExtra(string name, int value) { E.PutInt(name, value); return this; }
         public Intent PutExtra(string name, bool value) { E.PutBoolean(name, value); return this; }
@@ -321,9 +308,7 @@ namespace Android.Content
         public int GetIntExtra(string name, int defaultValue) => extras == null ? defaultValue : extras.GetInt(name, defaultValue);
         public bool GetBooleanExtra(string name, bool defaultValue) => extras == null ? defaultValue : extras.GetBoolean(name, defaultValue);
         public double GetDoubleExtra(string name, double defaultValue) => extras == null ? defaultValue : extras.GetDouble(name, defaultValue);
-        public bool HasExtra(string name) => extras?.ContainsKey(name) == true;
     }
-    [Flags] public enum ActivityFlags { NewTask = 268435456, ClearTop = 67108864, GrantReadUriPermission = 1 }
 
     public class ClipboardManager : Java.Lang.Object
     {

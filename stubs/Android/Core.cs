@@ -10,8 +10,6 @@ namespace Android.Runtime
     }
     [AttributeUsage(AttributeTargets.Parameter | AttributeTargets.ReturnValue | AttributeTargets.Property)]
     public sealed class GeneratedEnumAttribute : Attribute { }
-    [AttributeUsage(AttributeTargets.All)]
-    public sealed class PreserveAttribute : Attribute { public bool AllMembers { get; set; } }
 }
 
 namespace Android.Graphics
@@ -20,20 +18,13 @@ namespace Android.Graphics
     {
         readonly int argb;
         public Color(int argb) { this.argb = argb; }
-        public Color(byte r, byte g, byte b) { argb = unchecked((int)(0xff000000 | (uint)(r << 16) | (uint)(g << 8) | b)); }
         public int ToArgb() => argb;
-        public byte R => (byte)(argb >> 16);
-        public byte G => (byte)(argb >> 8);
-        public byte B => (byte)argb;
         public static Color ParseColor(string colorString) => new Color(unchecked((int)Convert.ToUInt32(colorString.TrimStart('#').PadLeft(8, 'f'), 16)));
         public static Color Black => new Color(unchecked((int)0xff000000));
         public static Color White => new Color(unchecked((int)0xffffffff));
         public static Color Red => new Color(unchecked((int)0xffff0000));
         public static Color Blue => new Color(unchecked((int)0xff0000ff));
         public static Color Orange => new Color(unchecked((int)0xffffa500));
-        public static Color Green => new Color(unchecked((int)0xff00ff00));
-        public static Color Gray => new Color(unchecked((int)0xff888888));
-        public static Color Transparent => new Color(0);
         public static implicit operator int(Color c) => c.argb;
     }
     public class Point : Java.Lang.Object
@@ -43,8 +34,6 @@ namespace Android.Graphics
         public Point(int x, int y) { X = x; Y = y; }
     }
     [Flags] public enum PaintFlags { AntiAlias = 1, UnderlineText = 8, StrikeThruText = 16 }
-    public class Typeface : Java.Lang.Object { public static Typeface Default => new Typeface(); }
-    public enum TypefaceStyle { Normal = 0, Bold = 1, Italic = 2 }
 }
 
 namespace Android.Graphics.Drawables
@@ -75,8 +64,6 @@ namespace Android.Util
 {
     public class DisplayMetrics : Java.Lang.Object
     {
-        public int WidthPixels = 480, HeightPixels = 800, DensityDpi = 240;
-        public float Density = 1.5f, Xdpi = 240, Ydpi = 240;
     }
     public enum ComplexUnitType { Px = 0, Dip = 1, Sp = 2, Pt = 3, In = 4, Mm = 5 }
 }

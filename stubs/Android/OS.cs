@@ -13,7 +13,6 @@ namespace Android.OS
     public static class Build
     {
         public static string Model => StandIn.Device.Model;
-        public static string Manufacturer => "Zebra Technologies";
         public static class VERSION
         {
             public static BuildVersionCodes SdkInt => (BuildVersionCodes)StandIn.Device.Sdk;
@@ -50,7 +49,6 @@ namespace Android.OS
         public void PutInt(string key, int value) => Wartosci[key] = value;
         public void PutBoolean(string key, bool value) => Wartosci[key] = value;
         public void PutDouble(string key, double value) => Wartosci[key] = value;
-        public void PutStringArrayList(string key, IList<string> value) => Wartosci[key] = value?.ToList();
         public void PutAll(Bundle b) { foreach (var kv in b.Wartosci) Wartosci[kv.Key] = kv.Value; }
         public string GetString(string key) => Wartosci.TryGetValue(key, out var v) ? v as string : null;
         public int GetInt(string key, int defaultValue = 0) => Wartosci.TryGetValue(key, out var v) && v is int i ? i : defaultValue;
@@ -58,8 +56,6 @@ namespace Android.OS
         public double GetDouble(string key, double defaultValue = 0) => Wartosci.TryGetValue(key, out var v) && v is double d ? d : defaultValue;
         public IList<string> GetStringArrayList(string key) => Wartosci.TryGetValue(key, out var v) ? v as IList<string> : null;
         public Java.Lang.Object Get(string key) => Wartosci.TryGetValue(key, out var v) ? Java.Lang.Object.Box(v) : null;
-        public bool ContainsKey(string key) => Wartosci.ContainsKey(key);
-        public ICollection<string> KeySet() => Wartosci.Keys;
     }
 
     public class Message : Java.Lang.Object
@@ -67,8 +63,6 @@ namespace Android.OS
         internal Handler target;
         internal Action callback;
         public int What;
-        public Java.Lang.Object Obj;
-        public Handler Target => target;
     }
 
     public class Handler : Java.Lang.Object
@@ -86,12 +80,6 @@ namespace Android.OS
         public bool Post(Action action)
         {
             looper.Queue.Enqueue(new Message { target = this, callback = action });
-            return true;
-        }
-        public bool SendMessage(Message msg)
-        {
-            msg.target = this;
-            looper.Queue.Enqueue(msg);
             return true;
         }
     }

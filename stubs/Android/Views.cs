@@ -54,7 +54,6 @@ namespace Android.Views
         public Java.Lang.Object GetTag(int key) => Tagi.TryGetValue(key, out var t) ? t : null;
         public void SetBackgroundColor(Android.Graphics.Color color) => KolorTla = color.ToArgb();
         public void SetBackgroundResource(int resid) { }
-        public void SetOnClickListener(IOnClickListener l) => Click += (s, e) => l.OnClick(this);
         public bool RequestFocus() { StandIn.Host.Fokus = this; FocusChange?.Invoke(this, new FocusChangeEventArgs(true)); return true; }
         public void ClearFocus() { if (StandIn.Host.Fokus == this) StandIn.Host.Fokus = null; }
         public void SetPadding(int l, int t, int r, int b) { }
@@ -98,8 +97,6 @@ namespace Android.Views
         internal readonly List<View> Widoki = new List<View>();
         public ViewGroup(Android.Content.Context context) : base(context) { }
         public void AddView(View v) { Widoki.Add(v); v.Parent = this; }
-        public void RemoveAllViews() => Widoki.Clear();
-        public int ChildCount => Widoki.Count;
         public View GetChildAt(int i) => i >= 0 && i < Widoki.Count ? Widoki[i] : null;
         internal override IEnumerable<View> Dzieci => Widoki;
         internal override View Szukaj(int id) => Id == id ? this : Widoki.Select(w => w.Szukaj(id)).FirstOrDefault(w => w != null);
@@ -115,15 +112,12 @@ namespace Android.Views
             if (mode == SoftInput.StateVisible || mode == SoftInput.StateAlwaysVisible) StandIn.Host.Klawiatura(true);
             if (mode == SoftInput.StateHidden || mode == SoftInput.StateAlwaysHidden) StandIn.Host.Klawiatura(false);
         });
-        public void AddFlags(WindowManagerFlags flags) { }
     }
-    [Flags] public enum WindowManagerFlags { KeepScreenOn = 128 }
 
     public class LayoutInflater : Java.Lang.Object
     {
         readonly Android.Content.Context context;
         internal LayoutInflater(Android.Content.Context context) { this.context = context; }
-        public static LayoutInflater From(Android.Content.Context context) => new LayoutInflater(context);
         public View Inflate(int resource, ViewGroup root) => Inflate(resource, root, root != null);
         public View Inflate(int resource, ViewGroup root, bool attachToRoot)
         {
@@ -188,6 +182,5 @@ namespace Android.Views.InputMethods
     {
         public void ToggleSoftInput(ShowFlags showFlags, HideSoftInputFlags hideFlags) => StandIn.Host.Klawiatura(!StandIn.Host.KlawiaturaWidoczna);
         public bool HideSoftInputFromWindow(Android.OS.IBinder windowToken, HideSoftInputFlags flags) { StandIn.Host.Klawiatura(false); return true; }
-        public bool ShowSoftInput(View view, ShowFlags flags) { StandIn.Host.Klawiatura(true); return true; }
     }
 }

@@ -34,7 +34,6 @@ namespace Android.Widget
         public void SetText(string text, BufferType type) => Text = text;
         public void SetTextColor(Android.Graphics.Color color) => KolorTekstu = color.ToArgb();
         public void SetTextSize(Android.Util.ComplexUnitType unit, float size) { }
-        public void SetTypeface(Android.Graphics.Typeface tf, Android.Graphics.TypefaceStyle style) { }
 
         internal bool PodajAkcje(Android.Views.InputMethods.ImeAction akcja)
         {
@@ -130,7 +129,6 @@ namespace Android.Widget
         public RadioGroup(Context context) : base(context) { }
         public int CheckedRadioButtonId => Widoki.OfType<RadioButton>().FirstOrDefault(r => r.Checked)?.Id ?? -1;
         public event EventHandler<CheckedChangeEventArgs> CheckedChange;
-        public void Check(int id) => (FindViewById(id) as RadioButton).Checked = true;
         internal void Zaznaczono(CompoundButton b)
         {
             foreach (var r in Widoki.OfType<RadioButton>().Where(r => r != b)) r.Checked = false;
@@ -149,9 +147,7 @@ namespace Android.Widget
         public DateTime DateTime { get; internal set; } = DateTime.Today;
         public int Year => DateTime.Year;
         public int Month => DateTime.Month - 1;
-        public int DayOfMonth => DateTime.Day;
         public void Init(int year, int monthOfYear, int dayOfMonth, IOnDateChangedListener listener) => DateTime = new DateTime(year, monthOfYear + 1, dayOfMonth);
-        public void UpdateDate(int year, int month, int dayOfMonth) => Init(year, month, dayOfMonth, null);
         public interface IOnDateChangedListener { }
     }
 
@@ -175,7 +171,6 @@ namespace Android.Widget
         public abstract Java.Lang.Object GetItem(int position);
         public abstract long GetItemId(int position);
         public abstract View GetView(int position, View convertView, ViewGroup parent);
-        public virtual bool IsEmpty => Count == 0;
         public void NotifyDataSetChanged() => Zmiana?.Invoke();
     }
 
@@ -274,8 +269,6 @@ namespace Android.Widget
             }
         }
         internal override IAdapter GetAdapter() => adapter;
-        public int ChoiceMode { get; set; }
-        public void SetItemChecked(int position, bool value) { }
         public void SetSelection(int position) { }
         // rows are the adapter's views, built again when the data changes (they aren't searched by id from the activity)
         void Przerysuj()
@@ -325,7 +318,6 @@ namespace Android.Widget
         public static Toast MakeText(Context context, string text, ToastLength duration) => new Toast(text);
         public static Toast MakeText(Context context, int resId, ToastLength duration) => new Toast(StandIn.Host.Tekst(resId));
         public void Show() => StandIn.Screen.Line("toast: " + tekst);
-        public void SetGravity(GravityFlags gravity, int x, int y) { }
     }
 
     public class PopupMenu : Java.Lang.Object

@@ -10,7 +10,6 @@ namespace Java.Lang
     {
         public Class Class => new Class(GetType());
         public virtual void Dispose() { }
-        public virtual IntPtr Handle => IntPtr.Zero;
 
         public static implicit operator Object(bool v) => new Boxed(v);
         public static implicit operator Object(int v) => new Boxed(v);
@@ -130,7 +129,6 @@ namespace Java.Lang
         public Runnable(Action action) { this.action = action; }
         public void Run() => action();
     }
-    public interface IRunnable { void Run(); }
 }
 
 namespace Java.Lang.Reflect
