@@ -523,7 +523,7 @@ namespace Symbol.XamarinEMDK.Barcode
 
         /// <summary>
         /// The host's `scan` command: a code of the given symbology (null: EAN-13) is put before
-        /// the scanner. Returns false when no scanner is enabled. With a read pending and the
+        /// the scanner. Returns false when no scanner is enabled with a read pending. With the
         /// symbology's decoder on, the read completes: Status Scanning (when waiting for the
         /// trigger), Data with the code, then Status Idle, all before this returns. Otherwise the
         /// scanner reads nothing and a line says why.
@@ -534,7 +534,7 @@ namespace Symbol.XamarinEMDK.Barcode
             Scanner s;
             lock (Hardware)
                 s = owner;
-            if (s == null)
+            if (s == null || !s.IsReadPending)
                 return false;
             s.Decode(data ?? "", labelType);
             return true;

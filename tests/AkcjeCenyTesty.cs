@@ -24,7 +24,7 @@ namespace Ecadencier.Tests
             using (var u = new Urzadzenie())
             {
                 var ekran = Uruchom(u, "PodawajIloscEtykiet=True\nPytajRodzajEtykiet=True\n", "click buttonEtykieta", "type textBoxValue 3", "dialog OK",
-                    "dialog item 2", "wait 600", "click buttonEtykieta", "dialog Nie");
+                    "dialog item 2", "click buttonEtykieta", "dialog Nie");
                 Assert.Contains("=== dialog: Rodzaj etykiety ===\nListview_WyborLista ListView 3 rows\n  [0] Zwykła\n  [1] Promocyjna\n  [2] Bocian\n", ekran);
                 Assert.Contains("Liczba etykiet:1\nEtykieta z tym EAN jest już na liście.\nCzy dodać kolejną etykietę?\n[Tak] [Nie]", ekran);
                 Assert.Equal("1", Wartosc(u, "SELECT COUNT(*) FROM etykiety"));
@@ -38,7 +38,7 @@ namespace Ecadencier.Tests
             using (var u = new Urzadzenie())
             {
                 var ekran = Uruchom(u, "", "click buttonStrata", "type textBoxValue 0", "dialog OK", "dialog OK",
-                    "click buttonStrata", "type textBoxValue 2,5", "dialog OK", "dialog item 1", "wait 300");
+                    "click buttonStrata", "type textBoxValue 2,5", "dialog OK", "dialog item 1");
                 Assert.Contains("Nieprawidłowa ilość\n[OK]", ekran);
                 Assert.Contains("toast: Dodaję stratę...", ekran);
                 Assert.Equal("1", Wartosc(u, "SELECT COUNT(*) FROM straty"));
@@ -69,7 +69,7 @@ namespace Ecadencier.Tests
                     "type textBoxCenaPoPrecenie abc", "click buttonOK", "dialog OK", "type textBoxCenaPoPrecenie 17,99", "click buttonOK", "dialog OK",
                     "type textBoxCenaPoPrecenie 14.99", "type textBoxIlosc x", "click buttonOK", "dialog OK", "type textBoxIlosc 3",
                     "check checkBoxDataWaznosci", "click dp1", "date 2020-01-01", "click buttonOK", "dialog OK",
-                    "click dp1", "date 2030-01-31", "click buttonOK", "dialog item 1", "wait 300");
+                    "click dp1", "date 2030-01-31", "click buttonOK", "dialog item 1");
                 Assert.Contains("--- ActivityPrzecena ---\ntextView1 TextView \"Młotek stolarski\\nCs=17,99 Stan=12,00\"", ekran);
                 foreach (var odmowa in new[] { "Podaj cenę towaru po przecenie", "Nieprawidłowa cena towaru po przecenie",
                     "Cena sprzedaży po przecenie nie możę być równa lub większa niż podstawowa cena towaru.", "Nieprawidłowa ilość", "Nieprawidłowa data obowiązywania przeceny" })

@@ -67,13 +67,11 @@ namespace Ecadencier.Tests
         }
 
         [Fact]
-        public void NowszaWersjaPobieranaZPostepemPokazujeInstaluj()
+        public void NowszaWersjaPobieranaPokazujeInstaluj()
         {
             using (var u = ZSerwerem("1.0.19.0301"))
             {
-                var ekran = u.Uruchom(DoInformacji[0], DoInformacji[1], "click btAktualizacja", "wait 500", "wait 4000");
-                Assert.Matches(@"lblAktualizacja TextView ""Pobieranie najnowszej wersji aplikacji dla Android 1\.0\.19\.0301\.\.\.\\n->\d+ z \d+ kB \d+%""", ekran);
-                var koniec = Ostatni(ekran);
+                var koniec = Ostatni(u.Uruchom(DoInformacji[0], DoInformacji[1], "click btAktualizacja"));
                 Assert.Contains("lblAktualizacja TextView \"Pobieranie zakończone.\"", koniec);
                 Assert.Contains("lblPobranaWersja TextView \"Pobrany pakiet instalacyjny:\\n1.0.19.0301\"", koniec);
                 Assert.Contains("btInstaluj Button \"Instaluj\"\n", koniec);

@@ -44,7 +44,8 @@ namespace Ecadencier.Tests
                     "type editText1 10000002", "key editText1 Enter", "type editText1 2100001012345", "click button1",
                     "type editText1 5900000000031", "click button1", "scan 5900000000017", "type editText1 123", "click button1",
                     "scan 5900000000017;18,99 datamatrix", "dialog OK"));
-                Assert.DoesNotContain("crash", e[2]);
+                // no article yet: tapping its info opens no copy menu
+                Assert.DoesNotContain("=== menu", e[2]);
                 Assert.Contains("sound: raw/okok_code128\nsound: raw/okok\n", e[3]);
                 Assert.Contains("textViewNazwa TextView \"Młotek stolarski\"", e[3]);
                 Assert.Contains("textView8 TextView \"5900000000017   T   12 34 56\\nNarzędzia SA\\nSTANLEY\\nStan:12\\n\\nRotacja:1,5\\nCOLI:6\\nPRIO\\n", e[3]);

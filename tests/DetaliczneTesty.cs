@@ -31,7 +31,7 @@ namespace Ecadencier.Tests
             {
                 var ekran = u.Uruchom("click buttonDetaliczne", "click buttonDodaj", "click button1", "dialog OK",
                     "type textView1 Kasa 1", "click bt1", "date 2024-05-06", "click button1", "dialog OK",
-                    "type textView1 Kasa 2", "click button1", "wait 1500", "back", "item listView_Produkty 0");
+                    "type textView1 Kasa 2", "click button1", "back", "item listView_Produkty 0");
                 Assert.Contains("Uzupełnij opis dokumentu", ekran);
                 Assert.Contains("Istnieje już dokument z tą datą i opisem", ekran);
                 Assert.Contains("--- ActivitySkanowanie ---\ntv1 TextView \"Dokument 2: Kasa 2\"", ekran);
@@ -45,7 +45,7 @@ namespace Ecadencier.Tests
         {
             using (var u = Przygotuj())
             {
-                var ekran = u.Uruchom("click buttonDetaliczne", "item listView_Produkty 0", "menu Zmień datę", "wait 1500",
+                var ekran = u.Uruchom("click buttonDetaliczne", "item listView_Produkty 0", "menu Zmień datę",
                     "type textView1 Kasa 3", "click bt1", "date 2024-06-01", "click button1");
                 Assert.Contains("tv1 TextView \"Zmiana dokumentu\"\ntextView5 TextView \"Data utworzenia\"\nbt1 Button \"2024-05-06\"\ntextView1 EditText \"Kasa 1\"", ekran);
                 Assert.Contains("  [0] 1 | 2024-06-01 | Kasa 3", ekran);
@@ -57,7 +57,7 @@ namespace Ecadencier.Tests
         {
             using (var u = Przygotuj("5900000000017 2.5"))
             {
-                var ekran = u.Uruchom("click buttonDetaliczne", "item listView_Produkty 0", "menu Skanuj", "wait 1500",
+                var ekran = u.Uruchom("click buttonDetaliczne", "item listView_Produkty 0", "menu Skanuj",
                     "scan 5900000000017", "type editTextIlosc 0", "click buttonDodaj", "type editTextIlosc 1,5", "click buttonDodaj",
                     "type editText1 10000002", "key editText1 Enter", "type editTextIlosc 3", "key editTextIlosc Enter");
                 Assert.Contains("textViewIlosc TextView \"Ilość sztuk\"", ekran);

@@ -34,7 +34,7 @@ namespace Ecadencier.Tests
                 u.Ustawienia["DEVICE_BT"] = Zebra + ";Telefon|11:22:33:44:55:66|Phone";
                 ekran = u.Uruchom("click BtSettings", "click btsettingsPrinter", "click btFindPrinters", "dialog item 0",
                     "select comboBoxEtykietaSize 1", "select numericUpDownBTPrzesuniecie 2", "click checkBoxWydrukTermotransferowy",
-                    "click buttonSaveExit", "wait 300", "click buttonTest", "click checkBoxSleepMode", "select numericUpDownSleepTimeout 15",
+                    "click buttonSaveExit", "click buttonTest", "click checkBoxSleepMode", "select numericUpDownSleepTimeout 15",
                     "click checkBoxWiFi", "type textBoxPIN 1234", "select comboBoxHeadAction 0", "back", "back");
                 // only the printer is offered, not the phone
                 Assert.Contains("Listview_WyborLista ListView 1 rows\n  [0] Zebra ZD | AC:3F:A4:11:22:33\n", ekran);
@@ -63,12 +63,12 @@ namespace Ecadencier.Tests
                     "INSERT INTO towary (ean, nazwa, csprzedazy, itm8, marka) VALUES ('5900000000024', 'Gwoździe', 5.49, '10000002', 'Stalco')",
                     "INSERT INTO promocjewsystemie VALUES ('5900000000024', '10000002', 6.99, 5.49, '" + od.ToString("yyyy-MM-dd") + "', '" + doDnia.ToString("yyyy-MM-dd") + "')");
 
-                var ekran = u.Uruchom("click ButtonSkanowanie", "scan 5900000000017", "click buttonPrint", "wait 300");
+                var ekran = u.Uruchom("click ButtonSkanowanie", "scan 5900000000017", "click buttonPrint");
                 Assert.Contains("toast: Brak zdefiniowanej drukarki etykiet...", ekran);
                 Assert.Equal("", Wydruk(u));
 
                 Ustawienia(u, "");
-                u.Uruchom("click ButtonSkanowanie", "scan 5900000000017", "click buttonPrint", "wait 300", "scan 5900000000024", "click buttonPrint", "wait 300");
+                u.Uruchom("click ButtonSkanowanie", "scan 5900000000017", "click buttonPrint", "scan 5900000000024", "click buttonPrint");
                 var etykiety = Wydruk(u).Split(new[] { "^XZ" }, StringSplitOptions.None);
                 Assert.Equal(3, etykiety.Length);
                 // standard: no promotion lines; the price right-aligned from the digit widths
@@ -84,7 +84,7 @@ namespace Ecadencier.Tests
                 Assert.Contains("^FO128,120^A0N,130,180^FD5.^FS", etykiety[1]);
 
                 Ustawienia(u, "PolkiAutoWyborPromo=False");
-                ekran = u.Uruchom("click ButtonSkanowanie", "scan 5900000000024", "click buttonPrint", "dialog item 0", "wait 300");
+                ekran = u.Uruchom("click ButtonSkanowanie", "scan 5900000000024", "click buttonPrint", "dialog item 0");
                 Assert.Contains("  [0] Standardowa\n  [1] Promocyjna\r\n" + od.ToString("yyyy-MM-dd") + " do " + doDnia.ToString("yyyy-MM-dd"), ekran);
                 etykiety = Wydruk(u).Split(new[] { "^XZ" }, StringSplitOptions.None);
                 Assert.Equal(4, etykiety.Length);
@@ -106,7 +106,7 @@ namespace Ecadencier.Tests
                     "type textBoxCenaPoPrecenie 12,50", "click button2", "dialog OK",
                     "type textBoxCenaPoPrecenie 9,99", "click dp1", "date 2020-01-01", "click button2", "dialog OK",
                     "click dp1", "date 2030-01-31", "click btn_add_przyczyna", "type textBoxValue Koniec serii", "dialog OK", "dialog Tak",
-                    "select numericUpDown1 2", "click button3", "wait 500", "check checkBoxBezPrzeceny", "click button2", "wait 500");
+                    "select numericUpDown1 2", "click button3", "check checkBoxBezPrzeceny", "click button2");
                 Assert.Contains("comboBoxEAN Spinner \"21000010\" (1 items)", ekran);
                 Assert.Contains("Cena sprzedaży po przecenie nie możę być równa lub większa niż podstawowa cena towaru.", ekran);
                 Assert.Contains("Nieprawidłowa data obowiązywania przeceny", ekran);
@@ -129,10 +129,10 @@ namespace Ecadencier.Tests
 
                 // C4: the saved sticker printed again from the export screen's stickers list, the ticked one, then all
                 File.Delete(Path.Combine(u.Zewnetrzny, "printer-output", "AC3FA4112233.zpl"));
-                u.Uruchom("click ButtonEksport", "click btEksportNaklejki", "click button2", "click bt1", "wait 500");
+                u.Uruchom("click ButtonEksport", "click btEksportNaklejki", "click button2", "click bt1");
                 Assert.Equal("", Wydruk(u));
-                ekran = u.Uruchom("click ButtonEksport", "click btEksportNaklejki", "click button2", "item lv_NaklejkiInw 0", "click bt1", "wait 500", "click bt2", "wait 500");
-                Assert.Contains("  [0] ", ekran);
+                ekran = u.Uruchom("click ButtonEksport", "click btEksportNaklejki", "click button2", "item lv_NaklejkiInw 0", "click bt1", "click bt2");
+                Assert.Contains(" | [x] Ser żółty\n21000010", ekran);
                 naklejki = Wydruk(u).Split(new[] { "^XZ" }, StringSplitOptions.None);
                 Assert.Equal(3, naklejki.Length);
                 Assert.Contains("^FDKoniec serii^FS", naklejki[0]);

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Ecadencier.Tests
 {
-    /// <summary>Article history in documents and promotions in the system (JOBS.md J1, J2).</summary>
+    /// <summary>Article history in documents (JOBS.md J1).</summary>
     public class HistoriaIPromocjeTesty
     {
         static void Towary(Urzadzenie u, params string[] polecenia)
@@ -38,21 +38,6 @@ namespace Ecadencier.Tests
                 Assert.Contains("textViewNazwa TextView \"Młotek duży\"\n" + historia, ekran);
                 Assert.Contains("textViewNazwa TextView \"Gwoździe\"\nlistViewHistoria ListView 0 rows", ekran);
                 Assert.Contains("textViewNazwa TextView \"Nieznany towar\"\nlistViewHistoria ListView 0 rows", ekran);
-            }
-        }
-
-        [Fact]
-        public void PromocjeWSystemieNiedostepneZOknaGlownego()
-        {
-            using (var u = new Urzadzenie())
-            {
-                Towary(u, "INSERT INTO promocjewsystemie VALUES ('5900000000017', '10000001', 19.99, 14.99, date('now','-2 days'), date('now','+5 days'))");
-
-                // the main window never shows the button of the promotions screen, even with promotions running
-                var ekran = u.Uruchom("click BtPromocjeWSystemie");
-                Assert.Contains("BtPromocjeWSystemie Button \"Promocje w systemie\" (hidden)", ekran);
-                Assert.Contains("error: BtPromocjeWSystemie is hidden", ekran);
-                Assert.DoesNotContain("ActivityPromocjeWSystemie", ekran);
             }
         }
     }

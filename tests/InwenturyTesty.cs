@@ -30,7 +30,7 @@ namespace Ecadencier.Tests
             {
                 var ekran = u.Uruchom("click buttonInwentura", "click buttonDodaj", "click button1", "dialog OK",
                     "type textView1 Regał A", "click bt1", "date 2024-05-06", "click button1", "dialog OK",
-                    "type textView1 Regał B", "click button1", "wait 1500", "back", "item listView_Produkty 0");
+                    "type textView1 Regał B", "click button1", "back", "item listView_Produkty 0");
                 Assert.Contains("Uzupełnij opis dokumentu", ekran);
                 Assert.Contains("Istnieje już dokument z tą datą i opisem", ekran);
                 Assert.Contains("--- ActivitySkanowanieInw ---\ntv1 TextView \"2024-05-06 Regał B\"", ekran);
@@ -44,8 +44,8 @@ namespace Ecadencier.Tests
         {
             using (var u = Przygotuj())
             {
-                var ekran = u.Uruchom("click buttonInwentura", "item listView_Produkty 0", "menu Zmień datę", "wait 1500", "click button1",
-                    "item listView_Produkty 0", "menu Zmień datę", "wait 1500", "type textView1 Regał C", "click bt1", "date 2024-06-01", "click button1");
+                var ekran = u.Uruchom("click buttonInwentura", "item listView_Produkty 0", "menu Zmień datę", "click button1",
+                    "item listView_Produkty 0", "menu Zmień datę", "type textView1 Regał C", "click bt1", "date 2024-06-01", "click button1");
                 Assert.Contains("bt1 Button \"2024-05-06\"\ntextView1 EditText \"Regał A\"", ekran);
                 Assert.DoesNotContain("Istnieje już", ekran);
                 Assert.Contains("  [0] 1 | 2024-06-01 | Regał C", ekran);
@@ -89,7 +89,7 @@ namespace Ecadencier.Tests
         {
             using (var u = Przygotuj("5900000000017 2"))
             {
-                var ekran = u.Uruchom("click buttonInwentura", "item listView_Produkty 0", "menu Skanuj", "wait 1500",
+                var ekran = u.Uruchom("click buttonInwentura", "item listView_Produkty 0", "menu Skanuj",
                     "scan 5900000000017", "type textBoxValue 1,5", "dialog OK",
                     "type editText1 10000002", "click button1", "type textBoxValue 3", "dialog OK", "scan 123");
                 Assert.Contains("textViewIlosc TextView \"W dokumencie: 2\\nΣ= 2\\nΣ wszystkie dokumenty: 2\"\n=== dialog:  ===\nMłotek\nPodaj ilość (szt.)", ekran);
@@ -106,7 +106,7 @@ namespace Ecadencier.Tests
             using (var u = Przygotuj("5900000000017 2"))
             {
                 File.WriteAllText(Path.Combine(u.Home, "ecadencier.cfg"), "InwentDodawanie=False\nInwenturaAutoIlosc=True\n");
-                var ekran = u.Uruchom("click buttonInwentura", "item listView_Produkty 0", "menu Skanuj", "wait 1500",
+                var ekran = u.Uruchom("click buttonInwentura", "item listView_Produkty 0", "menu Skanuj",
                     "scan 5900000000017", "scan 5900000000024", "scan 5900000000024");
                 Assert.DoesNotContain("Podaj ilość", ekran);
                 Assert.Equal(1.0, Convert.ToDouble(Urzadzenie.Wartosc(Baza(u), "SELECT SUM(ilosc) FROM pozycjeinw WHERE ean='5900000000017'")));

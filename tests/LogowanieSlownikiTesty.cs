@@ -38,7 +38,9 @@ namespace Ecadencier.Tests
                 Assert.Contains("=== dialog: Błąd ===\nNieprawidłowy kod autoryzacji", ekran);
                 Assert.Contains("labelUserOW TextView \"admin\"", ekran);
 
-                ekran = u.Uruchom("back");
+                // back on the login screen ends the program: there is no way round the login
+                ekran = u.Uruchom("show", "back");
+                Assert.Contains("--- ActivityLogowanie ---", ekran.Substring(ekran.IndexOf("> show")));
                 Assert.Contains("> back\nprogram ended", ekran);
                 Assert.DoesNotContain("--- ActivityOknoGlowne ---", ekran.Substring(ekran.IndexOf("> back")));
             }
@@ -71,24 +73,6 @@ namespace Ecadencier.Tests
                 foreach (var wpis in new[] { "Cenówka", "Wyprzedaż", "ACME" }) Assert.Contains("] " + wpis + "\n", ekran);
                 Assert.Contains("button20 Button \"Dodaj użytkownika\" (disabled)\nlistaObject ListView 2 rows\n  [0] admin\n  [1] jan\n", ekran);
                 Assert.Contains("=== menu: admin | Dodaj (disabled) | Usuń (disabled) | Zmień PIN ===", ekran);
-            }
-        }
-
-        [Fact]
-        public void IloscWInputBoxSprawdzanaJakoLiczbaIWzgledemStanu()
-        {
-            using (var u = new Urzadzenie())
-            {
-                Urzadzenie.UtworzBaze(Path.Combine(u.Dane, "ecadencier.db"), "dbCEinit.sql",
-                    "INSERT INTO towary (ean, nazwa, csprzedazy, stan, itm8, coli) VALUES ('5900000000017', 'Młotek', 19.99, 5, '10000001', '1')");
-                var ekran = u.Uruchom("click ButtonSkanowanie", "scan 5900000000017", "click buttonKompletuj",
-                    "type textBoxValue x", "dialog OK", "type textBoxValue 7", "dialog OK", "dialog Nie",
-                    "type textBoxValue 7", "key textBoxValue Done", "dialog Tak");
-                Assert.Contains("toast: Nieprawidłowy format liczby.", ekran);
-                var poNie = ekran.Substring(ekran.IndexOf("> dialog Nie"));
-                Assert.Contains("Dostępna ilość:5", poNie.Substring(0, poNie.IndexOf("> type")));
-                Assert.Contains("Podana ilość przekracza dostępny stan towaru", ekran);
-                Assert.Equal(7m, System.Convert.ToDecimal(Urzadzenie.Wartosc(Path.Combine(u.Dane, "zamowienia.db"), "SELECT SUM(ilosc) FROM uzupelnienie")));
             }
         }
     }

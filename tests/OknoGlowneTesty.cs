@@ -68,6 +68,21 @@ namespace Ecadencier.Tests
         }
 
         [Fact]
+        public void ImportPodczasLadowaniaZTimeraOknaGlownego()
+        {
+            using (var u = new Urzadzenie())
+            {
+                // dropped while the import was off; once it is on, the charging device's main window takes it on its 10 s timer
+                File.WriteAllText(Path.Combine(u.Home, "ecadencier.cfg"), "AutoImportDanych=False\n");
+                UpuscBazeTowarow(u, 520000);
+                u.Ustawienia["DEVICE_PLUGGED"] = "1";
+                u.Uruchom("click BtSettings", "click settingsOgolne", "check checkAutoImportDanych", "back", "back", "wait 11000");
+                Assert.False(File.Exists(Path.Combine(u.Zewnetrzny, "ecadencier.db")));
+                Assert.Equal(3L, Urzadzenie.Wartosc(Path.Combine(u.Dane, "ecadencier.db"), "SELECT COUNT(*) FROM towary"));
+            }
+        }
+
+        [Fact]
         public void MalaBazaTowarowZostajeNaMiejscu()
         {
             using (var u = new Urzadzenie())

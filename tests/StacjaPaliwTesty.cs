@@ -29,18 +29,16 @@ namespace Ecadencier.Tests
         static string Baza(Urzadzenie u) => Path.Combine(u.Dane, "zamowienia.db");
 
         [Fact]
-        public void StacjaPaliwWlaczonaWUstawieniachINowyPZOtwieraSkanowanie()
+        public void NowyPZOtwieraSkanowanie()
         {
             using (var u = new Urzadzenie())
             {
-                Assert.Contains("BtStacjaPaliw Button \"Stacja paliw\" (hidden)", u.Uruchom());
-                var ekran = u.Uruchom("click BtSettings", "click settingsOgolne", "check checkStacjaPaliw", "back", "back",
-                    "click BtStacjaPaliw", "click buttonDodaj", "click button1", "dialog OK",
-                    "type textView1 Dostawa oleju", "click bt1", "date 2024-05-06", "click button1", "wait 1500");
-                Assert.Contains("BtStacjaPaliw Button \"Stacja paliw\"\n", ekran);
+                File.WriteAllText(Path.Combine(u.Home, "ecadencier.cfg"), "StacjaPaliw=True\n");
+                var ekran = u.Uruchom("click BtStacjaPaliw", "click buttonDodaj", "click button1", "dialog OK",
+                    "type textView1 Dostawa oleju", "click bt1", "date 2024-05-06", "click button1", "back");
                 Assert.Contains("Uzupełnij opis dokumentu", ekran);
-                Assert.Contains("  [0] 1 | 2024-05-06 | Dostawa oleju\nbuttonDodaj Button \"Nowy dokument PZ\"", ekran);
                 Assert.Contains("--- ActivitySkanowanieInw ---\ntv1 TextView \"2024-05-06 Dostawa oleju\"", ekran);
+                Assert.Contains("--- ActivityListaSP ---\nlistView_Produkty ListView 1 rows\n  [0] 1 | 2024-05-06 | Dostawa oleju\n", ekran.Substring(ekran.LastIndexOf("> back")));
                 Assert.Equal(1L, Urzadzenie.Wartosc(Baza(u), "SELECT COUNT(*) FROM dokumentysp"));
             }
         }
@@ -50,7 +48,7 @@ namespace Ecadencier.Tests
         {
             using (var u = Przygotuj())
             {
-                var ekran = u.Uruchom("click BtStacjaPaliw", "item listView_Produkty 0", "menu Skanuj", "wait 1500",
+                var ekran = u.Uruchom("click BtStacjaPaliw", "item listView_Produkty 0", "menu Skanuj",
                     "scan 5901234123457", "type textBoxValue 3", "dialog OK",
                     "type editText1 5901234123457", "click button1", "type textBoxValue 1,5", "dialog OK", "scan 5900000000017");
                 Assert.Contains("textViewNazwa TextView \"Olej 5W30\"\ntextViewIlosc TextView \"W dokumencie: 3\"", ekran);

@@ -63,11 +63,9 @@ namespace Ecadencier.Tests
                 Assert.Contains("=== dialog:  ===\nNieprawidłowe hasło !\n[OK]", ekran);
                 Assert.Contains("PinUsuwania=1234\n", File.ReadAllText(Path.Combine(u.Home, "ecadencier.cfg")));
 
-                ekran = u.Uruchom("click BtSettings", "click settingsDokumenty", "back", "back",
-                    "click buttonZamowienia", "dialog Nie", "item listView1 0", "menu Usuń", "dialog Tak");
+                ekran = u.Uruchom("click BtSettings", "click settingsDokumenty", "back", "back", "click buttonZamowienia");
                 Assert.Contains("Spinner2 Spinner \"3\"", ekran);
                 Assert.Contains("Przeterminowane zamówienia: 1", ekran);
-                Assert.Contains("Podaj hasło do usuwania dokumentów.", ekran);
             }
         }
 

@@ -47,7 +47,7 @@ namespace Ecadencier.Tests
                 Przygotuj(u);
                 var ekran = u.Uruchom("click buttonZamowienia", "click buttonDodaj", "click button1", "dialog OK",
                     "type textView1 Dostawa", "click button1", "dialog OK",
-                    "type textView1 Nowa", "click bt2", "date 2030-01-15", "click radioButton2", "click button1", "wait 1500", "show");
+                    "type textView1 Nowa", "click bt2", "date 2030-01-15", "click radioButton2", "click button1");
                 Assert.Contains("Uzupełnij opis dokumentu", ekran);
                 Assert.Contains("Istnieje już dokument z tą datą i opisem", ekran);
                 Assert.Contains("tv1 TextView \"Zamówienie 3: Nowa\"", ekran);
@@ -62,7 +62,7 @@ namespace Ecadencier.Tests
             using (var u = new Urzadzenie())
             {
                 Przygotuj(u);
-                var ekran = u.Uruchom("click buttonZamowienia", "item listView1 0", "menu Skanuj", "wait 1500",
+                var ekran = u.Uruchom("click buttonZamowienia", "item listView1 0", "menu Skanuj",
                     "scan 123", "click buttonDodaj",
                     "scan 5900000000017", "type editTextIlosc 0", "click buttonDodaj", "type editTextIlosc 2", "click buttonDodaj",
                     "type editText1 10000002", "key editText1 Enter", "type editTextIlosc 3", "key editTextIlosc Enter");
@@ -99,7 +99,7 @@ namespace Ecadencier.Tests
             using (var u = new Urzadzenie())
             {
                 Przygotuj(u);
-                var ekran = u.Uruchom("click buttonZamowienia", "item listView1 0", "menu Zmień datę", "wait 1500",
+                var ekran = u.Uruchom("click buttonZamowienia", "item listView1 0", "menu Zmień datę",
                     "click bt2", "date 2030-02-01", "type textView1 Dostawa B", "click button1");
                 Assert.Contains("textView1 EditText \"Dostawa\"", ekran);
                 Assert.Contains("| 2030-02-01 | Dostawa B\n", ekran);

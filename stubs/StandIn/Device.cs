@@ -45,9 +45,17 @@ namespace StandIn
     {
         static readonly object zamek = new object();
         public static TextWriter Output = Console.Out;
+        /// <summary>The command's line ("> click x"), shown before the first line it makes.</summary>
+        public static string Naglowek;
         public static void Line(string text)
         {
-            lock (zamek) { Output.WriteLine(text); Output.Flush(); }
+            lock (zamek)
+            {
+                if (Naglowek != null) Output.WriteLine(Naglowek);
+                Naglowek = null;
+                Output.WriteLine(text);
+                Output.Flush();
+            }
         }
     }
 }

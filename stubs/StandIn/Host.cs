@@ -29,7 +29,7 @@ namespace StandIn
         static readonly List<object> okna = new List<object>();
         static Handler glowny;
         static readonly SemaphoreSlim gotowy = new SemaphoreSlim(0);
-        static bool oczekuje = true;
+        static bool oczekuje = true, ponow;
 
         /// <summary>The folder of the app's files: Resources/, Assets/, AndroidManifest.xml.</summary>
         public static string Katalog { get; private set; }
@@ -72,29 +72,70 @@ namespace StandIn
             Zakoncz(1);
         }
 
+        // as a person does, each command waits for what it needs: the app's background work to end, then (5 s at
+        // most) the view it names, the open dialog or menu, a pending scanner read; only then it says error.
+        // The screen is printed once the command and the background work it started have ended.
         static void Czytaj(TextReader input)
         {
             string linia;
+            gotowy.Wait();
+            Pokaz();
             while ((linia = input.ReadLine()) != null)
             {
                 linia = linia.Trim();
                 if (linia == "" || linia.StartsWith("#")) continue;
-                gotowy.Wait();
                 var slowa = linia.Split(' ');
                 if (slowa[0] == "wait" && slowa.Length > 1) Thread.Sleep(int.Parse(slowa[1]));
                 var l = linia;
-                glowny.Post(() => Wykonaj(l));
+                var koniec = DateTime.UtcNow.AddSeconds(5);
+                do
+                {
+                    if (ponow) { Thread.Sleep(50); Spokoj(); }
+                    bool ostatnia = DateTime.UtcNow > koniec;
+                    glowny.Post(() => Wykonaj(l, ostatnia));
+                    gotowy.Wait();
+                } while (ponow);
+                Pokaz();
             }
-            gotowy.Wait();
             Zakoncz(0);
         }
 
-        // the main queue ran dry: what the last command did is on the screen now
+        static void Pokaz()
+        {
+            Spokoj();
+            var wydrukowany = new ManualResetEventSlim();
+            glowny.Post(() => { DrukujEkran(); wydrukowany.Set(); });
+            wydrukowany.Wait();
+        }
+
+        // the app's background work (tasks on the thread pool: prints, imports, downloads, the screens they open) has
+        // ended and the main queue has run what it posted; a minute at most
+        static void Spokoj()
+        {
+            var koniec = DateTime.UtcNow.AddMinutes(1);
+            while (DateTime.UtcNow < koniec)
+            {
+                while (Zajete() && DateTime.UtcNow < koniec) Thread.Sleep(20);
+                var przebiegla = new ManualResetEventSlim();
+                glowny.Post(przebiegla.Set);
+                przebiegla.Wait(TimeSpan.FromMinutes(1));
+                Thread.Sleep(50);
+                if (!Zajete()) return;
+            }
+        }
+
+        static bool Zajete()
+        {
+            ThreadPool.GetAvailableThreads(out var wolne, out _);
+            ThreadPool.GetMaxThreads(out var wszystkie, out _);
+            return wolne < wszystkie;
+        }
+
+        // the main queue ran dry: the command has done its part on the UI thread
         static void Bezczynny()
         {
             if (!oczekuje) return;
             oczekuje = false;
-            DrukujEkran();
             gotowy.Release();
         }
 
@@ -319,10 +360,11 @@ namespace StandIn
             return v.Enabled ? v : throw new BladPolecenia(nazwa + " is disabled");
         }
 
-        static void Wykonaj(string linia)
+        static void Wykonaj(string linia, bool ostatnia)
         {
             oczekuje = true;
-            Screen.Line("> " + linia);
+            ponow = false;
+            Screen.Naglowek = "> " + linia;
             var slowa = linia.Split(new[] { ' ' }, 3);
             string arg(int i) => slowa.Length > i ? slowa[i] : "";
             try
@@ -369,7 +411,7 @@ namespace StandIn
                         wybor.Ustaw(DateTime.ParseExact(arg(1), "yyyy-MM-dd", CultureInfo.InvariantCulture));
                         break;
                     case "scan":
-                        if (!Symbol.XamarinEMDK.Barcode.Scanner.Deliver(arg(1), slowa.Length > 2 ? arg(2) : null)) Screen.Line("scanner: not enabled");
+                        if (!Symbol.XamarinEMDK.Barcode.Scanner.Deliver(arg(1), slowa.Length > 2 ? arg(2) : null)) throw new BladPolecenia("the scanner is not reading");
                         break;
                     case "back":
                         var gorne = Gorne;
@@ -391,6 +433,15 @@ namespace StandIn
             }
             catch (BladPolecenia e)
             {
+                if (!ostatnia)
+                {
+                    // not there yet: the command is tried again
+                    Screen.Naglowek = null;
+                    oczekuje = false;
+                    ponow = true;
+                    gotowy.Release();
+                    return;
+                }
                 Screen.Line("error: " + e.Message);
             }
         }
