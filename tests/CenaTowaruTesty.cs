@@ -60,6 +60,8 @@ namespace Ecadencier.Tests
                 Assert.Contains("textViewNazwa TextView \"Ser na wagę\"", e[7]);
                 Assert.Contains("textViewNazwa TextView \"Klej\"", e[9]);
                 Assert.Contains("textView8 TextView \"Nieznany towar\"", e[12]);
+                // no import yet: no update date
+                Assert.Contains("label_lastupdate TextView \"Aktualizowano:  ----\"", e[12]);
                 Assert.Contains("pictureBoxTowarNK ImageButton (hidden)", e[12]);
                 Assert.Contains("Cena sprzedaży: 17,99\r\nCena na etykiecie: 18,99\r\n", e[13]);
                 Assert.Contains("--- ActivityPriceCheck ---", e[14]);

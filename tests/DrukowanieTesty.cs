@@ -61,6 +61,7 @@ namespace Ecadencier.Tests
                 DateTime od = DateTime.Today.AddDays(-2), doDnia = DateTime.Today.AddDays(5);
                 Towary(u, "INSERT INTO towary (ean, nazwa, csprzedazy, itm8) VALUES ('5900000000017', 'Młotek', 19.99, '10000001')",
                     "INSERT INTO towary (ean, nazwa, csprzedazy, itm8, marka) VALUES ('5900000000024', 'Gwoździe', 5.49, '10000002', 'Stalco')",
+                    "INSERT INTO towary (ean, nazwa, csprzedazy, itm8) VALUES ('21000010', 'Ser żółty', 12.50, '10000004')",
                     "INSERT INTO promocjewsystemie VALUES ('5900000000024', '10000002', 6.99, 5.49, '" + od.ToString("yyyy-MM-dd") + "', '" + doDnia.ToString("yyyy-MM-dd") + "')");
 
                 var ekran = u.Uruchom("click ButtonSkanowanie", "scan 5900000000017", "click buttonPrint");
@@ -68,9 +69,9 @@ namespace Ecadencier.Tests
                 Assert.Equal("", Wydruk(u));
 
                 Ustawienia(u, "");
-                u.Uruchom("click ButtonSkanowanie", "scan 5900000000017", "click buttonPrint", "scan 5900000000024", "click buttonPrint");
+                u.Uruchom("click ButtonSkanowanie", "scan 5900000000017", "click buttonPrint", "scan 5900000000024", "click buttonPrint", "scan 21000010 ean8", "click buttonPrint");
                 var etykiety = Wydruk(u).Split(new[] { "^XZ" }, StringSplitOptions.None);
-                Assert.Equal(3, etykiety.Length);
+                Assert.Equal(4, etykiety.Length);
                 // standard: no promotion lines; the price right-aligned from the digit widths
                 Assert.Contains("^FDMłotek^FS", etykiety[0]);
                 Assert.Contains("^FO96,120^A0N,130,140^FD19.^FS\r\n^FO256,120^A0N,64,0^FD99^FS\r\n^FO368,178^A0N,36,0^FDzł^FS", etykiety[0]);
@@ -82,14 +83,16 @@ namespace Ecadencier.Tests
                 Assert.Contains("^FDStalco^FS", etykiety[1]);
                 Assert.Contains("^FDPROMO " + od.ToString("dd/MM/yyyy") + " - " + doDnia.ToString("dd/MM/yyyy") + "^FS\r\n^FO8,96^A0N,24,20^FD6.99zł^FS\r\n^FO8,96^GD96,24,3,B,L^FS", etykiety[1]);
                 Assert.Contains("^FO128,120^A0N,130,180^FD5.^FS", etykiety[1]);
+                // an in-store EAN-8 as an EAN-8 barcode: the printer adds the check digit
+                Assert.Contains("^B8N,28,Y,N^FD2100001^FS", etykiety[2]);
 
                 Ustawienia(u, "PolkiAutoWyborPromo=False");
                 ekran = u.Uruchom("click ButtonSkanowanie", "scan 5900000000024", "click buttonPrint", "dialog item 0");
                 Assert.Contains("  [0] Standardowa\n  [1] Promocyjna\r\n" + od.ToString("yyyy-MM-dd") + " do " + doDnia.ToString("yyyy-MM-dd"), ekran);
                 etykiety = Wydruk(u).Split(new[] { "^XZ" }, StringSplitOptions.None);
-                Assert.Equal(4, etykiety.Length);
-                Assert.Contains("^FDGwoździe^FS", etykiety[2]);
-                Assert.DoesNotContain("PROMO", etykiety[2]);
+                Assert.Equal(5, etykiety.Length);
+                Assert.Contains("^FDGwoździe^FS", etykiety[3]);
+                Assert.DoesNotContain("PROMO", etykiety[3]);
             }
         }
 
@@ -116,7 +119,7 @@ namespace Ecadencier.Tests
                 Assert.Equal(3, naklejki.Length);
                 Assert.Contains("^FDPRZECENA^FS\r\n^FO8,46^A0N,18,16^FDKoniec serii^FS\r\n^FO8,68^A0N,22,18^FB400,2,0,L^FDSer żółty^FS", naklejki[0]);
                 Assert.Contains("^FD12,50zł^FS\r\n^FO8,158^GB120,3,3^FS\r\n^FO150,136^A0N,64,50^FD9,99zł^FS\r\n^FO8,204^A0N,18,16^FDCENA ZA kg=9,99zł^FS\r\n" +
-                    "^FO8,228^A0N,22,18^FDTaniej o 20%^FS\r\n^FO8,256^A0N,20,17^FDWażne do: 2030.01.31^FS\r\n^FO212,228^BY2^BEN,40,Y,N^FD21000010^FS\r\n^PQ3,0,1,Y", naklejki[0]);
+                    "^FO8,228^A0N,22,18^FDTaniej o 20%^FS\r\n^FO8,256^A0N,20,17^FDWażne do: 2030.01.31^FS\r\n^FO212,228^BY2^B8N,40,Y,N^FD2100001^FS\r\n^PQ3,0,1,Y", naklejki[0]);
                 // without a reduction: the old price, reason, date, percent and box go
                 Assert.DoesNotContain("Koniec serii", naklejki[1]);
                 Assert.DoesNotContain("^GB", naklejki[1]);

@@ -69,6 +69,8 @@ namespace Ecadencier.Tests
             {
                 Ustaw(u, "");
                 UtworzListy(u);
+                Urzadzenie.UtworzBaze(Path.Combine(u.Dane, "ecadencier.db"), "dbCEinit.sql",
+                    "INSERT INTO towary (ean, nazwa, csprzedazy, itm8) VALUES ('5900000000017', 'Młotek', 21.49, '10000001')");
                 var ekran = u.Uruchom("click ButtonEksport", "click btEksportZamowienia", "click button1", "back",
                     "click btEksportIlosci", "click button1", "back", "click btEksportEtykiety", "click button1", "back",
                     "click btEksportStraty", "click button1", "back",
@@ -81,6 +83,8 @@ namespace Ecadencier.Tests
                 var etykiety = new DataTable();
                 etykiety.ReadXml(Path.Combine(u.Zewnetrzny, "etykiety.txt"));
                 Assert.Equal(2, etykiety.Rows.Count);
+                // today's price of a known article, the label's own of an unknown one
+                Assert.Equal("21.49|5.49", etykiety.Rows[0]["cenas"] + "|" + etykiety.Rows[1]["cenas"]);
                 Assert.Contains("toast: Brak listy strat do wysłania", ekran);
                 Assert.Contains("> dialog Nie\n--- ActivityEksportAdvanced ---\ntextViewInfo TextView \"Kompletacja:2\"", ekran);
                 Assert.Contains("> dialog Tak\ntoast: Usunięto listę kompletacji...\n--- ActivityEksportAdvanced ---\ntextViewInfo TextView \"Kompletacja:0\"", ekran);

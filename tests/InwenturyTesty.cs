@@ -90,11 +90,13 @@ namespace Ecadencier.Tests
             using (var u = Przygotuj("5900000000017 2"))
             {
                 var ekran = u.Uruchom("click buttonInwentura", "item listView_Produkty 0", "menu Skanuj",
-                    "scan 5900000000017", "type textBoxValue 1,5", "dialog OK",
-                    "type editText1 10000002", "click button1", "type textBoxValue 3", "dialog OK", "scan 123");
+                    "scan 5900000000017", "type textBoxValue 1.5", "dialog OK",
+                    "type editText1 10000002", "click button1", "type textBoxValue 3", "dialog OK",
+                    "scan 5900000000024", "type textBoxValue 0", "dialog OK", "scan 123");
                 Assert.Contains("textViewIlosc TextView \"W dokumencie: 2\\nΣ= 2\\nΣ wszystkie dokumenty: 2\"\n=== dialog:  ===\nMłotek\nPodaj ilość (szt.)", ekran);
                 Assert.Contains("textViewIlosc TextView \"W dokumencie: 3,5\\nΣ= 1,5| 2\\nΣ wszystkie dokumenty: 3,5\"", ekran);
                 Assert.Contains("textViewNazwa TextView \"Gwoździe\"\ntextViewIlosc TextView \"W dokumencie: 3\\nΣ= 3", ekran);
+                Assert.Contains("toast: Nieprawidłowa ilość", ekran);
                 Assert.Contains("textViewNazwa TextView \"Nieznany towar\"", ekran);
                 Assert.Equal(3L, Urzadzenie.Wartosc(Baza(u), "SELECT COUNT(*) FROM pozycjeinw WHERE IdDok=1"));
             }

@@ -67,12 +67,13 @@ namespace Ecadencier.Tests
                 Assert.Contains("Nie można usunąć użytkownika aktualnie zalogowanego", ekran);
 
                 ekran = u.Uruchom("select comboBox1 1", "type textBox1 4321", "click btOk", "click BtSettings", "click settingsSlowniki",
-                    "check radioButton2", "check radioButton3", "check radioButton5", "check radioButton12", "item listaObject 0");
+                    "check radioButton2", "check radioButton3", "check radioButton5", "check radioButton12", "item listaObject 0", "back", "check radioButton1");
                 Assert.Contains("labelUserOW TextView \"jan\"", ekran);
                 Assert.Contains("listaObject ListView 3 rows\n  [0] Przeterminowane\n  [1] Uszkodzone\n  [2] Zgubione\n", ekran);
                 foreach (var wpis in new[] { "Cenówka", "Wyprzedaż", "ACME" }) Assert.Contains("] " + wpis + "\n", ekran);
                 Assert.Contains("button20 Button \"Dodaj użytkownika\" (disabled)\nlistaObject ListView 2 rows\n  [0] admin\n  [1] jan\n", ekran);
                 Assert.Contains("=== menu: admin | Dodaj (disabled) | Usuń (disabled) | Zmień PIN ===", ekran);
+                Assert.Contains("button20 Button \"Dodaj przyczynę straty\"\n", ekran.Substring(ekran.LastIndexOf("> check")));
             }
         }
     }

@@ -91,6 +91,8 @@ namespace Ecadencier.Tests
             using (var u = new Urzadzenie())
             {
                 u.Uruchom();
+                File.WriteAllText(Path.Combine(u.Home, "ecadencier.cfg"), "StacjaPaliw=True\n");
+                Urzadzenie.UtworzBaze(Path.Combine(u.Dane, "towarysp.db"), null, "INSERT INTO towarysp (ean) VALUES ('1'), ('2')");
                 Urzadzenie.UtworzBaze(Path.Combine(u.Dane, "ecadencier.db"), null,
                     "INSERT INTO towary (ean) VALUES ('1'), ('2')", "INSERT INTO kodyean (ean) VALUES ('3')",
                     "INSERT INTO cieszycenka (ean) VALUES ('1')", "INSERT INTO lista_top (ean) VALUES ('1')");
@@ -105,7 +107,7 @@ namespace Ecadencier.Tests
                 Assert.Contains("textInformacje TextView \"Urządzenie: TC21\\nSN: \\nAndroid 11\\n\\nTOWARY\\nWersja: 10190300\\nIlość towarów: 2\\nMultikody EAN: 1\\n"
                     + "Kody dostaw: 0\\nDetencja: 0\\nOkresy sprzedaży: 0\\nDyskont cena: 1\\nTowary TOP: 1\\nTowary CADENCIER: 0\\n", ekran);
                 Assert.Contains("\\n\\nDOKUMENTY\\nWersja: 10190300\\nIlość dokumentów: 3\\nIlosć pozycji: 1\\nStandardowe: 1,  Promocyjne: 2,  Inwentury: 1\\n\\n"
-                    + "OKRESY TYGODNIOWE\\nPliki z okresami sprzedaży: 1\\nDOSTAWY\\nPliki dostaw: 2\\n\\nETYKIETY: 2\\nSTRATY: 3\\n\"", ekran);
+                    + "OKRESY TYGODNIOWE\\nPliki z okresami sprzedaży: 1\\nDOSTAWY\\nPliki dostaw: 2\\n\\nETYKIETY: 2\\nSTRATY: 3\\nTOWARY STACJA PALIW: 2\\n\"", ekran);
             }
         }
     }

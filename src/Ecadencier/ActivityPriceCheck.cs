@@ -1141,7 +1141,7 @@ namespace Ecadencier
             labelFaceInfo.Visibility = Parametry.ShowFace ? ViewStates.Visible : ViewStates.Invisible;
 
             label30dni.Text = "";
-            label_lastupdate.Text = Parametry.LastUpdate.Date.ToString("yyyy-MM-dd") == "2000-01-01" ? "Aktualizowano:  ----" : "Aktualizowano: " + Parametry.LastUpdate.ToString("yyyy-MM-dd HH:mm:ss");
+            label_lastupdate.Text = Parametry.LastUpdate.Date.ToString("yyyy-MM-dd") == "0001-01-01" ? "Aktualizowano:  ----" : "Aktualizowano: " + Parametry.LastUpdate.ToString("yyyy-MM-dd HH:mm:ss");
             buttonEtykieta.Visibility = buttonIlosci.Visibility = buttonStrata.Visibility = buttonPrzecena.Visibility = buttonNaklejka.Visibility = buttonKompletuj.Visibility = buttonOkresyTygodniowe.Visibility = buttonPrint.Visibility = buttonDostawy.Visibility = ViewStates.Invisible;
             labelPromData.Visibility = labelProm.Visibility = labelProm2.Visibility = ViewStates.Invisible;
             labelDLV.Visibility = labelOkresy.Visibility = labelLikwidacje.Visibility = ViewStates.Invisible;

@@ -561,6 +561,7 @@ namespace Ecadencier
             try
             {
                 Program.SqlConnTowarySp = new SqliteConnection("Data Source=" + Path.Combine(Program.ApplicationPath, Program.SPSQLLITEFile) + ";");
+                Program.SqlConnTowarySp.Open();
             }
             catch (Exception err) { }
 

@@ -23,7 +23,7 @@ namespace Ecadencier.Activities
             {
                 lista.Add(r[0].ToString() + "\n" +
                     r[1].ToString().PadRight(20, ' ') + r[3].ToString() + "\n" +
-                    Convert.ToDecimal(r[10]).ToString("0.00") + " -> " + Convert.ToDecimal(r[11]).ToString("0.00") + "\n" +
+                    Convert.ToDecimal(r.IsNull(10) ? 0 : r[10]).ToString("0.00") + " -> " + Convert.ToDecimal(r.IsNull(11) ? 0 : r[11]).ToString("0.00") + "\n" +
                     r[7].ToString() + " - " + r[8].ToString());
             }
             FindViewById<ListView>(Resource.Id.listViewPromocje).Adapter = new ArrayAdapter<string>(this, Android.Resource.Layout.SimpleListItem1, lista);

@@ -133,6 +133,7 @@ namespace Ecadencier.Activities
 		{
 			int resId = FindViewById<RadioGroup>(Resource.Id.radiogroup).CheckedRadioButtonId;
 			tryb.Text = FindViewById<RadioButton>(resId).Text;
+			btDodaj.Enabled = true;
 			if (resId == Resource.Id.radioButton1)
 			{
 				System.Collections.Generic.List<ListViewTools.SimpleListItemElementClass1Cols> list = new System.Collections.Generic.List<ListViewTools.SimpleListItemElementClass1Cols>();

@@ -101,7 +101,8 @@ namespace Ecadencier.Activities
                 if (res != MessageBox.DialogResult.OK || i.Tekst == "") return;
                 try
                 {
-                    ilosc = Convert.ToDecimal(i.Tekst);
+                    ilosc = Convert.ToDecimal(i.Tekst.Replace(".", ","));
+                    if (ilosc <= 0) throw new Exception();
                 }
                 catch
                 {

@@ -769,7 +769,7 @@ namespace Ecadencier.Klasy
                 //barkod
                 if (nowa_linia.Contains("_barcode_"))
                 {
-                    nowa_linia = nowa_linia.Replace("_barcode_", item.EAN);
+                    nowa_linia = item.EAN.Length == 8 ? nowa_linia.Replace("^BE", "^B8").Replace("_barcode_", item.EAN.Substring(0, 7)) : nowa_linia.Replace("_barcode_", item.EAN);
                 }
 
                 if (nowa_linia.Contains("_dlv_"))
@@ -1159,7 +1159,7 @@ namespace Ecadencier.Klasy
                 //barkod
                 if (nowa_linia.Contains("_barcode_"))
                 {
-                    nowa_linia = nowa_linia.Replace("_barcode_", barcode);
+                    nowa_linia = barcode.Length == 8 ? nowa_linia.Replace("^BE", "^B8").Replace("_barcode_", barcode.Substring(0, 7)) : nowa_linia.Replace("_barcode_", barcode);
                 }
 
                 //jeżeli towar jest ważony/metrowy

@@ -210,9 +210,9 @@ namespace Ecadencier.Klasy
                     {
                         try
                         {
-                            if (item.CenaSprzedazy != Convert.ToDecimal(dtin.Rows[i]["cenas"]))
+                            if (item.CenaSprzedazy != Convert.ToDecimal(dtin.Rows[i]["cenas"].ToString().Replace(".", ",")))
                             {
-                                dtin.Rows[i]["cenas"] = item.CenaSprzedazy;
+                                dtin.Rows[i]["cenas"] = item.CenaSprzedazy.ToString().Replace(",", ".");
                             }
                         }
                         catch { }
