@@ -28,10 +28,7 @@ namespace Symbol.XamarinEMDK
             Profile,
         }
 
-        readonly object gate = new object();
-        bool released;
         BarcodeManager barcodeManager;
-        ProfileManager profileManager;
 
         EMDKManager()
         {
@@ -40,57 +37,31 @@ namespace Symbol.XamarinEMDK
         /// <summary>Opens the EMDK for the app: the listener's OnOpened is called before this returns.</summary>
         public static EMDKResults GetEMDKManager(Android.Content.Context p0, IEMDKListener p1)
         {
-            if (p1 == null)
-                throw new ArgumentNullException(nameof(p1));
             p1.OnOpened(new EMDKManager());
             return new EMDKResults();
         }
 
-        /// <summary>The manager of one feature; the same object until that feature is released.</summary>
+        /// <summary>The manager of one feature; the same BarcodeManager until it is released.</summary>
         public Java.Lang.Object GetInstance(FEATURE_TYPE p0)
         {
-            lock (gate)
-            {
-                if (released)
-                    throw new EMDKException("The EMDK manager has been released.");
-                switch (p0)
-                {
-                    case FEATURE_TYPE.Barcode:
-                        return barcodeManager ?? (barcodeManager = new BarcodeManager());
-                    case FEATURE_TYPE.Profile:
-                        return profileManager ?? (profileManager = new ProfileManager());
-                    default:
-                        throw new EMDKException("Feature not supported: " + p0);
-                }
-            }
+            if (p0 == FEATURE_TYPE.Profile)
+                return new ProfileManager();
+            return barcodeManager ?? (barcodeManager = new BarcodeManager());
         }
 
-        /// <summary>Releases one feature: a released BarcodeManager frees (disables) its scanners.</summary>
+        /// <summary>Releases one feature: a released BarcodeManager frees (disables) its scanner.</summary>
         public void Release(FEATURE_TYPE p0)
         {
-            BarcodeManager toRelease = null;
-            lock (gate)
-            {
-                if (p0 == FEATURE_TYPE.Barcode)
-                {
-                    toRelease = barcodeManager;
-                    barcodeManager = null;
-                }
-                else if (p0 == FEATURE_TYPE.Profile)
-                {
-                    profileManager = null;
-                }
-            }
-            toRelease?.ReleaseScanners();
+            if (p0 != FEATURE_TYPE.Barcode)
+                return;
+            barcodeManager?.ReleaseScanners();
+            barcodeManager = null;
         }
 
         /// <summary>Releases every feature and the manager itself.</summary>
         public void Release()
         {
             Release(FEATURE_TYPE.Barcode);
-            Release(FEATURE_TYPE.Profile);
-            lock (gate)
-                released = true;
         }
     }
 
@@ -136,7 +107,6 @@ namespace Symbol.XamarinEMDK.Barcode
             Default,
         }
 
-        readonly object gate = new object();
         Scanner scanner;
 
         internal BarcodeManager()
@@ -146,50 +116,24 @@ namespace Symbol.XamarinEMDK.Barcode
         /// <summary>The scanner object for the device's (only) scanner; the same object on each call.</summary>
         public Scanner GetDevice(DeviceIdentifier p0)
         {
-            lock (gate)
-                return scanner ?? (scanner = new Scanner());
+            return scanner ?? (scanner = new Scanner());
         }
 
         internal void ReleaseScanners()
         {
-            Scanner s;
-            lock (gate)
-            {
-                s = scanner;
-                scanner = null;
-            }
-            s?.ReleaseObject();
+            scanner?.Disable();
         }
     }
 
     public enum ScannerResults
     {
         Success,
-        AlreadyScanning,
-        ScannerInUse,
-        ScannerNotEnabled,
-        InvalidObject,
     }
 
     public class ScannerException : Java.Lang.Exception
     {
-        public ScannerException(ScannerResults result) : base(Describe(result))
+        public ScannerException(string message) : base(message)
         {
-            Result = result;
-        }
-
-        public ScannerResults Result { get; }
-
-        static string Describe(ScannerResults result)
-        {
-            switch (result)
-            {
-                case ScannerResults.AlreadyScanning: return "A read is already pending.";
-                case ScannerResults.ScannerInUse: return "The scanner is already enabled by another scanner object.";
-                case ScannerResults.ScannerNotEnabled: return "The scanner is not enabled.";
-                case ScannerResults.InvalidObject: return "The scanner object has been released.";
-                default: return result.ToString();
-            }
         }
     }
 
@@ -256,8 +200,8 @@ namespace Symbol.XamarinEMDK.Barcode
     }
 
     /// <summary>
-    /// The scanner's settings. GetConfig hands out a copy; SetConfig stores a copy. Of these the
-    /// device acts on the decoder switches (a code of a switched-off symbology is not read).
+    /// The scanner's settings. Of these the device acts on the decoder switches (a code of a
+    /// switched-off symbology is not read).
     /// </summary>
     public sealed class ScannerConfig : Java.Lang.Object
     {
@@ -340,28 +284,11 @@ namespace Symbol.XamarinEMDK.Barcode
         public ScanParameters ScanParams { get; private set; } = new ScanParameters();
         public ReaderParameters ReaderParams { get; private set; } = new ReaderParameters();
         public DecoderParameters DecoderParams { get; private set; } = new DecoderParameters();
-
-        internal ScannerConfig Copy()
-        {
-            var c = new ScannerConfig { SkipOnUnsupported = SkipOnUnsupported };
-            c.ScanParams.DecodeLEDFeedback = ScanParams.DecodeLEDFeedback;
-            ImagerSpecificParameters from = ReaderParams.ReaderSpecific.ImagerSpecific;
-            ImagerSpecificParameters to = c.ReaderParams.ReaderSpecific.ImagerSpecific;
-            to.PicklistEx = from.PicklistEx;
-            to.AimType = from.AimType;
-            to.SameSymbolTimeout = from.SameSymbolTimeout;
-            to.ContinuousRead.SameSymbolTimeout = from.ContinuousRead.SameSymbolTimeout;
-            c.DecoderParams.Code39.Enabled = DecoderParams.Code39.Enabled;
-            c.DecoderParams.Code128.Enabled = DecoderParams.Code128.Enabled;
-            c.DecoderParams.Code128.EnableEan128 = DecoderParams.Code128.EnableEan128;
-            c.DecoderParams.DataMatrix.Enabled = DecoderParams.DataMatrix.Enabled;
-            return c;
-        }
     }
 
     /// <summary>
-    /// A handle on the device's scanner. Only one scanner object can have the scanner enabled at a
-    /// time (another one's Enable throws ScannerInUse until it is disabled or released).
+    /// A handle on the device's scanner; codes go to the scanner object enabled last (each screen
+    /// of the app enables its own and disables it when it leaves).
     /// States: Disabled -> Enable -> Idle -> Read -> Waiting (hard trigger) or Scanning (soft
     /// trigger) -> a code is read (Deliver) -> Data, then Idle. CancelRead -> Idle. Disable -> Disabled.
     /// </summary>
@@ -393,11 +320,10 @@ namespace Symbol.XamarinEMDK.Barcode
             public StatusData P0 { get; }
         }
 
-        // The one scanner of the device: which object has it enabled, guarded by this lock.
+        // The one scanner of the device: which object has it, guarded by this lock.
         static readonly object Hardware = new object();
         static Scanner owner;
 
-        bool released;
         bool enabled;
         bool readPending;
         TriggerTypes triggerType = TriggerTypes.Hard;
@@ -445,11 +371,8 @@ namespace Symbol.XamarinEMDK.Barcode
             var changes = new List<StatusData.ScannerStates>();
             lock (Hardware)
             {
-                CheckValid();
                 if (enabled)
                     return;
-                if (owner != null)
-                    throw new ScannerException(ScannerResults.ScannerInUse);
                 owner = this;
                 enabled = true;
                 MoveTo(StatusData.ScannerStates.Idle, changes);
@@ -475,11 +398,10 @@ namespace Symbol.XamarinEMDK.Barcode
             var changes = new List<StatusData.ScannerStates>();
             lock (Hardware)
             {
-                CheckValid();
                 if (!enabled)
-                    throw new ScannerException(ScannerResults.ScannerNotEnabled);
+                    throw new ScannerException("The scanner is not enabled.");
                 if (readPending)
-                    throw new ScannerException(ScannerResults.AlreadyScanning);
+                    throw new ScannerException("A read is already pending.");
                 readPending = true;
                 MoveTo(StatusData.ScannerStates.Waiting, changes);
                 if (triggerType == TriggerTypes.SoftAlways)
@@ -503,22 +425,12 @@ namespace Symbol.XamarinEMDK.Barcode
 
         public ScannerConfig GetConfig()
         {
-            lock (Hardware)
-            {
-                CheckValid();
-                return config.Copy();
-            }
+            return config;
         }
 
         public void SetConfig(ScannerConfig p0)
         {
-            if (p0 == null)
-                throw new ArgumentNullException(nameof(p0));
-            lock (Hardware)
-            {
-                CheckValid();
-                config = p0.Copy();
-            }
+            config = p0;
         }
 
         /// <summary>
@@ -601,19 +513,6 @@ namespace Symbol.XamarinEMDK.Barcode
                 + string.Join(", ", Enum.GetNames(typeof(ScanDataCollection.LabelType))).ToLowerInvariant() + ")");
         }
 
-        /// <summary>The BarcodeManager was released: the scanner is freed and this object is dead.</summary>
-        internal void ReleaseObject()
-        {
-            var changes = new List<StatusData.ScannerStates>();
-            lock (Hardware)
-            {
-                if (enabled)
-                    TurnOff(changes);
-                released = true;
-            }
-            RaiseStatus(changes);
-        }
-
         void TurnOff(List<StatusData.ScannerStates> changes)
         {
             if (owner == this)
@@ -621,12 +520,6 @@ namespace Symbol.XamarinEMDK.Barcode
             enabled = false;
             readPending = false;
             MoveTo(StatusData.ScannerStates.Disabled, changes);
-        }
-
-        void CheckValid()
-        {
-            if (released)
-                throw new ScannerException(ScannerResults.InvalidObject);
         }
 
         void MoveTo(StatusData.ScannerStates next, List<StatusData.ScannerStates> changes)

@@ -21,7 +21,6 @@ namespace Android.App
         public string Theme { get; set; }
         public Android.Content.PM.ScreenOrientation ScreenOrientation { get; set; }
         public Android.Content.PM.LaunchMode LaunchMode { get; set; }
-        public Android.Content.PM.ConfigChanges ConfigurationChanges { get; set; }
     }
 
     public class Application : Android.Content.Context
@@ -115,7 +114,7 @@ namespace Android.App
     }
     [Flags] public enum PendingIntentFlags { UpdateCurrent = 134217728, Immutable = 67108864, Mutable = 33554432 }
 
-    public class Dialog : Java.Lang.Object, Android.Content.IDialogInterface
+    public class Dialog : Java.Lang.Object
     {
         internal View Zawartosc;
         public Dialog(Android.Content.Context context) { Context = context; }
@@ -320,7 +319,6 @@ namespace Android.Content
         }
     }
 
-    public interface IDialogInterface { void Dismiss(); void Cancel(); }
     public enum DialogButtonType { Positive = -1, Negative = -2, Neutral = -3 }
     public class DialogClickEventArgs : EventArgs
     {

@@ -8,7 +8,6 @@
 //   device's serial number (StandIn.Device.Serial). Without a serial there is no such provider.
 // - AndroidX.Core.Content.ContextCompat.GetColor: the colour resource's value from the host.
 using System;
-using System.Collections.Generic;
 
 namespace Android.Net
 {
@@ -97,70 +96,35 @@ namespace Android.Database
         string GetString(int columnIndex);
     }
 
-    /// <summary>A cursor over rows held in memory (what a provider answers here).</summary>
-    internal sealed class MatrixCursor : Java.Lang.Object, ICursor
+    /// <summary>The answer of the Zebra OEM provider: one row, its one column the serial number.</summary>
+    internal sealed class SerialNumberCursor : Java.Lang.Object, ICursor
     {
-        readonly string[] columns;
-        readonly List<string[]> rows = new List<string[]>();
+        readonly string serial;
         int position = -1;
 
-        internal MatrixCursor(string[] columns)
+        internal SerialNumberCursor(string serial)
         {
-            this.columns = (string[])columns.Clone();
-        }
-
-        internal void AddRow(params string[] values)
-        {
-            if (values.Length != columns.Length)
-                throw new ArgumentException("a row needs " + columns.Length + " values");
-            rows.Add((string[])values.Clone());
-        }
-
-        /// <summary>The columns asked for, in that order; null asks for all of them.</summary>
-        internal MatrixCursor Project(string[] projection)
-        {
-            if (projection == null)
-                return this;
-            var indexes = new int[projection.Length];
-            for (int i = 0; i < projection.Length; i++)
-            {
-                indexes[i] = Array.IndexOf(columns, projection[i]);
-                if (indexes[i] < 0)
-                    throw new ArgumentException("Invalid column " + projection[i]);
-            }
-            var result = new MatrixCursor(projection);
-            foreach (string[] row in rows)
-            {
-                var values = new string[indexes.Length];
-                for (int i = 0; i < indexes.Length; i++)
-                    values[i] = row[indexes[i]];
-                result.AddRow(values);
-            }
-            return result;
+            this.serial = serial;
         }
 
         public int Count
         {
-            get { return rows.Count; }
+            get { return 1; }
         }
 
         public bool MoveToNext()
         {
-            if (position < rows.Count)
-                position++;
-            return position < rows.Count;
+            return ++position == 0;
         }
 
         public string[] GetColumnNames()
         {
-            return (string[])columns.Clone();
+            return new[] { "build_serial" };
         }
 
         public string GetString(int columnIndex)
         {
-            if (position < 0 || position >= rows.Count)
-                throw new IndexOutOfRangeException("Index " + position + " requested, with a size of " + rows.Count);
-            return rows[position][columnIndex];
+            return serial;
         }
     }
 }
@@ -177,22 +141,13 @@ namespace Android.Content
 
         /// <summary>
         /// Asks the provider of the uri; null when the device has no provider for it. The OEM info
-        /// provider has one row and takes no selection or sort order (it ignores them).
+        /// provider answers the serial number (none when the device has no serial).
         /// </summary>
         public Android.Database.ICursor Query(Android.Net.Uri uri, string[] projection, string selection, string[] selectionArgs, string sortOrder)
         {
-            if (uri == null)
-                throw new ArgumentNullException(nameof(uri));
-            if (uri.ToString() == ZebraSerialUri)
-            {
-                string serial = StandIn.Device.Serial;
-                if (string.IsNullOrEmpty(serial))
-                    return null;
-                var cursor = new Android.Database.MatrixCursor(new[] { "build_serial" });
-                cursor.AddRow(serial);
-                return cursor.Project(projection);
-            }
-            return null;
+            if (uri.ToString() != ZebraSerialUri || string.IsNullOrEmpty(StandIn.Device.Serial))
+                return null;
+            return new Android.Database.SerialNumberCursor(StandIn.Device.Serial);
         }
     }
 }

@@ -39,7 +39,6 @@ namespace Android.OS
     }
 
     public interface IBinder { }
-    internal class Binder : Java.Lang.Object, IBinder { }
 
     public class Bundle : Java.Lang.Object
     {
@@ -62,7 +61,6 @@ namespace Android.OS
     {
         internal Handler target;
         internal Action callback;
-        public int What;
     }
 
     public class Handler : Java.Lang.Object

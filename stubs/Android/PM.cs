@@ -29,19 +29,7 @@ namespace Android.Content.PM
     public enum LaunchMode
     {
         Multiple = 0,
-        SingleTop = 1,
-        SingleTask = 2,
         SingleInstance = 3,
-    }
-
-    // Named by the core's ActivityAttribute (ConfigurationChanges); the app sets none.
-    [Flags]
-    public enum ConfigChanges
-    {
-        Keyboard = 0x10,
-        KeyboardHidden = 0x20,
-        Orientation = 0x80,
-        ScreenSize = 0x400,
     }
 
     [Flags]
@@ -72,13 +60,6 @@ namespace Android.Content.PM
 
     public class PackageManager : Java.Lang.Object
     {
-        public class NameNotFoundException : Java.Lang.Exception
-        {
-            public NameNotFoundException(string name) : base(name)
-            {
-            }
-        }
-
         static readonly PackageInstaller Installer = new PackageInstaller();
 
         internal PackageManager()
@@ -90,12 +71,10 @@ namespace Android.Content.PM
             get { return Installer; }
         }
 
-        /// <summary>The installed package of that name: only the app itself is installed here.</summary>
+        /// <summary>The installed package: only the app itself is installed here.</summary>
         public PackageInfo GetPackageInfo(string packageName, PackageInfoFlags flags)
         {
             AppManifest manifest = AppManifest.Read();
-            if (packageName != manifest.PackageName)
-                throw new NameNotFoundException(packageName);
             return new PackageInfo(manifest.PackageName, manifest.VersionName, (flags & PackageInfoFlags.Signatures) != 0
                 ? new List<Signature> { new Signature(File.ReadAllBytes(Path.Combine(StandIn.Host.Katalog, "META-INF", "CERT.RSA"))) } : null);
         }
@@ -183,8 +162,6 @@ namespace Android.Content.PM
         public const string ExtraStatus = "android.content.pm.extra.STATUS";
         public const string ExtraStatusMessage = "android.content.pm.extra.STATUS_MESSAGE";
 
-        static readonly object Gate = new object();
-        static readonly Dictionary<int, Session> Sessions = new Dictionary<int, Session>();
         static int lastSessionId;
 
         internal PackageInstaller()
@@ -195,10 +172,7 @@ namespace Android.Content.PM
         {
             public SessionParams(PackageInstallMode mode)
             {
-                Mode = mode;
             }
-
-            internal PackageInstallMode Mode { get; }
         }
 
         /// <summary>An install session: the package's files are written into it, then committed.</summary>
@@ -206,14 +180,13 @@ namespace Android.Content.PM
         {
             readonly int id;
             readonly List<string> names = new List<string>();
-            bool committed;
 
             internal Session(int id)
             {
                 this.id = id;
             }
 
-            internal string Folder
+            string Folder
             {
                 get { return Path.Combine(InstalledFolder, ".session-" + id); }
             }
@@ -221,16 +194,9 @@ namespace Android.Content.PM
             /// <summary>A stream that writes the named file of the session from offsetBytes on.</summary>
             public Stream OpenWrite(string name, long offsetBytes, long lengthBytes)
             {
-                if (committed)
-                    throw new Java.Lang.Exception("Session " + id + " is already committed");
-                if (string.IsNullOrEmpty(name) || name.IndexOfAny(Path.GetInvalidFileNameChars()) >= 0)
-                    throw new ArgumentException("Invalid name: " + name, nameof(name));
                 Directory.CreateDirectory(Folder);
-                // A name's first stream starts a new file (a folder left by an earlier run is overwritten).
-                FileMode mode = names.Contains(name) ? FileMode.OpenOrCreate : FileMode.Create;
-                if (!names.Contains(name))
-                    names.Add(name);
-                var stream = new FileStream(Path.Combine(Folder, name), mode, FileAccess.Write);
+                names.Add(name);
+                var stream = new FileStream(Path.Combine(Folder, name), FileMode.Create, FileAccess.Write);
                 stream.Seek(offsetBytes, SeekOrigin.Begin);
                 return stream;
             }
@@ -242,18 +208,8 @@ namespace Android.Content.PM
             /// </summary>
             public void Commit(IntentSender statusReceiver)
             {
-                if (committed)
-                    throw new Java.Lang.Exception("Session " + id + " is already committed");
-                committed = true;
-                lock (Gate)
-                    Sessions.Remove(id);
                 PackageInstallStatus status = PackageInstallStatus.Success;
                 string message = "INSTALL_SUCCEEDED";
-                if (names.Count == 0)
-                {
-                    status = PackageInstallStatus.FailureInvalid;
-                    message = "INSTALL_FAILED_INVALID_APK: No packages staged";
-                }
                 foreach (string name in names)
                 {
                     PackageInfo info = new PackageManager().GetPackageArchiveInfo(Path.Combine(Folder, name), PackageInfoFlags.Signatures);
@@ -284,25 +240,12 @@ namespace Android.Content.PM
 
         public int CreateSession(SessionParams @params)
         {
-            if (@params == null)
-                throw new ArgumentNullException(nameof(@params));
-            lock (Gate)
-            {
-                int id = ++lastSessionId;
-                Sessions[id] = new Session(id);
-                return id;
-            }
+            return System.Threading.Interlocked.Increment(ref lastSessionId);
         }
 
         public Session OpenSession(int sessionId)
         {
-            lock (Gate)
-            {
-                Session session;
-                if (!Sessions.TryGetValue(sessionId, out session))
-                    throw new Java.Lang.Exception("No session " + sessionId);
-                return session;
-            }
+            return new Session(sessionId);
         }
     }
 

@@ -46,15 +46,14 @@ namespace Android.Views
 
         public event EventHandler Click;
         public event EventHandler<KeyEventArgs> KeyPress;
-        public event EventHandler<View.FocusChangeEventArgs> FocusChange;
 
         public Display Display => new Display();
-        public Android.OS.IBinder WindowToken { get; } = new Android.OS.Binder();
+        public Android.OS.IBinder WindowToken => null;
         public void SetTag(int key, Java.Lang.Object tag) => Tagi[key] = tag;
         public Java.Lang.Object GetTag(int key) => Tagi.TryGetValue(key, out var t) ? t : null;
         public void SetBackgroundColor(Android.Graphics.Color color) => KolorTla = color.ToArgb();
         public void SetBackgroundResource(int resid) { }
-        public bool RequestFocus() { StandIn.Host.Fokus = this; FocusChange?.Invoke(this, new FocusChangeEventArgs(true)); return true; }
+        public bool RequestFocus() { StandIn.Host.Fokus = this; return true; }
         public void ClearFocus() { if (StandIn.Host.Fokus == this) StandIn.Host.Fokus = null; }
         public void SetPadding(int l, int t, int r, int b) { }
         public void Invalidate() { }
@@ -84,11 +83,6 @@ namespace Android.Views
             public bool Handled { get; set; }
             public Keycode KeyCode { get; }
             public KeyEvent Event { get; }
-        }
-        public class FocusChangeEventArgs : EventArgs
-        {
-            public FocusChangeEventArgs(bool hasFocus) { HasFocus = hasFocus; }
-            public bool HasFocus { get; }
         }
     }
 
@@ -131,17 +125,13 @@ namespace Android.Views
     {
         IMenuItem FindItem(int id);
         IMenuItem GetItem(int index);
-        int Size();
     }
     public interface IMenuItem
     {
         int ItemId { get; }
-        string TitleFormatted { get; }
-        bool IsVisible { get; }
         IMenuItem SetTitle(string title);
         IMenuItem SetVisible(bool visible);
         IMenuItem SetEnabled(bool enabled);
-        IMenuItem SetIcon(int resId);
     }
 
     internal class MenuItem : Java.Lang.Object, IMenuItem
@@ -149,12 +139,9 @@ namespace Android.Views
         public int ItemId { get; set; }
         public string Tytul;
         public bool Widoczna = true, Aktywna = true;
-        public string TitleFormatted => Tytul;
-        public bool IsVisible => Widoczna;
         public IMenuItem SetTitle(string title) { Tytul = title; return this; }
         public IMenuItem SetVisible(bool visible) { Widoczna = visible; return this; }
         public IMenuItem SetEnabled(bool enabled) { Aktywna = enabled; return this; }
-        public IMenuItem SetIcon(int resId) => this;
         public override string ToString() => Tytul;
     }
 
@@ -163,7 +150,6 @@ namespace Android.Views
         public readonly List<MenuItem> Pozycje = new List<MenuItem>();
         public IMenuItem FindItem(int id) => Pozycje.FirstOrDefault(p => p.ItemId == id);
         public IMenuItem GetItem(int index) => Pozycje[index];
-        public int Size() => Pozycje.Count;
     }
 
     public class MenuInflater : Java.Lang.Object

@@ -44,7 +44,7 @@ namespace Android.Widget
 
         internal override string Opis()
         {
-            var s = "\"" + (InputType.HasFlag(Android.Text.InputTypes.TextVariationPassword) ? new string('*', Text.Length) : Text).Replace("\r\n", "\n").Replace("\n", "\\n") + "\"";
+            var s = "\"" + (InputType.HasFlag(Android.Text.InputTypes.TextVariationPassword) ? new string('*', Text.Length) : Text).Replace("\r\n", "\n").Replace("\r", "\n").Replace("\n", "\\n") + "\"";
             if (KolorTekstu.HasValue) s += " color=#" + ((uint)KolorTekstu.Value).ToString("x8");
             if (KolorTla.HasValue) s += " bg=#" + ((uint)KolorTla.Value).ToString("x8");
             if (PaintFlags.HasFlag(Android.Graphics.PaintFlags.StrikeThruText)) s += " struck";
@@ -112,7 +112,6 @@ namespace Android.Widget
     }
     public class CheckBox : CompoundButton { public CheckBox(Context context) : base(context) { } }
     public class RadioButton : CompoundButton { public RadioButton(Context context) : base(context) { } }
-    public class Switch : CompoundButton { public Switch(Context context) : base(context) { } }
     public class CheckedTextView : TextView
     {
         public CheckedTextView(Context context) : base(context) { }
@@ -122,7 +121,6 @@ namespace Android.Widget
     }
 
     public class LinearLayout : ViewGroup { public LinearLayout(Context context) : base(context) { } }
-    public class ScrollView : ViewGroup { public ScrollView(Context context) : base(context) { } }
 
     public class RadioGroup : LinearLayout
     {
@@ -219,7 +217,6 @@ namespace Android.Widget
         protected AdapterView(Context context) : base(context) { }
         public event EventHandler<ItemClickEventArgs> ItemClick;
         public event EventHandler<ItemSelectedEventArgs> ItemSelected;
-        public event EventHandler<ItemLongClickEventArgs> ItemLongClick;
 
         internal void KliknijPozycje(int position)
         {
@@ -246,11 +243,6 @@ namespace Android.Widget
         public class ItemSelectedEventArgs : ItemClickEventArgs
         {
             public ItemSelectedEventArgs(AdapterView parent, View view, int position, long id) : base(parent, view, position, id) { }
-        }
-        public class ItemLongClickEventArgs : ItemClickEventArgs
-        {
-            public ItemLongClickEventArgs(AdapterView parent, View view, int position, long id) : base(parent, view, position, id) { }
-            public bool Handled { get; set; }
         }
     }
 

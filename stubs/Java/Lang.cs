@@ -110,10 +110,15 @@ namespace Java.Lang
     {
         readonly System.Threading.Thread watek;
         [ThreadStatic] static Thread biezacy;
+        static int dzialajace;
         Thread(System.Threading.Thread t) { watek = t; }
-        public Thread(Action action) { watek = new System.Threading.Thread(() => action()) { IsBackground = true }; }
-        public Thread(Runnable runnable) : this(runnable.Run) { }
-        public void Start() => watek.Start();
+        public Thread(Action action)
+        {
+            watek = new System.Threading.Thread(() => { try { action(); } finally { System.Threading.Interlocked.Decrement(ref dzialajace); } }) { IsBackground = true };
+        }
+        public void Start() { System.Threading.Interlocked.Increment(ref dzialajace); watek.Start(); }
+        /// <summary>Threads the app started are still running (the host waits for them as for its other background work).</summary>
+        internal static bool Dzialaja => System.Threading.Volatile.Read(ref dzialajace) > 0;
         public static void Sleep(long ms) => System.Threading.Thread.Sleep((int)ms);
         public static Thread CurrentThread() => biezacy ?? (biezacy = new Thread(System.Threading.Thread.CurrentThread));
         internal System.Threading.Thread Watek => watek;
@@ -123,12 +128,6 @@ namespace Java.Lang
         public static bool operator !=(Thread a, Thread b) => !(a == b);
     }
 
-    public class Runnable : Object
-    {
-        readonly Action action;
-        public Runnable(Action action) { this.action = action; }
-        public void Run() => action();
-    }
 }
 
 namespace Java.Lang.Reflect

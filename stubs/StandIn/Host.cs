@@ -108,7 +108,7 @@ namespace StandIn
             wydrukowany.Wait();
         }
 
-        // the app's background work (tasks on the thread pool: prints, imports, downloads, the screens they open) has
+        // the app's background work (tasks on the thread pool, its own threads: prints, imports, downloads, the screens they open) has
         // ended and the main queue has run what it posted; a minute at most
         static void Spokoj()
         {
@@ -128,7 +128,7 @@ namespace StandIn
         {
             ThreadPool.GetAvailableThreads(out var wolne, out _);
             ThreadPool.GetMaxThreads(out var wszystkie, out _);
-            return wolne < wszystkie;
+            return wolne < wszystkie || Java.Lang.Thread.Dzialaja;
         }
 
         // the main queue ran dry: the command has done its part on the UI thread
@@ -170,7 +170,7 @@ namespace StandIn
             }
             glowny.Post(() =>
             {
-                // singleTop/singleTask/singleInstance: the instance on top gets the intent through OnNewIntent
+                // singleInstance: the instance on top gets the intent through OnNewIntent
                 if (Biezaca?.GetType() == intent.Cel && intent.Cel.GetCustomAttribute<ActivityAttribute>()?.LaunchMode > Android.Content.PM.LaunchMode.Multiple)
                 {
                     Biezaca.Cykl("pause");
