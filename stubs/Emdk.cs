@@ -58,7 +58,7 @@ namespace Symbol.XamarinEMDK
             barcodeManager = null;
         }
 
-        /// <summary>Releases every feature and the manager itself.</summary>
+        /// <summary>Releases the features: only the barcode one holds something (the scanner).</summary>
         public void Release()
         {
             Release(FEATURE_TYPE.Barcode);

@@ -769,7 +769,7 @@ namespace Ecadencier.Klasy
                 //barkod
                 if (nowa_linia.Contains("_barcode_"))
                 {
-                    nowa_linia = item.EAN.Length == 8 ? nowa_linia.Replace("^BE", "^B8").Replace("_barcode_", item.EAN.Substring(0, 7)) : nowa_linia.Replace("_barcode_", item.EAN);
+                    nowa_linia = WstawBarcode(nowa_linia, item.EAN);
                 }
 
                 if (nowa_linia.Contains("_dlv_"))
@@ -1159,7 +1159,7 @@ namespace Ecadencier.Klasy
                 //barkod
                 if (nowa_linia.Contains("_barcode_"))
                 {
-                    nowa_linia = barcode.Length == 8 ? nowa_linia.Replace("^BE", "^B8").Replace("_barcode_", barcode.Substring(0, 7)) : nowa_linia.Replace("_barcode_", barcode);
+                    nowa_linia = WstawBarcode(nowa_linia, barcode);
                 }
 
                 //jeżeli towar jest ważony/metrowy
@@ -1234,6 +1234,14 @@ namespace Ecadencier.Klasy
             temp = temp.Replace("^LH0,0", "^LH8,0");
 
             return temp;
+        }
+
+        /// <summary>
+        /// wstawia kod w miejsce _barcode_; kod 8-cyfrowy jako EAN-8 (^B8, 7 cyfr, drukarka dolicza cyfrę kontrolną)
+        /// </summary>
+        static string WstawBarcode(string linia, string kod)
+        {
+            return kod.Length == 8 ? linia.Replace("^BE", "^B8").Replace("_barcode_", kod.Substring(0, 7)) : linia.Replace("_barcode_", kod);
         }
 
         /// <summary>
