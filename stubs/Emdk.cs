@@ -436,8 +436,8 @@ namespace Symbol.XamarinEMDK.Barcode
         /// <summary>
         /// The host's `scan` command: a code of the given symbology (null: EAN-13) is put before
         /// the scanner. Returns false when no scanner is enabled with a read pending. With the
-        /// symbology's decoder on, the read completes: Status Scanning (when waiting for the
-        /// trigger), Data with the code, then Status Idle, all before this returns. Otherwise the
+        /// symbology's decoder on, the read completes on a thread of the scanner's: Status Scanning
+        /// (when waiting for the trigger), Data with the code, then Status Idle. Otherwise the
         /// scanner reads nothing and a line says why.
         /// </summary>
         internal static bool Deliver(string data, string symbology)
@@ -448,7 +448,8 @@ namespace Symbol.XamarinEMDK.Barcode
                 s = owner;
             if (s == null || !s.IsReadPending)
                 return false;
-            s.Decode(data ?? "", labelType);
+            // as on a device, the scanner's events come on a thread of their own, not the UI thread
+            System.Threading.ThreadPool.QueueUserWorkItem(_ => s.Decode(data ?? "", labelType));
             return true;
         }
 

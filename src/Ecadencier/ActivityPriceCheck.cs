@@ -1070,7 +1070,7 @@ namespace Ecadencier
 
 
 
-                textBox1.Text = _barcode;
+                RunOnUiThread(() => { textBox1.Text = _barcode; });
 
                 if (Looper.MainLooper.Thread == Java.Lang.Thread.CurrentThread())
                 {

@@ -36,8 +36,10 @@ namespace Android.Views
         public Android.Content.Context Context { get; internal set; }
         public int Id { get; set; } = -1;
         public ViewGroup Parent { get; internal set; }
-        public ViewStates Visibility { get; set; }
-        public virtual bool Enabled { get; set; } = true;
+        ViewStates widocznosc;
+        bool aktywny = true;
+        public ViewStates Visibility { get => widocznosc; set { if (widocznosc != value) Watek(); widocznosc = value; } }
+        public virtual bool Enabled { get => aktywny; set { if (aktywny != value) Watek(); aktywny = value; } }
         public bool Clickable { get; set; } = true;
         public bool Focusable { get; set; } = true;
         public Java.Lang.Object Tag { get; set; }
@@ -51,13 +53,20 @@ namespace Android.Views
         public Android.OS.IBinder WindowToken => null;
         public void SetTag(int key, Java.Lang.Object tag) => Tagi[key] = tag;
         public Java.Lang.Object GetTag(int key) => Tagi.TryGetValue(key, out var t) ? t : null;
-        public void SetBackgroundColor(Android.Graphics.Color color) => KolorTla = color.ToArgb();
+        public void SetBackgroundColor(Android.Graphics.Color color) { Watek(); KolorTla = color.ToArgb(); }
         public void SetBackgroundResource(int resid) { }
         public bool RequestFocus() { StandIn.Host.Fokus = this; return true; }
         public void ClearFocus() { if (StandIn.Host.Fokus == this) StandIn.Host.Fokus = null; }
         public void SetPadding(int l, int t, int r, int b) { }
         public void Invalidate() { }
         public void SetEnabled(bool enabled) => Enabled = enabled;
+
+        // as on Android, the views are changed on the UI thread only (CalledFromWrongThreadException)
+        internal static void Watek()
+        {
+            if (Android.OS.Looper.MainLooper != null && !Android.OS.Looper.NaGlownymWatku)
+                throw new Java.Lang.RuntimeException("Only the original thread that created a view hierarchy can touch its views.");
+        }
 
         public View FindViewById(int id) => Szukaj(id);
         public T FindViewById<T>(int id) where T : View => (T)Szukaj(id);

@@ -20,6 +20,7 @@ namespace Android.Widget
             set
             {
                 var stary = tekst;
+                if (stary != (value ?? "")) Watek();
                 tekst = value ?? "";
                 if (stary != tekst) TextChanged?.Invoke(this, new Android.Text.TextChangedEventArgs(tekst, 0, stary.Length, tekst.Length));
             }
@@ -32,7 +33,7 @@ namespace Android.Widget
         public event EventHandler<Android.Text.TextChangedEventArgs> TextChanged;
         public event EventHandler<EditorActionEventArgs> EditorAction;
         public void SetText(string text, BufferType type) => Text = text;
-        public void SetTextColor(Android.Graphics.Color color) => KolorTekstu = color.ToArgb();
+        public void SetTextColor(Android.Graphics.Color color) { Watek(); KolorTekstu = color.ToArgb(); }
         public void SetTextSize(Android.Util.ComplexUnitType unit, float size) { }
 
         internal bool PodajAkcje(Android.Views.InputMethods.ImeAction akcja)
@@ -91,6 +92,7 @@ namespace Android.Widget
             set
             {
                 if (zaznaczony == value) return;
+                Watek();
                 zaznaczony = value;
                 if (value && this is RadioButton && Parent is RadioGroup g) g.Zaznaczono(this);
                 CheckedChange?.Invoke(this, new CheckedChangeEventArgs(value));
@@ -221,6 +223,7 @@ namespace Android.Widget
         internal void KliknijPozycje(int position)
         {
             if (position < 0 || position >= GetAdapter().Count) throw new StandIn.BladPolecenia("no row " + position);
+            Przewin(position);
             var row = Wiersz(position);
             ItemClick?.Invoke(this, new ItemClickEventArgs(this, row, position, GetAdapter().GetItemId(position)));
         }
@@ -229,8 +232,11 @@ namespace Android.Widget
             ItemSelected?.Invoke(this, new ItemSelectedEventArgs(this, Wiersz(position), position, position));
         }
         internal abstract IAdapter GetAdapter();
+        /// <summary>The position of the first row shown (a list scrolled down shows its rows from there).</summary>
+        internal int Pierwsza;
+        internal virtual void Przewin(int position) { }
         // a list's shown row (as a device passes it), else a new one from the adapter
-        internal View Wiersz(int position) => GetChildAt(position) ?? GetAdapter().GetView(position, null, this);
+        internal View Wiersz(int position) => GetChildAt(position - Pierwsza) ?? GetAdapter().GetView(position, null, this);
 
         public class ItemClickEventArgs : EventArgs
         {
@@ -248,6 +254,8 @@ namespace Android.Widget
 
     public class ListView : AdapterView
     {
+        /// <summary>The rows that fit on the screen: the list shows only these, as on a device, and scrolls to a row that is tapped.</summary>
+        internal const int Miejsce = 8;
         IListAdapter adapter;
         public ListView(Context context) : base(context) { }
         public IListAdapter Adapter
@@ -255,19 +263,34 @@ namespace Android.Widget
             get => adapter;
             set
             {
+                Watek();
                 adapter = value;
-                if (adapter is BaseAdapter b) b.Zmiana += Przerysuj;
-                Przerysuj();
+                Pierwsza = 0;
+                Widoki.Clear();
+                if (adapter is BaseAdapter b) b.Zmiana += () => Przerysuj(Pierwsza);
+                Przerysuj(0);
             }
         }
         internal override IAdapter GetAdapter() => adapter;
         public void SetSelection(int position) { }
-        // rows are the adapter's views, built again when the data changes (they aren't searched by id from the activity)
-        void Przerysuj()
+        internal override void Przewin(int position)
         {
+            if (position < Pierwsza) Przerysuj(position);
+            else if (position >= Pierwsza + Miejsce) Przerysuj(position - Miejsce + 1);
+        }
+        // the shown rows are the adapter's views, bound again when the data changes or the list scrolls: a row still shown
+        // keeps its view, the views of rows gone off the screen are handed back (convertView) for the rows that come on
+        // (they aren't searched by id from the activity)
+        void Przerysuj(int pierwsza)
+        {
+            var stare = Widoki.Select((v, i) => new { Pozycja = Pierwsza + i, Widok = v }).ToList();
             Widoki.Clear();
             if (adapter == null) return;
-            for (int i = 0; i < adapter.Count; i++) Widoki.Add(adapter.GetView(i, null, this));
+            Pierwsza = Math.Max(0, Math.Min(pierwsza, adapter.Count - Miejsce));
+            int koniec = Math.Min(adapter.Count, Pierwsza + Miejsce);
+            var wolne = new Queue<View>(stare.Where(s => s.Pozycja < Pierwsza || s.Pozycja >= koniec).Select(s => s.Widok));
+            for (int i = Pierwsza; i < koniec; i++)
+                Widoki.Add(adapter.GetView(i, stare.FirstOrDefault(s => s.Pozycja == i)?.Widok ?? (wolne.Count > 0 ? wolne.Dequeue() : null), this));
         }
         internal override View Szukaj(int id) => Id == id ? this : null;
         internal override string Opis() => (adapter?.Count ?? 0) + " rows";

@@ -481,7 +481,7 @@ namespace StandIn
                 Screen.Line((nazwa ?? "-") + " " + v.GetType().Name + (opis == "" ? "" : " " + opis) + znaczniki + (v.Enabled ? "" : " (disabled)"));
             if (v is ListView lista)
             {
-                int i = 0;
+                int i = lista.Pierwsza;
                 foreach (var wiersz in lista.Dzieci)
                     Screen.Line("  [" + i++ + "] " + string.Join(" | ", Wiersze(wiersz).OfType<TextView>().Where(t => t.Visibility == ViewStates.Visible).Select(t => t is CheckedTextView c ? (c.Checked ? "[x] " : "[ ] ") + c.Text : t.Text)));
                 return;
