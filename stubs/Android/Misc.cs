@@ -76,10 +76,20 @@ namespace Android.Media
             return new MediaPlayer(name);
         }
 
+        bool zwolniony;
+        /// <summary>Raised on the main looper when the sound has played to its end.</summary>
+        public event EventHandler Completion;
+
         public void Start()
         {
+            if (zwolniony)
+                throw new Java.Lang.RuntimeException("start called on a released MediaPlayer");
             StandIn.Screen.Line("sound: " + resourceName);
+            new Android.OS.Handler(Android.OS.Looper.MainLooper).Post(() => Completion?.Invoke(this, EventArgs.Empty));
         }
+
+        /// <summary>Frees the player: it plays no more.</summary>
+        public void Release() => zwolniony = true;
     }
 }
 

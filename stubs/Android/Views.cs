@@ -53,8 +53,9 @@ namespace Android.Views
         public Android.OS.IBinder WindowToken => null;
         public void SetTag(int key, Java.Lang.Object tag) => Tagi[key] = tag;
         public Java.Lang.Object GetTag(int key) => Tagi.TryGetValue(key, out var t) ? t : null;
-        public void SetBackgroundColor(Android.Graphics.Color color) { Watek(); KolorTla = color.ToArgb(); }
-        public void SetBackgroundResource(int resid) { }
+        internal int TloZasob;
+        public void SetBackgroundColor(Android.Graphics.Color color) { Watek(); KolorTla = color.ToArgb(); TloZasob = 0; }
+        public void SetBackgroundResource(int resid) { Watek(); TloZasob = resid; KolorTla = null; }
         public bool RequestFocus() { StandIn.Host.Fokus = this; return true; }
         public void ClearFocus() { if (StandIn.Host.Fokus == this) StandIn.Host.Fokus = null; }
         public void SetPadding(int l, int t, int r, int b) { }

@@ -483,7 +483,8 @@ namespace StandIn
             {
                 int i = lista.Pierwsza;
                 foreach (var wiersz in lista.Dzieci)
-                    Screen.Line("  [" + i++ + "] " + string.Join(" | ", Wiersze(wiersz).OfType<TextView>().Where(t => t.Visibility == ViewStates.Visible).Select(t => t is CheckedTextView c ? (c.Checked ? "[x] " : "[ ] ") + c.Text : t.Text)));
+                    Screen.Line("  [" + i++ + "] " + string.Join(" | ", Wiersze(wiersz).Where(t => t.Visibility == ViewStates.Visible && (t is TextView || t.TloZasob != 0))
+                        .Select(t => t is CheckedTextView c ? (c.Checked ? "[x] " : "[ ] ") + c.Text : (t as TextView)?.Text ?? "bg=" + ResourceName(t.TloZasob))));
                 return;
             }
             foreach (var dziecko in v.Dzieci) DrukujWidoki(dziecko, znaczniki);
