@@ -104,6 +104,13 @@ namespace Ecadencier.Tests
                         Assert.True(File.Exists(zainstalowany));
                     }
                 }
+            // Android 12 installs it too
+            using (var u = new Urzadzenie())
+            {
+                u.Ustawienia["DEVICE_SDK"] = "31";
+                Pakiet(Path.Combine(u.Zewnetrzny, "Download", "com.ixmetix.ecadencier.apk"), "com.ixmetix.ecadencier", "1.0.19.0301", CertyfikatAplikacji);
+                Assert.Contains("status Success (INSTALL_SUCCEEDED)", u.Uruchom(DoInformacji[0], DoInformacji[1], "click btInstaluj", "dialog Tak"));
+            }
         }
     }
 }

@@ -140,6 +140,27 @@ namespace Ecadencier.Tests
                 Assert.Equal(3, naklejki.Length);
                 Assert.Contains("^FDKoniec serii^FS", naklejki[0]);
                 Assert.Contains("^FDKoniec serii^FS", naklejki[1]);
+
+                // more stickers than fit on the screen: the ticked ones are printed, the one scrolled off the screen too
+                var plik = Path.Combine(u.Dane, "naklejki.txt");
+                var tabela = new System.Data.DataSet();
+                tabela.ReadXml(plik);
+                var t = tabela.Tables[0];
+                for (int i = 1; i <= 9; i++)
+                {
+                    var r = t.Rows.Add(t.Rows[0].ItemArray);
+                    r["id"] = "2030010100000" + i;
+                    r["przyczyna"] = "Powód " + i;
+                }
+                t.WriteXml(plik, System.Data.XmlWriteMode.WriteSchema);
+                File.Delete(Path.Combine(u.Zewnetrzny, "printer-output", "AC3FA4112233.zpl"));
+                ekran = u.Uruchom("click ButtonEksport", "click btEksportNaklejki", "click button2", "item lv_NaklejkiInw 1", "item lv_NaklejkiInw 9", "item lv_NaklejkiInw 0", "click bt1");
+                Assert.Contains("  [1] 20300101000008 | [x] Ser żółty", ekran.Substring(ekran.LastIndexOf("> item lv_NaklejkiInw 0")));
+                naklejki = Wydruk(u).Split(new[] { "^XZ" }, StringSplitOptions.None);
+                Assert.Equal(4, naklejki.Length);
+                Assert.Contains("^FDPowód 9^FS", naklejki[0]);
+                Assert.Contains("^FDPowód 8^FS", naklejki[1]);
+                Assert.Contains("^FDKoniec serii^FS", naklejki[2]);
             }
         }
 

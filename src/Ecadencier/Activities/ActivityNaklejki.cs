@@ -29,6 +29,7 @@ namespace Ecadencier.Activities
             public int ilosc;
             public long id;
             public CheckedTextView ctv;
+            public bool zaznaczony;
 
             public Element1Pole(string _id, string _tresc)
             {
@@ -109,7 +110,7 @@ namespace Ecadencier.Activities
 
                 CheckedTextView txtContent = view.FindViewById<CheckedTextView>(Resource.Id.item_content);
                 txtContent.Text = item.tresc;
-                txtContent.Checked = false;
+                txtContent.Checked = item.zaznaczony;
                 view.SetTag(Resource.Id.item_id, item.id); //ustawia id do elementu               
 
                 return view;
@@ -145,6 +146,7 @@ namespace Ecadencier.Activities
         {
             CheckedTextView ctv = e.View.FindViewById<CheckedTextView>(Resource.Id.item_content);
             ctv.Checked = !ctv.Checked;
+            ((Adapter1Pole)Lista.Adapter)[e.Position].zaznaczony = ctv.Checked;
         }
 
         private void BtPrintSelected_Click(object sender, EventArgs e)
@@ -155,15 +157,11 @@ namespace Ecadencier.Activities
 
             for (int i = 0; i < Lista.Adapter.Count; i++)
             {
-                var view =Lista.GetChildAt(i);
-                if (view == null)
-                    continue;
+                Element1Pole element = ((Adapter1Pole)Lista.Adapter)[i];
 
-                CheckedTextView ctv = view.FindViewById<CheckedTextView>(Resource.Id.item_content);
-
-                if(ctv.Checked)
+                if(element.zaznaczony)
                 {                    
-                    string id = view.FindViewById<TextView>(Resource.Id.item_id).Text;
+                    string id = element.id.ToString();
 
                     DataRow r = dt.Select("id='" + id + "'")[0];
 

@@ -290,7 +290,7 @@ namespace Ecadencier.Activities
             // Create an install status receiver.
             Intent intent = new Intent(this, this.Class);
             intent.SetAction(PACKAGE_INSTALLED_ACTION);
-            if (Android.OS.Build.VERSION.SdkInt == Android.OS.BuildVersionCodes.Tiramisu || Android.OS.Build.VERSION.SdkInt == Android.OS.BuildVersionCodes.UpsideDownCake)
+            if (Android.OS.Build.VERSION.SdkInt >= Android.OS.BuildVersionCodes.S)
             {
                 PendingIntent pendingIntent = PendingIntent.GetActivity(this, 0,
                       intent, PendingIntentFlags.Mutable);
@@ -312,7 +312,7 @@ namespace Ecadencier.Activities
                 session.Commit(statusReceiver);
             }
 
-            if (Android.OS.Build.VERSION.SdkInt == Android.OS.BuildVersionCodes.Q)
+            if (Android.OS.Build.VERSION.SdkInt <= Android.OS.BuildVersionCodes.Q)
             {
                 PendingIntent pendingIntent = PendingIntent.GetActivity(this, 0,
                        intent, PendingIntentFlags.UpdateCurrent);
