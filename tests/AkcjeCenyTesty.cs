@@ -88,14 +88,14 @@ namespace Ecadencier.Tests
                 var ekran = Uruchom(u, "", "click buttonIlosci", "type ActivityIlosciDodatkoweEditText1 ", "click OkButton", "dialog OK",
                     "type ActivityIlosciDodatkoweEditText1 x", "click OkButton", "dialog OK",
                     "type ActivityIlosciDodatkoweEditText1 10", "type ActivityIlosciDodatkoweEditText2 5", "click OkButton", "dialog OK",
-                    "type ActivityIlosciDodatkoweEditText2 40", "type ActivityIlosciDodatkoweEditText3 20", "type ActivityIlosciDodatkoweEditText4 Regał 7",
+                    "type ActivityIlosciDodatkoweEditText2 40", "type ActivityIlosciDodatkoweEditText3 20,5", "type ActivityIlosciDodatkoweEditText4 Regał 7",
                     "click ActivityIlosciDodatkoweRadioButton3", "click OkButton", "back", "click ButtonSkanowanie", "scan 5900000000017");
                 foreach (var odmowa in new[] { "Podaj ilość minimalną", "Nieprawidłowa ilość minimalna", "Ilość maksymalna nie może być mniejsza niż minimalna." })
                     Assert.Contains("=== dialog: Błąd ===\n" + odmowa + "\n[OK]", ekran);
                 // shown on return and again on the next price check
-                var pokazane = "labelDodatkowe TextView \"MIN:10 MAX:40 OPT:20 Regał 7\" color=#ff000000 bg=#ffffc0c0";
+                var pokazane = "labelDodatkowe TextView \"MIN:10 MAX:40 OPT:20,5 Regał 7\" color=#ff000000 bg=#ffffc0c0";
                 Assert.Equal(3, ekran.Split(new[] { pokazane }, System.StringSplitOptions.None).Length);
-                Assert.Equal("10|40|20|Regał 7|-16192", Wartosc(u, "SELECT ilosc_min||'|'||ilosc_max||'|'||ilosc_opt||'|'||opis||'|'||kolor FROM dodatkowe WHERE ean='5900000000017'"));
+                Assert.Equal("10|40|20.5|Regał 7|-16192", Wartosc(u, "SELECT ilosc_min||'|'||ilosc_max||'|'||ilosc_opt||'|'||opis||'|'||kolor FROM dodatkowe WHERE ean='5900000000017'"));
             }
         }
     }

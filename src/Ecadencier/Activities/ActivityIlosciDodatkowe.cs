@@ -113,7 +113,7 @@ namespace Ecadencier.Activities
 
             try
             {
-                var x = int.Parse(textBox1.Text);
+                var x = decimal.Parse(textBox1.Text);
             }
             catch
             {
@@ -123,7 +123,7 @@ namespace Ecadencier.Activities
             }
             try
             {
-                var x = int.Parse(textBox2.Text);
+                var x = decimal.Parse(textBox2.Text);
             }
             catch
             {
@@ -133,7 +133,7 @@ namespace Ecadencier.Activities
             }
             try
             {
-                var x = int.Parse(textBox3.Text);
+                var x = decimal.Parse(textBox3.Text);
             }
             catch
             {

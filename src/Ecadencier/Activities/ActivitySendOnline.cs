@@ -40,14 +40,13 @@ namespace Ecadencier.Activities
             }
         }
 
-        private void Bt01_Click(object sender, EventArgs e)
+        private async void Bt01_Click(object sender, EventArgs e)
         {
             try
             {
                 string nazwa = Program.SerialNumber + "_" + PlikTyp + "_" + DateTime.Parse(DataPliku).ToString("yyyyMMddHHmmss") + "_" + Plik;
-                WebClient client = new WebClient();
-                client.UploadFile("ftp://" + Parametry.ftpUrlMS + "/" + nazwa, WebRequestMethods.Ftp.UploadFile, Path.Combine(Program.ApplicationPathExternal, Plik));
-                client.Dispose();
+                using (WebClient client = new WebClient())
+                    await client.UploadFileTaskAsync("ftp://" + Parametry.ftpUrlMS + "/" + nazwa, WebRequestMethods.Ftp.UploadFile, Path.Combine(Program.ApplicationPathExternal, Plik));
                 labelResult.Text = "Wysłano plik " + Plik;
                 Toast.MakeText(this, "Wysłano plik " + Plik, ToastLength.Short).Show();
             }

@@ -145,6 +145,7 @@ namespace Ecadencier.Activities
         [Obsolete]
         private async void Aktualizacja_Click(object sender, EventArgs e)
         {
+            if (TrwaAktualizowanie) return;
             if (Android.OS.Build.VERSION.SdkInt == Android.OS.BuildVersionCodes.Tiramisu || Android.OS.Build.VERSION.SdkInt == Android.OS.BuildVersionCodes.UpsideDownCake)
             {
                 try

@@ -101,7 +101,7 @@ namespace Ecadencier.Activities
                 if (res != MessageBox.DialogResult.OK || i.Tekst == "") return;
                 try
                 {
-                    ilosc = Convert.ToDecimal(i.Tekst.Replace(".", ","));
+                    ilosc = decimal.Parse(i.Tekst.Replace(",", "."), System.Globalization.CultureInfo.InvariantCulture);
                     if (ilosc <= 0) throw new Exception();
                 }
                 catch

@@ -235,15 +235,16 @@ namespace Ecadencier.Activities
 
         private void Timer2_Elapsed(object sender, ElapsedEventArgs e)
         {
+            if (skaner == null) return;
             if (skaner.IsReadPending)
             {
-                btStart.Text = "Skaner niegotowy";
+                RunOnUiThread(() => { btStart.Text = "Skaner niegotowy"; });
                 skaner.AutoScanStop();
                 skaner.DisableInThread();
             }
             else
             {
-                btStart.Text = "START";
+                RunOnUiThread(() => { btStart.Text = "START"; });
             }
         }
 
@@ -307,7 +308,7 @@ namespace Ecadencier.Activities
             }
 
             timer.Stop();
-            this.FindViewById<LinearLayout>(Resource.Id.linearLayout2).SetBackgroundColor(Android.Graphics.Color.White);
+            RunOnUiThread(() => { this.FindViewById<LinearLayout>(Resource.Id.linearLayout2).SetBackgroundColor(Android.Graphics.Color.White); });
             skaner.AutoScanStop();
             skaner.DisableInThread();
             timer2.Start();
@@ -357,6 +358,7 @@ namespace Ecadencier.Activities
         public override void OnBackPressed()
         {
             timer.Stop();
+            timer2.Stop();
             if (skaner != null)
             {
                 skaner.DeinitScanner();
@@ -368,7 +370,7 @@ namespace Ecadencier.Activities
         protected override void OnResume()
         {
             base.OnResume();
-            skaner.EnableInThread();
+            if (skaner != null) skaner.EnableInThread();
         }
 
         private void Skaner_OnScan(Symbol.XamarinEMDK.Barcode.ScanDataCollection.ScanData data)
