@@ -998,7 +998,7 @@ namespace Ecadencier.Klasy
             }
             try
             {
-                if (read.Read())
+                while (read.Read())
                 {
                     var item = new PriceChecker.ClassItem();
                     item.eanOrg = ean;
