@@ -522,9 +522,9 @@ namespace Ecadencier.Klasy
             Mono.Data.Sqlite.SqliteCommand c = new Mono.Data.Sqlite.SqliteCommand("", Program.SqlConnTowary);
 
             c.CommandText = "SELECT ean from towary WHERE wplanogramie=1 LIMIT 1";
+            Mono.Data.Sqlite.SqliteDataReader reader = null;
             try
             {
-                Mono.Data.Sqlite.SqliteDataReader reader = null;
                 reader = c.ExecuteReader();
                 if (reader.Read())
                 {
@@ -542,8 +542,9 @@ namespace Ecadencier.Klasy
             }
             catch
             {
-
+                if (reader != null) reader.Dispose();
             }
+            c.Dispose();
             return czyjest;
         }
         public bool SprawdzCzyJestCADENCIER()
@@ -552,9 +553,9 @@ namespace Ecadencier.Klasy
             Mono.Data.Sqlite.SqliteCommand c = new Mono.Data.Sqlite.SqliteCommand("", Program.SqlConnTowary);
 
             c.CommandText = "SELECT ean from towary WHERE czakupuCAD>0 LIMIT 1";
+            Mono.Data.Sqlite.SqliteDataReader reader = null;
             try
             {
-                Mono.Data.Sqlite.SqliteDataReader reader = null;
                 reader = c.ExecuteReader();
                 if (reader.Read())
                 {
@@ -572,8 +573,9 @@ namespace Ecadencier.Klasy
             }
             catch
             {
-
+                if (reader != null) reader.Dispose();
             }
+            c.Dispose();
             return czyjest;
         }
         public Boolean IsOnline()
@@ -685,9 +687,9 @@ namespace Ecadencier.Klasy
         {
             if (file == "")
                 return;
+            OfficeOpenXml.ExcelPackage pck = new OfficeOpenXml.ExcelPackage();
             try
             {
-                OfficeOpenXml.ExcelPackage pck = new OfficeOpenXml.ExcelPackage();
                 //Create the worksheet 
                 if (nazwa_arkusza == "")
                 {
@@ -788,6 +790,7 @@ namespace Ecadencier.Klasy
                 activity.RunOnUiThread(() => { Android.Widget.Toast.MakeText(activity, e.Message, Android.Widget.ToastLength.Long).Show(); });
 
             }
+            pck.Dispose();
         }
         public void UpdateDatabaseTowary()
         {
@@ -916,8 +919,8 @@ namespace Ecadencier.Klasy
                     reader.Close();
                 }
                 reader.Dispose();
-                c.Dispose();
             }
+            c.Dispose();
             return czyjest;
         }
 
@@ -949,8 +952,8 @@ namespace Ecadencier.Klasy
                     reader.Close();
                 }
                 reader.Dispose();
-                c.Dispose();
             }
+            c.Dispose();
             return czyjest;
         }
 
@@ -982,8 +985,8 @@ namespace Ecadencier.Klasy
                     reader.Close();
                 }
                 reader.Dispose();
-                c.Dispose();
             }
+            c.Dispose();
             return czyjest;
         }
         public bool JestListaCadencier()
@@ -1014,8 +1017,8 @@ namespace Ecadencier.Klasy
                     reader.Close();
                 }
                 reader.Dispose();
-                c.Dispose();
             }
+            c.Dispose();
             return czyjest;
         }
         public bool JestListaNowosci()
@@ -1046,8 +1049,8 @@ namespace Ecadencier.Klasy
                     reader.Close();
                 }
                 reader.Dispose();
-                c.Dispose();
             }
+            c.Dispose();
             return czyjest;
         }
     }

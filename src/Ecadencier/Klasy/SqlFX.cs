@@ -712,6 +712,7 @@ namespace Ecadencier.Klasy
             catch (Exception)
             {
             }
+            cnt.Dispose();
         }
 
         /// <summary>
