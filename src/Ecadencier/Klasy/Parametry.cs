@@ -176,6 +176,7 @@ namespace Ecadencier.Klasy
             StreamReader rdr = new StreamReader(FilePath);
             if (rdr == null)
                 return Status;
+            Status = true;
             string line = "";
             while ((line = rdr.ReadLine()) != null)
             {

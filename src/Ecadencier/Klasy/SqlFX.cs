@@ -990,7 +990,7 @@ namespace Ecadencier.Klasy
             cnt.Parameters.AddWithValue("@operator", oper);
             cnt.Parameters.AddWithValue("@marka", marka);
             cnt.Parameters.AddWithValue("@data", DateTime.Now);
-            cnt.Parameters.AddWithValue("@czakup", Item.CenaZakupu);
+            cnt.Parameters.AddWithValue("@czakup", _czakup);
             try
             {
                 cnt.ExecuteNonQuery();
