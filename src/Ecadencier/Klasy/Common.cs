@@ -171,7 +171,7 @@ namespace Ecadencier.Klasy
         public void PlaySound(Context context, int id)
         {
             MediaPlayer player = MediaPlayer.Create(context, id);
-
+            player.Completion += (s, e) => player.Release();
             player.Start();
         }
 
