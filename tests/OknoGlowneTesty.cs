@@ -64,6 +64,14 @@ namespace Ecadencier.Tests
                 var zamowienia = Path.Combine(u.Dane, "zamowienia.db");
                 Assert.Equal(2L, Urzadzenie.Wartosc(zamowienia, "SELECT COUNT(*) FROM dodatkowe"));
                 Assert.Equal("regał C", Urzadzenie.Wartosc(zamowienia, "SELECT opis FROM dodatkowe WHERE ean='5900000000024'"));
+
+                // a file with a row that can't be taken leaves the previous quantities in place
+                Urzadzenie.UtworzBaze(Path.Combine(u.Zewnetrzny, "imp_maxminout.db"), null,
+                    "CREATE TABLE dodatkowe (ean nvarchar(20), ilosc_min money, ilosc_max money, ilosc_opt money, opis nvarchar(80), kolor integer, nazwa nvarchar(80))",
+                    "INSERT INTO dodatkowe VALUES ('5900000000031', 1, 10, 5, 'regał D', 0, 'Klej')",
+                    "INSERT INTO dodatkowe VALUES ('5900000000048', 1, NULL, 5, 'regał E', 0, 'Śruby')");
+                Assert.DoesNotContain("Pobrano ilosci Min-Max-Opt", u.Uruchom());
+                Assert.Equal("regał B|regał C", Urzadzenie.Wartosc(zamowienia, "SELECT group_concat(opis, '|') FROM (SELECT opis FROM dodatkowe ORDER BY opis)"));
             }
         }
 
@@ -72,10 +80,10 @@ namespace Ecadencier.Tests
         {
             using (var u = new Urzadzenie())
             {
-                // dropped while the import was off; once it is on, the charging device's main window takes it on its 10 s timer
+                // dropped while the import was off; once it is on, the main window of the device on an AC charger takes it on its 10 s timer
                 File.WriteAllText(Path.Combine(u.Home, "ecadencier.cfg"), "AutoImportDanych=False\n");
                 UpuscBazeTowarow(u, 520000);
-                u.Ustawienia["DEVICE_PLUGGED"] = "1";
+                u.Ustawienia["DEVICE_PLUGGED"] = "ac";
                 u.Uruchom("click BtSettings", "click settingsOgolne", "check checkAutoImportDanych", "back", "back", "wait 11000");
                 Assert.False(File.Exists(Path.Combine(u.Zewnetrzny, "ecadencier.db")));
                 Assert.Equal(3L, Urzadzenie.Wartosc(Path.Combine(u.Dane, "ecadencier.db"), "SELECT COUNT(*) FROM towary"));

@@ -418,6 +418,8 @@ namespace Ecadencier
 
             
 
+            Task.Run(() =>
+            {
             if (Parametry.AutoImportDanych)
             {
                 ImportDanych();
@@ -433,6 +435,7 @@ namespace Ecadencier
                 Program.JestCADENCIER = new Common().SprawdzCzyJestCADENCIER();
             }
             catch { }
+            });
             
 
             if (Parametry.UzyjLogowania)
@@ -585,7 +588,7 @@ namespace Ecadencier
 
             int status = batteryStatus.GetIntExtra("plugged", -1);
 
-            if ((status == (int)BatteryStatus.Charging)  && (Parametry.AutoImportDanych==true))
+            if ((status > 0)  && (Parametry.AutoImportDanych==true))
             {
                 ImportDanych();
             }
@@ -1151,10 +1154,6 @@ namespace Ecadencier
 
                         DataTable dtDodatkowe = new JalvezoSQLite().FillDataTableSQL(new SqliteCommand("SELECT * FROM dodatkowe", conn));
                         conn.Close();
-                        if (dtDodatkowe.Rows.Count > 0)
-                        {
-                            new SqlFx().UsunDodatkoweWszystkie();
-                        }
                         SqliteCommand cmd = new SqliteCommand("", Program.SqlConnZamowienia);
                         cmd.CommandText = "BEGIN";
                         try
@@ -1162,6 +1161,12 @@ namespace Ecadencier
                             cmd.ExecuteNonQuery();
                         }
                         catch { }
+                        if (dtDodatkowe.Rows.Count > 0)
+                        {
+                            new SqlFx().UsunDodatkoweWszystkie();
+                        }
+                        try
+                        {
                         foreach (DataRow dr in dtDodatkowe.Rows)
                         {
                             cmd.CommandText = "INSERT INTO dodatkowe (ean,ilosc_min,ilosc_max,ilosc_opt,opis,kolor,nazwa) VALUES (@ean,@ilosc_min,@ilosc_max,@ilosc_opt,@opis,@kolor,@nazwa)";
@@ -1204,6 +1209,14 @@ namespace Ecadencier
 
 
 
+                        }
+                        }
+                        catch
+                        {
+                            // a row that can't be taken: the previous quantities stay
+                            cmd.CommandText = "ROLLBACK";
+                            cmd.ExecuteNonQuery();
+                            throw;
                         }
                         cmd.CommandText = "COMMIT";
                         try

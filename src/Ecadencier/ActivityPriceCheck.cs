@@ -660,7 +660,7 @@ namespace Ecadencier
                 try
                 {
                     Program.ListaRodzajeEtykiet = new DataTable();
-                    Program.ListaRodzajeEtykiet.ReadXml(Program.ApplicationPath + "\\rodzajeetykiet.txt");
+                    Program.ListaRodzajeEtykiet.ReadXml(Path.Combine(Program.ApplicationPath, "rodzajeetykiet.txt"));
                 }
                 catch
                 {
@@ -671,7 +671,7 @@ namespace Ecadencier
                     Program.ListaRodzajeEtykiet.Rows.Add(new object[] { "Promocyjna" });
                     Program.ListaRodzajeEtykiet.Rows.Add(new object[] { "Bocian" });
 
-                    Program.ListaRodzajeEtykiet.WriteXml(Program.ApplicationPath + "\\rodzajeetykiet.txt", XmlWriteMode.WriteSchema);
+                    Program.ListaRodzajeEtykiet.WriteXml(Path.Combine(Program.ApplicationPath, "rodzajeetykiet.txt"), XmlWriteMode.WriteSchema);
                 }
             }
             skaner.DisableInThread();
@@ -751,7 +751,7 @@ namespace Ecadencier
                 try
                 {
                     Program.ListaPowodStrat = new DataTable();
-                    Program.ListaPowodStrat.ReadXml(Program.ApplicationPath + "\\powodystrat.txt");
+                    Program.ListaPowodStrat.ReadXml(Path.Combine(Program.ApplicationPath, "powodystrat.txt"));
                 }
                 catch
                 {
@@ -761,7 +761,7 @@ namespace Ecadencier
                     Program.ListaPowodStrat.Rows.Add(new object[] { "Uszkodzone" });
                     Program.ListaPowodStrat.Rows.Add(new object[] { "Przeterminowane" });
                     Program.ListaPowodStrat.Rows.Add(new object[] { "Inne" });
-                    Program.ListaPowodStrat.WriteXml(Program.ApplicationPath + "\\powodystrat.txt", XmlWriteMode.WriteSchema);
+                    Program.ListaPowodStrat.WriteXml(Path.Combine(Program.ApplicationPath, "powodystrat.txt"), XmlWriteMode.WriteSchema);
                 }
             }
             skaner.DisableInThread();
@@ -848,7 +848,7 @@ namespace Ecadencier
                 try
                 {
                     Program.ListaPowodStrat = new DataTable();
-                    Program.ListaPowodStrat.ReadXml(Program.ApplicationPath + "\\powodystrat.txt");
+                    Program.ListaPowodStrat.ReadXml(Path.Combine(Program.ApplicationPath, "powodystrat.txt"));
                 }
                 catch
                 {
@@ -858,7 +858,7 @@ namespace Ecadencier
                     Program.ListaPowodStrat.Rows.Add(new object[] { "Uszkodzone" });
                     Program.ListaPowodStrat.Rows.Add(new object[] { "Przeterminowane" });
                     Program.ListaPowodStrat.Rows.Add(new object[] { "Inne" });
-                    Program.ListaPowodStrat.WriteXml(Program.ApplicationPath + "\\powodystrat.txt", XmlWriteMode.WriteSchema);
+                    Program.ListaPowodStrat.WriteXml(Path.Combine(Program.ApplicationPath, "powodystrat.txt"), XmlWriteMode.WriteSchema);
                 }
             }
             skaner.DisableInThread();

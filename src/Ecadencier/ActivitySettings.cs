@@ -291,9 +291,6 @@ namespace Ecadencier
 			}
 			try {
 				if (File.Exists(Path.Combine(Program.ApplicationPathExternal, "imp_maxminout.db"))) {
-					Program.SqlConnOkresyTygodniowe.Close();
-					Program.SqlConnOkresyTygodniowe.Dispose();
-
 					File.Delete(Path.Combine(Program.ApplicationPath, "imp_maxminout.db"));
 					File.Move(Path.Combine(Program.ApplicationPathExternal, "imp_maxminout.db"), Path.Combine(Program.ApplicationPath, "imp_maxminout.db"));
 
@@ -304,10 +301,6 @@ namespace Ecadencier
 					DataTable dtDodatkowe = new JalvezoSQLite().FillDataTableSQL(new SqliteCommand("SELECT * FROM dodatkowe", sqlDods));
 					sqlDods.Close();
 					sqlDods.Dispose();
-					if (dtDodatkowe.Rows.Count > 0) {
-						// usuwanie
-						(new SqlFx()).UsunDodatkoweWszystkie();
-					}
 					Mono.Data.Sqlite.SqliteCommand cmd = new SqliteCommand("", Program.SqlConnZamowienia);
 					cmd.CommandText = "BEGIN";
 					try {
@@ -316,7 +309,12 @@ namespace Ecadencier
 					catch {
 
 					}
+					if (dtDodatkowe.Rows.Count > 0) {
+						// usuwanie
+						(new SqlFx()).UsunDodatkoweWszystkie();
+					}
 					// dodawanie
+					try {
 					foreach (DataRow r in dtDodatkowe.Rows)
 					{
 						cmd.CommandText = "INSERT INTO dodatkowe (ean,ilosc_min,ilosc_max,ilosc_opt,opis,kolor,nazwa) VALUES (@ean,@ilosc_min,@ilosc_max,@ilosc_opt,@opis,@kolor,@nazwa)";
@@ -351,6 +349,13 @@ namespace Ecadencier
 							cmd.CommandText = "Update dodatkowe SET ilosc_min=@ilosc_min,ilosc_max=@ilosc_max,ilosc_opt=@ilosc_opt,opis=@opis,kolor=@kolor,nazwa=@nazwa WHERE ean=@ean";
 							cmd.ExecuteNonQuery();
 						}
+					}
+					}
+					catch {
+						// a row that can't be taken: the previous quantities stay
+						cmd.CommandText = "ROLLBACK";
+						cmd.ExecuteNonQuery();
+						throw;
 					}
 
 					cmd.CommandText = "COMMIT";

@@ -141,13 +141,14 @@ namespace Ecadencier
 
 		private void BtFindPrinters_Click(object sender, EventArgs e)
 		{
-			if(Build.VERSION.SdkInt == BuildVersionCodes.Tiramisu || Build.VERSION.SdkInt == BuildVersionCodes.UpsideDownCake)
+			if(Build.VERSION.SdkInt >= BuildVersionCodes.S)
 			{
 				try
 				{
 					if (this.CheckSelfPermission("android.permission.BLUETOOTH_CONNECT") != Permission.Granted)
 					{
 						this.RequestPermissions(new string[] { "android.permission.BLUETOOTH_CONNECT" }, 1);
+						return;
 					}
 				}
 				catch { }
@@ -197,13 +198,14 @@ namespace Ecadencier
 
         private void BtFindPrinters2_Click(object sender, EventArgs e)
         {
-            if (Build.VERSION.SdkInt == BuildVersionCodes.Tiramisu || Build.VERSION.SdkInt == BuildVersionCodes.UpsideDownCake)
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.S)
             {
                 try
                 {
                     if (this.CheckSelfPermission("android.permission.BLUETOOTH_CONNECT") != Permission.Granted)
                     {
                         this.RequestPermissions(new string[] { "android.permission.BLUETOOTH_CONNECT" }, 1);
+                        return;
                     }
                 }
                 catch { }

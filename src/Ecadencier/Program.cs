@@ -137,7 +137,7 @@ namespace Ecadencier
             Model = Android.OS.Build.Model.ToUpper();
 
 
-            var v = v1.ToString() + "." + v2.ToString() + "." + v3.ToString() + "." + v4.ToString("0000");
+            var v = v1.ToString() + "." + v2.ToString() + "." + v3.ToString("00") + "." + v4.ToString("0000");
             versja = System.Reflection.Assembly.GetExecutingAssembly().GetName().Version;
             Program.Wersja = v;
 
@@ -319,6 +319,7 @@ namespace Ecadencier
                     }
                     plik.Close();
                     mySqliteCommand.Dispose();
+                    Program.SqlConnTowary.Close();
                 }
                 catch (Exception err)
                 {
@@ -349,6 +350,7 @@ namespace Ecadencier
                     }
                     plik.Close();
                     mySqliteCommand.Dispose();
+                    Program.SqlConnZamowienia.Close();
                 }
                 catch (Exception err)
                 {

@@ -101,7 +101,7 @@ namespace Android.App
         {
             if (filter.Akcja != Intent.ActionBatteryChanged) return null;
             var i = new Intent(Intent.ActionBatteryChanged);
-            i.PutExtra("plugged", StandIn.Device.Plugged ? (int)BatteryStatus.Charging : 0);
+            i.PutExtra("plugged", StandIn.Device.Plugged);
             return i;
         }
     }

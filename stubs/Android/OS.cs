@@ -8,7 +8,6 @@ using System.Threading;
 namespace Android.OS
 {
     public enum BuildVersionCodes { Q = 29, R = 30, S = 31, SV2 = 32, Tiramisu = 33, UpsideDownCake = 34 }
-    public enum BatteryStatus { Unknown = 1, Charging = 2, Discharging = 3, NotCharging = 4, Full = 5 }
 
     public static class Build
     {

@@ -14,7 +14,7 @@ namespace StandIn
 
     /// <summary>
     /// The device's settings, from environment variables:
-    /// DEVICE_MODEL (TC21), DEVICE_SDK (30), DEVICE_SERIAL (empty: no serial), DEVICE_PLUGGED (0/1, battery charging),
+    /// DEVICE_MODEL (TC21), DEVICE_SDK (30), DEVICE_SERIAL (empty: no serial), DEVICE_PLUGGED (the charger the device is on: 0 none, usb or 1, ac, wireless),
     /// DEVICE_STORAGE (external storage root, default $HOME/sdcard),
     /// DEVICE_BT (paired Bluetooth devices: "name|mac|class;..." with class Imaging for a printer).
     /// </summary>
@@ -23,7 +23,8 @@ namespace StandIn
         public static string Model = Ustawienie("DEVICE_MODEL", "TC21");
         public static int Sdk = int.Parse(Ustawienie("DEVICE_SDK", "30"));
         public static string Serial = Ustawienie("DEVICE_SERIAL", "");
-        public static bool Plugged = Ustawienie("DEVICE_PLUGGED", "0") == "1";
+        /// <summary>The battery's "plugged" extra: 0 on battery, else the charger (BatteryManager's AC 1, USB 2, wireless 4).</summary>
+        public static int Plugged = new Dictionary<string, int> { { "1", 2 }, { "usb", 2 }, { "ac", 1 }, { "wireless", 4 } }.TryGetValue(Ustawienie("DEVICE_PLUGGED", "0"), out var p) ? p : 0;
         public static string StorageRoot = Ustawienie("DEVICE_STORAGE",
             Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "sdcard"));
         public static string ManifestPath;
