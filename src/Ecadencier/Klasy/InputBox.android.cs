@@ -215,7 +215,10 @@ namespace Ecadencier.Klasy
                     {
                         mQuitModal = true;
                     }
-                    targetHandler.DispatchMessage(msg);
+                    else
+                    {
+                        targetHandler.DispatchMessage(msg);
+                    }
                 }
             }
         }

@@ -131,7 +131,10 @@ namespace Ecadencier.Klasy
                     {
                         mQuitModal = true;
                     }
-                    targetHandler.DispatchMessage(msg);
+                    else
+                    {
+                        targetHandler.DispatchMessage(msg);
+                    }
                 }
             }
         }

@@ -157,7 +157,10 @@ namespace Ecadencier.Klasy
                     {
                         mQuitModal = true;
                     }
-                    targetHandler.DispatchMessage(msg);
+                    else
+                    {
+                        targetHandler.DispatchMessage(msg);
+                    }
                 }
             }
         }
