@@ -106,7 +106,7 @@ namespace Ecadencier.Klasy
                     }
                     catch  { }
                 }
-                textBox1.Text = barcodeData;
+                mcontext.RunOnUiThread(() => { textBox1.Text = barcodeData; });
             }
             
         }
