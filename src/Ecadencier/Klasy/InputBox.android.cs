@@ -416,7 +416,6 @@ namespace Ecadencier.Klasy
             {
                 result = MessageBox.DialogResult.OK;
                 mQuitModal = true;
-                poprawne = true;
 
             }
         }
@@ -428,7 +427,6 @@ namespace Ecadencier.Klasy
                 e.Handled = true;
                 result = MessageBox.DialogResult.OK;
                 mQuitModal = true;
-                poprawne = true;
             }
             else e.Handled = false;
         }
