@@ -278,6 +278,7 @@ namespace Ecadencier.Klasy
 
         public void AutoScanStart()
         {
+            if (scanner == null) return;
             try
             {
                 if (scanner.TriggerType != Scanner.TriggerTypes.SoftAlways)
