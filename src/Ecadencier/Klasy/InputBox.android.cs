@@ -106,7 +106,7 @@ namespace Ecadencier.Klasy
                     }
                     catch  { }
                 }
-                textBox1.Text = barcodeData;
+                mcontext.RunOnUiThread(() => { textBox1.Text = barcodeData; });
             }
             
         }
@@ -215,7 +215,10 @@ namespace Ecadencier.Klasy
                     {
                         mQuitModal = true;
                     }
-                    targetHandler.DispatchMessage(msg);
+                    else
+                    {
+                        targetHandler.DispatchMessage(msg);
+                    }
                 }
             }
         }
@@ -413,7 +416,6 @@ namespace Ecadencier.Klasy
             {
                 result = MessageBox.DialogResult.OK;
                 mQuitModal = true;
-                poprawne = true;
 
             }
         }
@@ -425,7 +427,6 @@ namespace Ecadencier.Klasy
                 e.Handled = true;
                 result = MessageBox.DialogResult.OK;
                 mQuitModal = true;
-                poprawne = true;
             }
             else e.Handled = false;
         }
