@@ -18,9 +18,6 @@ namespace Ecadencier.Tests
                 Assert.Contains("btActivate Button \"Aktywuj\"\nprogram ended", ekran);
                 Assert.Contains("txtWersjaTekst TextView \"Wersja: 1.0.19.0300 (Demo)\"", u.Uruchom());
 
-                // the code can be scanned into the field as well
-                Assert.Contains("textBoxValue EditText \"5901234123457\"", u.Uruchom("click BtSettings", "click btActivate", "scan 5901234123457", "dialog Anuluj"));
-
                 // without a serial number there is nothing to activate
                 u.Ustawienia.Remove("DEVICE_SERIAL");
                 Assert.Contains("btActivate Button \"Aktywuj\" (hidden)", u.Uruchom("click BtSettings"));

@@ -106,7 +106,7 @@ namespace Ecadencier.Klasy
                     }
                     catch  { }
                 }
-                mcontext.RunOnUiThread(() => { textBox1.Text = barcodeData; });
+                textBox1.Text = barcodeData;
             }
             
         }
