@@ -156,6 +156,7 @@ namespace Ecadencier {
 			public const int comboBoxEtykietaSize = 0x7f03006c;
 			public const int comboBoxPrzyczyna = 0x7f03006d;
 			public const int comboBoxTypNaklejki = 0x7f03006e;
+			public const int datePicker = 0x7f03011c;
 			public const int dp1 = 0x7f03006f;
 			public const int ean = 0x7f030070;
 			public const int editText1 = 0x7f030071;

@@ -158,6 +158,7 @@ namespace Ecadencier.Klasy
 
             alert.SetPositiveButton("OK", (senderAlert, args) =>
             {
+                wybrane = ((AlertDialog)senderAlert).FindViewById<DatePicker>(Resource.Id.datePicker).DateTime;
                 mQuitModal = true;
                 mChoice = true;
                 result = MessageBox.DialogResult.OK;
