@@ -93,5 +93,19 @@ namespace Ecadencier.Tests
                 Assert.Equal("5901234123457;2.5;23;45.5;69.99;Olej 5W30\r\n", File.ReadAllText(plik, Encoding.GetEncoding(1250)));
             }
         }
+
+        [Fact]
+        public void WyslanieTxtBezZapisanegoPlikuNieMowiZeWyslano()
+        {
+            using (var u = Przygotuj("5901234123457 2"))
+            {
+                File.AppendAllText(Path.Combine(u.Home, "ecadencier.cfg"), "StacjaPaliwTyp=1\n");
+                // a folder stands where pz.txt goes: the file can't be written
+                Directory.CreateDirectory(Path.Combine(u.Zewnetrzny, "pz.txt"));
+                var ekran = u.Uruchom("click BtStacjaPaliw", "item listView_Produkty 0", "menu Wyślij");
+                Assert.DoesNotContain("Wysłano dokument PZ", ekran);
+                Assert.Matches("toast: .*pz\\.txt", ekran);
+            }
+        }
     }
 }

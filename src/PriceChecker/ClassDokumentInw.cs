@@ -320,10 +320,11 @@ namespace PriceChecker
                 }
                 catch
                 {
+                    throw;
                 }
                 sw.Close();
             }
-            catch { }
+            catch { if (sw != null) { sw.Dispose(); } throw; }
             if (sw != null)
             {
                 sw.Dispose();
