@@ -664,7 +664,7 @@ namespace PriceChecker
             cmd.Parameters.AddWithValue("@operator", oper);
             cmd.Parameters.AddWithValue("@marka", marka);
             cmd.Parameters.AddWithValue("@data", DateTime.Now );
-            cmd.Parameters.AddWithValue("@czakup", Item.CenaZakupu);
+            cmd.Parameters.AddWithValue("@czakup", _czakup);
             
             try
             {

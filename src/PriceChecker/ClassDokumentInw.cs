@@ -943,7 +943,7 @@ namespace PriceChecker
             }
             catch
             { }
-            CMD.Parameters.AddWithValue("@czakup", Item.CenaZakupu);
+            CMD.Parameters.AddWithValue("@czakup", czaku);
 
 
             try
