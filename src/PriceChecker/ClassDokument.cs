@@ -762,6 +762,7 @@ namespace PriceChecker
             try
             {
                 cmd.ExecuteNonQuery();
+                dataRealizacji = koniec;
                 
             }
             catch
@@ -779,6 +780,8 @@ namespace PriceChecker
             try
             {
                 cmd.ExecuteNonQuery();
+                dataUtworzenia = poczatek;
+                dataRealizacji = koniec;
                 
             }
             catch
@@ -797,6 +800,7 @@ namespace PriceChecker
             try
             {
                 cmd.ExecuteNonQuery();
+                opis = _opis;
                 
             }
             catch

@@ -295,6 +295,7 @@ namespace PriceChecker
 			try
 			{
 				sqliteCommand.ExecuteNonQuery();
+				this.dataUtworzenia = koniec;
 			}
 			catch
 			{
@@ -314,6 +315,7 @@ namespace PriceChecker
 			try
 			{
 				sqliteCommand.ExecuteNonQuery();
+				this.opis = _opis;
 			}
 			catch
 			{

@@ -1129,12 +1129,14 @@ namespace PriceChecker
         public void SetDataRealizacji(DateTime koniec)
         {
             SqliteCommand CMD = new SqliteCommand("update dokumentyinw set data_end=@koniec WHERE IdDok=@iddok", Program.SqlConnZamowienia);
+            if (TrybStacji) { CMD.CommandText = "update dokumentysp set data_end=@koniec WHERE IdDok=@iddok"; }
             CMD.Parameters.AddWithValue("@koniec", koniec);
             CMD.Parameters.AddWithValue("@iddok", idDok);
 
             try
             {
                 CMD.ExecuteNonQuery();
+                dataRealizacji = koniec;
             }
             catch { }
             CMD.Dispose();
@@ -1143,11 +1145,13 @@ namespace PriceChecker
         public void SetDataUtworzenia(DateTime data_start)
         {
             SqliteCommand CMD = new SqliteCommand("update dokumentyinw set data_start=@data_start WHERE IdDok=@iddok", Program.SqlConnZamowienia);
+            if (TrybStacji) { CMD.CommandText = "update dokumentysp set data_start=@data_start WHERE IdDok=@iddok"; }
             CMD.Parameters.AddWithValue("@data_start", data_start);
             CMD.Parameters.AddWithValue("@iddok", idDok);
             try
             {
                 CMD.ExecuteNonQuery();
+                dataUtworzenia = data_start;
 
             }
             catch { }
@@ -1161,11 +1165,13 @@ namespace PriceChecker
                 _opis = _opis.Substring(0, 40);
             }
             SqliteCommand CMD = new SqliteCommand("update dokumentyinw set opis=@opis WHERE IdDok=@iddok", Program.SqlConnZamowienia);
+            if (TrybStacji) { CMD.CommandText = "update dokumentysp set opis=@opis WHERE IdDok=@iddok"; }
             CMD.Parameters.AddWithValue("@opis", _opis );
             CMD.Parameters.AddWithValue("@iddok", idDok);
             try
             {
                 CMD.ExecuteNonQuery();
+                opis = _opis;
 
             }
             catch { }
