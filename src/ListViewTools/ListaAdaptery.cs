@@ -416,7 +416,7 @@ namespace ListViewTools
             TextView tvco = view.FindViewById<TextView>(Resource.Id.co);
             tvco.Text = tmpItem.coli.ToString();
             TextView tvi = view.FindViewById<TextView>(Resource.Id.ilos);
-            tvi.Text = tmpItem.ilosc.ToString("#.##");
+            tvi.Text = tmpItem.ilosc.ToString("0.##");
             TextView tvean = view.FindViewById<TextView>(Resource.Id.ean);
             tvean.Text = tmpItem.ean;
             view.SetTag(Resource.Id.id_zamowienia, tmpItem.id);
@@ -498,7 +498,7 @@ namespace ListViewTools
             TextView tvco = view.FindViewById<TextView>(Resource.Id.co);
             tvco.Text = "";
             TextView tvi = view.FindViewById<TextView>(Resource.Id.ilos);
-            tvi.Text = tmpItem.ilosc.ToString("#.##");
+            tvi.Text = tmpItem.ilosc.ToString("0.##");
             TextView tvean = view.FindViewById<TextView>(Resource.Id.ean);
             tvean.Text = tmpItem.ean;
             view.SetTag(Resource.Id.id_zamowienia, tmpItem.id);
@@ -644,7 +644,7 @@ namespace ListViewTools
             TextView tvName = view.FindViewById<TextView>(Resource.Id.nazwa);
             tvName.Text = tmpItem.nazwa;
             TextView tvco = view.FindViewById<TextView>(Resource.Id.co);
-            tvco.Text = tmpItem.ilosc.ToString("#.##");
+            tvco.Text = tmpItem.ilosc.ToString("0.##");
             TextView tvi = view.FindViewById<TextView>(Resource.Id.ilos);
             tvi.Text = "";
             tvi.Visibility = ViewStates.Invisible;
@@ -824,6 +824,10 @@ namespace ListViewTools
                 LinearLayout ll = view.FindViewById<LinearLayout>(Resource.Id.imagestock);
                 ll.SetBackgroundResource(Resource.Drawable.bordergreen2px);
                 
+            }
+            else
+            {
+                view.FindViewById<LinearLayout>(Resource.Id.imagestock).SetBackgroundResource(0);
             }
             view.SetTag(Resource.Id.id_zamowienia, tmpItem.id);
             return view;
