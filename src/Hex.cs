@@ -17,6 +17,8 @@ internal static class Hex
     public static byte[] decodeHex(char[] data)
     {
         int length = data.Length;
+        if ((length & 0x01) != 0)
+            throw new ArgumentException("Odd number of characters.");
         byte[] @out = new byte[length >> 1];
 
         // two characters form the hex value.
@@ -47,6 +49,8 @@ internal static class Hex
     private static int toDigit(char ch, int index)
     {
         int digit = Character.Digit(ch, 16);
+        if (digit == -1)
+            throw new ArgumentException("Illegal hexadecimal character " + ch + " at index " + index);
 
         return digit;
     }
