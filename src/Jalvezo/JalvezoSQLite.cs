@@ -182,7 +182,7 @@ namespace Jalvezo
         {
             try
             {
-                return new SqliteCommand(select, conn).ExecuteScalar().ToString();
+                using (SqliteCommand command = new SqliteCommand(select, conn)) return command.ExecuteScalar().ToString();
             }
             catch
             {
@@ -206,7 +206,7 @@ namespace Jalvezo
         {
             try
             {
-                return Convert.ToInt32(new SqliteCommand(select, conn).ExecuteScalar());
+                using (SqliteCommand command = new SqliteCommand(select, conn)) return Convert.ToInt32(command.ExecuteScalar());
             }
             catch
             {
@@ -230,7 +230,7 @@ namespace Jalvezo
         {
             try
             {
-                return Convert.ToInt64(new SqliteCommand(select, conn).ExecuteScalar());
+                using (SqliteCommand command = new SqliteCommand(select, conn)) return Convert.ToInt64(command.ExecuteScalar());
             }
             catch
             {
@@ -254,7 +254,7 @@ namespace Jalvezo
         {
             try
             {
-                return Convert.ToDecimal(new SqliteCommand(select, conn).ExecuteScalar(), new NumberFormatInfo());
+                using (SqliteCommand command = new SqliteCommand(select, conn)) return Convert.ToDecimal(command.ExecuteScalar(), new NumberFormatInfo());
             }
             catch
             {
@@ -266,7 +266,7 @@ namespace Jalvezo
         {
             try
             {
-                new SqliteCommand(select, conn).ExecuteNonQuery();
+                using (SqliteCommand command = new SqliteCommand(select, conn)) command.ExecuteNonQuery();
                 return true;
             }
             catch
@@ -326,7 +326,7 @@ namespace Jalvezo
         {
             try
             {
-                return Convert.ToDateTime(new SqliteCommand(select, conn).ExecuteScalar());
+                using (SqliteCommand command = new SqliteCommand(select, conn)) return Convert.ToDateTime(command.ExecuteScalar());
             }
             catch
             {

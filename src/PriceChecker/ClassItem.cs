@@ -1128,6 +1128,7 @@ namespace PriceChecker
 							rdr.Close();
 						rdr.Dispose();
 					}
+					cmd32.Dispose();
 				}
 				catch { }
 				return outp;
@@ -1166,6 +1167,7 @@ namespace PriceChecker
 							rdr.Close();
 						rdr.Dispose();
 					}
+					cmd32.Dispose();
 				}
 				catch { }
 				return outp;
@@ -1219,6 +1221,7 @@ namespace PriceChecker
 							rdr.Close();
 						rdr.Dispose();
 					}
+					cmd32.Dispose();
 				} catch { }
 				return outp;
 			}
