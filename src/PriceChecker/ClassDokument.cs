@@ -664,7 +664,7 @@ namespace PriceChecker
             cmd.Parameters.AddWithValue("@operator", oper);
             cmd.Parameters.AddWithValue("@marka", marka);
             cmd.Parameters.AddWithValue("@data", DateTime.Now );
-            cmd.Parameters.AddWithValue("@czakup", Item.CenaZakupu);
+            cmd.Parameters.AddWithValue("@czakup", _czakup);
             
             try
             {
@@ -762,6 +762,7 @@ namespace PriceChecker
             try
             {
                 cmd.ExecuteNonQuery();
+                dataRealizacji = koniec;
                 
             }
             catch
@@ -779,6 +780,8 @@ namespace PriceChecker
             try
             {
                 cmd.ExecuteNonQuery();
+                dataUtworzenia = poczatek;
+                dataRealizacji = koniec;
                 
             }
             catch
@@ -797,6 +800,7 @@ namespace PriceChecker
             try
             {
                 cmd.ExecuteNonQuery();
+                opis = _opis;
                 
             }
             catch
