@@ -137,6 +137,20 @@ namespace Ecadencier.Tests
         }
 
         [Fact]
+        public void WyszukiwanieObramowujeTylkoTowaryZPlanogramuTakzePoPrzewinieciu()
+        {
+            using (var u = new Urzadzenie())
+            {
+                Urzadzenie.UtworzBaze(Path.Combine(u.Dane, "ecadencier.db"), "dbCEinit.sql", "INSERT INTO towary (ean,nazwa,csprzedazy,itm8,marka,stan,wplanogramie) VALUES " +
+                    string.Join(",", Enumerable.Range(0, 10).Select(i => "('59000000001" + i.ToString("00") + "','Towar " + i + "'," + (10 + i) + ",'100000" + i.ToString("00") + "','M',1," + (i == 9 ? 1 : 0) + ")")));
+                // scrolled down a row, the planogram article's row view comes back for another one, without the border
+                var ekran = u.Uruchom("click ButtonSkanowanie", "click button1", "click buttonSzukaj", "item listView2 8");
+                Assert.Contains("  [0] 9 | Towar 9 | 1 | 19,00 | M | bg=drawable/bordergreen2px\n", ekran);
+                Assert.Contains("  [8] 1 | Towar 1 | 1 | 11,00 | M\n", ekran);
+            }
+        }
+
+        [Fact]
         public void SprzedazTygodniowaDostawyKopiowanieIIkonyList()
         {
             using (var u = new Urzadzenie())
