@@ -12,7 +12,7 @@ namespace Ecadencier.Tests
             using (var u = new Urzadzenie())
             {
                 var ekran = u.Uruchom("click BtSettings", "click settingsOgolne", "check checkAutoImportDanych", "check checkPlayDecodeBeep",
-                    "check checkStacjaPaliw", "check checkZenvenix", "back", "back");
+                    "check checkStacjaPaliw", "check checkBrico", "back", "back");
                 Assert.Contains("BtStacjaPaliw Button \"Stacja paliw\"\n", ekran);
                 Assert.Contains("imageViewOW ImageView image=drawable/logobrico", ekran);
 
@@ -23,7 +23,7 @@ namespace Ecadencier.Tests
                 Assert.True(File.Exists(upuszczona));
                 Assert.DoesNotContain("sound: raw/okok_code128", ekran);
                 Assert.Contains("checkAutoImportDanych CheckBox [ ]", ekran);
-                Assert.Contains("checkZenvenix CheckBox [x]", ekran);
+                Assert.Contains("checkBrico CheckBox [x]", ekran);
             }
         }
 

@@ -384,7 +384,7 @@ namespace Ecadencier
             btPromocjeWSystemie = FindViewById<Button>(Resource.Id.BtPromocjeWSystemie);
             btPromocjeWSystemie.Visibility = (Program.PromocjeWSystemie) ? ViewStates.Visible : ViewStates.Invisible;
 
-            if (Parametry.Zenvenix)
+            if (Parametry.Brico)
             {
                 FindViewById<ImageView>(Resource.Id.imageViewOW).SetImageResource(Resource.Drawable.logobrico);
             }
@@ -952,7 +952,7 @@ namespace Ecadencier
                 FindViewById<TextView>(Resource.Id.txtOstatniaAktualizacjaTekst).SetTextColor(Android.Graphics.Color.Red);
             }
             FindViewById<TextView>(Resource.Id.txtOstatniaAktualizacjaTekst).Text = OstatniaAktualizacja;
-            if (Parametry.Zenvenix)
+            if (Parametry.Brico)
             {
                 FindViewById<ImageView>(Resource.Id.imageViewOW).SetImageResource(Resource.Drawable.logobrico);
             }

@@ -300,7 +300,7 @@ namespace Ecadencier {
 			public const int checkRepozytoriumOnline = 0x7f0300fc;
 			public const int checkStacjaPaliw = 0x7f0300fd;
 			public const int checkUzyjLogowania = 0x7f0300fe;
-			public const int checkZenvenix = 0x7f0300ff;
+			public const int checkBrico = 0x7f0300ff;
 			public const int textBoxPin = 0x7f030100;
 			public const int editTextIlosc = 0x7f030101;
 			public const int listViewPozycjeZam = 0x7f030102;

@@ -337,7 +337,7 @@ namespace Ecadencier.Activities
                 string sn1 = "";
                 string sn2 = "";
                 string sn3 = "";
-                if (Parametry.Zenvenix)
+                if (Parametry.Brico)
                 {
                     sn1 = (textBoxn1.Text + "   ").Substring(0, 3);
                     sn2 = (textBoxn2.Text + "   ").Substring(0, 3);
@@ -500,7 +500,7 @@ namespace Ecadencier.Activities
 
             if (Parametry.ProponujNomenklature == true)
             {
-                if (Parametry.Zenvenix)
+                if (Parametry.Brico)
                 {
                     if (Parametry.SearchTNom.Length < 10)
                     {
@@ -560,7 +560,7 @@ namespace Ecadencier.Activities
             if (Parametry.RememberLastSearch)
             {
                 Parametry.SearchTNom = (textBoxn1.Text + "  ").Substring(0, 2) + " " + (textBoxn2.Text + "  ").Substring(0, 2) + " " + (textBoxn3.Text + "  ").Substring(0, 2);
-                if (Parametry.Zenvenix)
+                if (Parametry.Brico)
                 {
                     Parametry.SearchTNom = (textBoxn1.Text + "   ").Substring(0, 3) + " " + (textBoxn2.Text + "   ").Substring(0, 3) + " " + (textBoxn3.Text + "  ").Substring(0, 2);
                 }

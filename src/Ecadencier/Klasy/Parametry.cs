@@ -24,7 +24,7 @@ namespace Ecadencier.Klasy
         public static DateTime LastOnlineKompletacjaZEmea = DateTime.Parse("0001-01-01");
         public static bool RemoveFromRecentAfterExit = true;
         public static bool AutoImportDanych = true;
-        public static bool Zenvenix = false;
+        public static bool Brico = false;
         public static bool RepozytoriumOnline = false;
         public static bool PlaySound = true;
         public static bool ShowOrange = false;

@@ -16,7 +16,7 @@ namespace Ecadencier.Activities.Settings
         private Android.Widget.CheckBox checkRemoveFromRecent;
         private Android.Widget.CheckBox checkRepozytoriumOnline;
         private Android.Widget.CheckBox checkPlayDecodeBeep;
-        private Android.Widget.CheckBox checkZenvenix;
+        private Android.Widget.CheckBox checkBrico;
         protected override void OnCreate(Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
@@ -30,7 +30,7 @@ namespace Ecadencier.Activities.Settings
             checkRemoveFromRecent = FindViewById<Android.Widget.CheckBox>(Resource.Id.checkRemoveFromRecent);
             checkRepozytoriumOnline = FindViewById<Android.Widget.CheckBox>(Resource.Id.checkRepozytoriumOnline);
             checkPlayDecodeBeep = FindViewById<Android.Widget.CheckBox>(Resource.Id.checkPlayDecodeBeep);
-            checkZenvenix = FindViewById<Android.Widget.CheckBox>(Resource.Id.checkZenvenix);
+            checkBrico = FindViewById<Android.Widget.CheckBox>(Resource.Id.checkBrico);
 
             LoadStartState();
         }
@@ -50,7 +50,7 @@ namespace Ecadencier.Activities.Settings
             checkRemoveFromRecent.Checked = Parametry.RemoveFromRecentAfterExit;
             checkRepozytoriumOnline.Checked = Parametry.RepozytoriumOnline;
             checkPlayDecodeBeep.Checked = Parametry.PlayDecodeBeep;
-            checkZenvenix.Checked = Parametry.Zenvenix;
+            checkBrico.Checked = Parametry.Brico;
         }
 
         private void SaveEndState()
@@ -62,7 +62,7 @@ namespace Ecadencier.Activities.Settings
             Parametry.RemoveFromRecentAfterExit = checkRemoveFromRecent.Checked;
             Parametry.RepozytoriumOnline = checkRepozytoriumOnline.Checked;
             Parametry.PlayDecodeBeep = checkPlayDecodeBeep.Checked;
-            Parametry.Zenvenix = checkZenvenix.Checked;
+            Parametry.Brico = checkBrico.Checked;
             Parametry.SaveParameters();
         }
     }
