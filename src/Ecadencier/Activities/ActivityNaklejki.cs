@@ -190,7 +190,7 @@ namespace Ecadencier.Activities
                     if (!item.Found)
                         item = ClassSearch.SearchDodatkowe(barcode);
 
-                    komendy += new ClassWydrukEtykiet((Context)this).PrintPrzecena(item.CenaSprzedazy, nowa_cena, item, ile,
+                    komendy += new ClassWydrukEtykiet(this).PrintPrzecena(item.CenaSprzedazy, nowa_cena, item, ile,
                         przyczyna, data, typ_naklejki, barcode, bez_przeceny, bez_ceny);
                 }
             }
@@ -198,11 +198,11 @@ namespace Ecadencier.Activities
             {
                 if (Parametry.BTPrinter2 && Parametry.BTPrinterName2 != "")
                 {
-                    new ClassWydrukEtykiet((Context)this).PrintAnyCommandNaklejki(komendy, Parametry.BTPrinterName,
+                    new ClassWydrukEtykiet(this).PrintAnyCommandNaklejki(komendy, Parametry.BTPrinterName,
                         Parametry.BTPrinterPort, Parametry.BTPrinterBaudrate);
                 }
                 else
-                    new ClassWydrukEtykiet((Context)this).PrintAnyCommand(komendy, Parametry.BTPrinterName, Parametry.BTPrinterPort, Parametry.BTPrinterBaudrate);
+                    new ClassWydrukEtykiet(this).PrintAnyCommand(komendy, Parametry.BTPrinterName, Parametry.BTPrinterPort, Parametry.BTPrinterBaudrate);
 
                 Toast.MakeText(BaseContext, "Wydruk naklejek...", ToastLength.Short).Show();
             }
@@ -245,7 +245,7 @@ namespace Ecadencier.Activities
                 if (!item.Found)
                     item = ClassSearch.SearchDodatkowe(barcode);
 
-                komendy += new ClassWydrukEtykiet((Context)this).PrintPrzecena(item.CenaSprzedazy, nowa_cena, item, ile,
+                komendy += new ClassWydrukEtykiet(this).PrintPrzecena(item.CenaSprzedazy, nowa_cena, item, ile,
                     przyczyna, data, typ_naklejki, barcode, bez_przeceny, bez_ceny);
 
             }
@@ -253,11 +253,11 @@ namespace Ecadencier.Activities
             {
                 if (Parametry.BTPrinter2 && Parametry.BTPrinterName2 != "")
                 {
-                    new ClassWydrukEtykiet((Context)this).PrintAnyCommandNaklejki(komendy, Parametry.BTPrinterName,
+                    new ClassWydrukEtykiet(this).PrintAnyCommandNaklejki(komendy, Parametry.BTPrinterName,
                         Parametry.BTPrinterPort, Parametry.BTPrinterBaudrate);
                 }
                 else
-                    new ClassWydrukEtykiet((Context)this).PrintAnyCommand(komendy, Parametry.BTPrinterName, Parametry.BTPrinterPort, Parametry.BTPrinterBaudrate);
+                    new ClassWydrukEtykiet(this).PrintAnyCommand(komendy, Parametry.BTPrinterName, Parametry.BTPrinterPort, Parametry.BTPrinterBaudrate);
 
                 Toast.MakeText(BaseContext, "Wydruk naklejek...", ToastLength.Short).Show();
             }

@@ -385,7 +385,7 @@ namespace Ecadencier.Activities
 
             if (radioButton202.Checked) { warunek1 += warunek1 == "" ? "dostawca LIKE @dostawca" : " AND dostawca LIKE @dostawca"; parametrySql["@dostawca"] = "%" + textBoxDostawca.Text + "%"; }
 
-            if (Parametry.SearchR300 != 0)
+            if (Parametry.SearchR300 != (int)TylkoStanLubWiekszyZero.Wszystko)
             {
                 if (warunek1 != "") { warunek1 += " AND"; }
                 if (Parametry.SearchR300 == 1) { warunek1 += " stan=0"; }
@@ -407,7 +407,7 @@ namespace Ecadencier.Activities
                 }
             }
 
-            if (Parametry.SearchR400 == 1) { warunek1 += warunek1 == "" ? " aktywny='Tak'" : " AND aktywny='Tak'"; }
+            if (Parametry.SearchR400 == (int)TylkoAktywne.Tak) { warunek1 += warunek1 == "" ? " aktywny='Tak'" : " AND aktywny='Tak'"; }
 
             if (Parametry.SearchPrioOnly) { warunek1 += warunek1 == "" ? " priorytet=1" : " AND priorytet=1"; }
 
@@ -568,7 +568,7 @@ namespace Ecadencier.Activities
                 Parametry.SearchTMarka = textBoxMarka.Text;
                 Parametry.SearchDostawca = textBoxDostawca.Text;
 
-                Parametry.SearchR200 = radioButton201.Checked == true ? 0 : 1;
+                Parametry.SearchR200 = radioButton201.Checked == true ? (int)PoleSzukania.Marka : (int)PoleSzukania.Dostawca;
 
 
                 Parametry.SaveParameters();

@@ -46,7 +46,7 @@ namespace Ecadencier.Activities
 
 		void Lista_ItemClick(object sender, AdapterView.ItemClickEventArgs e)
 		{
-			string text = ((Java.Lang.Object)e.View.GetTag(Resource.Id.id_zamowienia)).ToString();
+			string text = e.View.GetTag(Resource.Id.id_zamowienia).ToString();
 
 			PopupMenu popup = new PopupMenu(this, e.View, GravityFlags.Right);
 			popup.MenuInflater.Inflate(Resource.Menu.menu_edittek, popup.Menu);
@@ -58,7 +58,7 @@ namespace Ecadencier.Activities
 
 			Java.Lang.Reflect.Field mFieldPopup = popup.Class.GetDeclaredField("mPopup");
 			mFieldPopup.Accessible = true;
-			Java.Lang.Object mPopup = (Java.Lang.Object)mFieldPopup.Get(popup);
+			Java.Lang.Object mPopup = mFieldPopup.Get(popup);
 			Java.Lang.Reflect.Method setForceIcons = mPopup.Class.GetDeclaredMethod("setForceShowIcon", Java.Lang.Boolean.Type);
 			setForceIcons.Invoke(mPopup, true);
 			if (Program.Uzytkownik.Typ == 0 && FindViewById<RadioGroup>(Resource.Id.radiogroup).CheckedRadioButtonId == Resource.Id.radioButton12)
@@ -394,7 +394,7 @@ namespace Ecadencier.Activities
 		{
 			if (requestCode == 1)
 			{
-				if ((int)resultCode == (int)Result.Ok)
+				if (resultCode == Result.Ok)
 				{
 					Program.ListaUzytkownikow = new DataTable();
 					Program.ListaUzytkownikow.ReadXml(System.IO.Path.Combine(Program.ApplicationPath, "users.txt"));
@@ -404,7 +404,7 @@ namespace Ecadencier.Activities
 			}
 			if (requestCode == 2)
 			{
-				if ((int)resultCode == (int)Result.Ok)
+				if (resultCode == Result.Ok)
 				{
 					Program.ListaUzytkownikow = new DataTable();
 					Program.ListaUzytkownikow.ReadXml(System.IO.Path.Combine(Program.ApplicationPath, "users.txt"));

@@ -75,7 +75,7 @@ namespace Ecadencier.Activities
         protected override void OnActivityResult(int requestCode, Result resultCode, Intent data)
         {
 
-            if (requestCode == 0 && (int)resultCode == (int)Result.Ok)
+            if (requestCode == 0 && resultCode == Result.Ok)
             {
                 if (rbStandardowe.Checked) { WypelnijListViewDokument(); }
                 else { WypelnijListViewDokumentPromocyjne(); }
@@ -90,7 +90,7 @@ namespace Ecadencier.Activities
                 }
             }
 
-            if (requestCode == 1 && (int)resultCode == (int)Result.Ok)
+            if (requestCode == 1 && resultCode == Result.Ok)
             {
                 if (rbStandardowe.Checked) { WypelnijListViewDokument(); }
                 else { WypelnijListViewDokumentPromocyjne(); }
@@ -291,7 +291,7 @@ namespace Ecadencier.Activities
             string SqlLang = @"SELECT idDok,data_start as [Utworzony],data_end as [Realizacja],opis as [Opis] FROM dokumenty WHERE typ=@typ order by " + SortColumn + " " + SortOrder;
 
             cmd.CommandText = SqlLang;
-            cmd.Parameters.AddWithValue("@typ", 0);
+            cmd.Parameters.AddWithValue("@typ", (int)enumTypZamowienia.Standardowe);
 
             var md = new JalvezoSQLite();
             DataTable dataTable = md.FillDataTableSQL(cmd);
@@ -304,7 +304,6 @@ namespace Ecadencier.Activities
                 elements.Add(new ElementListaZamowien(row["idDok"].ToString(), row["utworzony"].ToString(), row["realizacja"].ToString(), row["opis"].ToString()));
             }
 
-            SimpleListItemAdapterListaZamowien listItemAdapter = new SimpleListItemAdapterListaZamowien(this, elements);
             listView.Adapter = new SimpleListItemAdapterListaZamowien(this, elements);
 
         }
@@ -455,7 +454,7 @@ namespace Ecadencier.Activities
             string SqlLang = @"SELECT idDok,data_start as [Utworzony],data_end as [Realizacja],opis as [Opis] FROM dokumenty WHERE typ=@typ order by " + SortColumn_p + " " + SortOrder_p;
 
             cmd.CommandText = SqlLang;
-            cmd.Parameters.AddWithValue("@typ", 1);
+            cmd.Parameters.AddWithValue("@typ", (int)enumTypZamowienia.Promocyjne);
 
             var md = new JalvezoSQLite();
             DataTable dataTable = md.FillDataTableSQL(cmd);

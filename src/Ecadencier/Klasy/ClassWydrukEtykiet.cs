@@ -24,10 +24,6 @@ namespace Ecadencier.Klasy
         {
 
         }
-        public ClassWydrukEtykiet(Context _context)
-        {
-
-        }
 
         /// <summary>
         /// wysylka synchroniczna polecenia do drukarki
