@@ -338,7 +338,6 @@ namespace Android.Content.Res
 
     public class Resources : Java.Lang.Object
     {
-        public Android.Util.DisplayMetrics DisplayMetrics { get; } = new Android.Util.DisplayMetrics();
         public string GetString(int id) => StandIn.Host.Tekst(id);
     }
 }

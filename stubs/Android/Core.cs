@@ -62,9 +62,6 @@ namespace Android.Text
 
 namespace Android.Util
 {
-    public class DisplayMetrics : Java.Lang.Object
-    {
-    }
     public enum ComplexUnitType { Px = 0, Dip = 1, Sp = 2, Pt = 3, In = 4, Mm = 5 }
 }
 

@@ -48,7 +48,6 @@ namespace Ecadencier.Activities
             listView = FindViewById<ListView>(Resource.Id.listViewPozycjeZamDetal);
             listView.ItemClick += ListView_ItemClick;
 
-            Intent k = this.Intent;
             try
             {
                 string Json = Intent.GetStringExtra("DOKD");

@@ -36,8 +36,6 @@ namespace Ecadencier.Activities
             FindViewById(Resource.Id.btOk).SetBackgroundResource(Resource.Drawable.ok);
             btOk = FindViewById<Button>(Resource.Id.btOk);
             btOk.Click += ActivityFake_Click;
-
-            Android.Util.DisplayMetrics metrics = Resources.DisplayMetrics;
         }
 
         private void ActivityFake_Click(object sender, EventArgs e)

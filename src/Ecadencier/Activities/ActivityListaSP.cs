@@ -165,8 +165,8 @@ namespace Ecadencier.Activities
                 {
                     InputBox box = new InputBox(this, "Podaj hasło do usuwania dokumentów.", "", true);
                     if (box.ShowDialog() != Klasy.MessageBox.DialogResult.OK) return;
-                    if ((string)box.Tekst == "") { return; }
-                    if ((string)box.Tekst != Parametry.PinUsuwania)
+                    if (box.Tekst == "") { return; }
+                    if (box.Tekst != Parametry.PinUsuwania)
                     {
                         Toast.MakeText(this, "Nieprawidłowe hasło !", ToastLength.Short).Show();
                         return;

@@ -78,8 +78,6 @@ namespace Ecadencier.Activities
 
         void BtOK_Click(object sender, EventArgs e)
         {
-            var vv = textBox1.Text;
-
             if (textBox1.Text == "")
             {
                 textBox1.RequestFocus();

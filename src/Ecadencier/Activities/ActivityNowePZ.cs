@@ -75,8 +75,6 @@ namespace Ecadencier.Activities
             this.FindViewById<TextView>(Resource.Id.tv1).Text = "Nowy dokument PZ";
             this.FindViewById<TextView>(Resource.Id.textView5).Text = "Data utworzenia PZ";            
 
-            var intent = Intent;
-
             try
             {
                 dok = JsonConvert.DeserializeObject<PriceChecker.ClassDokumentInw>(Intent.GetStringExtra("DOK"));

@@ -137,19 +137,19 @@ namespace Ecadencier.Activities
 					Program.ListaPrzyczynPrzeceny.Rows.Add(przyczyna);
 					Program.ListaPrzyczynPrzeceny.WriteXml(System.IO.Path.Combine(Program.ApplicationPath, "przyczynyprzecen.txt"), XmlWriteMode.WriteSchema);
 
-					List<string> tempTypNaklejki = new List<string>();
+					List<string> tempPrzyczyny = new List<string>();
 
 					if (Intent.GetStringExtra("PRZYCZYNA") != "")
 					{
-						tempTypNaklejki.Add(Intent.GetStringExtra("PRZYCZYNA"));
+						tempPrzyczyny.Add(Intent.GetStringExtra("PRZYCZYNA"));
 					}
 
 					foreach (DataRow row in Program.ListaPrzyczynPrzeceny.Rows)
 					{
-						tempTypNaklejki.Add(row["nazwa"].ToString());
+						tempPrzyczyny.Add(row["nazwa"].ToString());
 					}
 
-					ArrayAdapter<string> adapterPrzyczyna = new ArrayAdapter<string>(this, Android.Resource.Layout.SimpleSpinnerItem, tempTypNaklejki);
+					ArrayAdapter<string> adapterPrzyczyna = new ArrayAdapter<string>(this, Android.Resource.Layout.SimpleSpinnerItem, tempPrzyczyny);
 					adapterPrzyczyna.SetDropDownViewResource(Android.Resource.Layout.SimpleSpinnerDropDownItem);
 
 					comboBoxPrzyczyna.Adapter = adapterPrzyczyna;
@@ -174,19 +174,19 @@ namespace Ecadencier.Activities
 			try
 			{
 
-				List<string> tempTypNaklejki = new List<string>();
+				List<string> tempPrzyczyny = new List<string>();
 
 				if (Intent.GetStringExtra("PRZYCZYNA") != "")
 				{
-					tempTypNaklejki.Add(Intent.GetStringExtra("PRZYCZYNA"));
+					tempPrzyczyny.Add(Intent.GetStringExtra("PRZYCZYNA"));
 				}
 
 				foreach (DataRow row in Program.ListaPrzyczynPrzeceny.Rows)
 				{
-					tempTypNaklejki.Add(row["nazwa"].ToString());
+					tempPrzyczyny.Add(row["nazwa"].ToString());
 				}
 
-				ArrayAdapter<string> adapterPrzyczyna = new ArrayAdapter<string>(this, Android.Resource.Layout.SimpleSpinnerItem, tempTypNaklejki);
+				ArrayAdapter<string> adapterPrzyczyna = new ArrayAdapter<string>(this, Android.Resource.Layout.SimpleSpinnerItem, tempPrzyczyny);
 				adapterPrzyczyna.SetDropDownViewResource(Android.Resource.Layout.SimpleSpinnerDropDownItem);
 
 				comboBoxPrzyczyna.Adapter = adapterPrzyczyna;
