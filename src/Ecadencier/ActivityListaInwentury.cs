@@ -81,8 +81,8 @@ namespace Ecadencier
 
           private void ButtonDodaj_Click(object sender, EventArgs e)
           {
-               Intent intentCenaPaczki = new Intent(this, typeof(Activities.ActivityNowaInwentura));
-               this.StartActivityForResult(intentCenaPaczki, 0);
+               Intent intentNowaInwentura = new Intent(this, typeof(Activities.ActivityNowaInwentura));
+               this.StartActivityForResult(intentNowaInwentura, 0);
           }
 
           private void ListView_ItemClick(object sender, AdapterView.ItemClickEventArgs e)
@@ -204,8 +204,8 @@ namespace Ecadencier
                               {
                                    InputBox box = new InputBox(this, "Podaj hasło do usuwania dokumentów.", "", true);
                                    if (box.ShowDialog() != Klasy.MessageBox.DialogResult.OK) return;
-                                   if ((string)box.Tekst == "") { return; }
-                                   if ((string)box.Tekst != Parametry.PinUsuwania)
+                                   if (box.Tekst == "") { return; }
+                                   if (box.Tekst != Parametry.PinUsuwania)
                                    {
                                         try
                                         {
@@ -330,11 +330,11 @@ namespace Ecadencier
                dok.Wczytaj(idDok);
 
 
-               Intent intentDelivery = new Intent(this, typeof(Activities.ActivityNowaInwentura));
+               Intent intentNowaInwentura = new Intent(this, typeof(Activities.ActivityNowaInwentura));
                Bundle bundle = new Bundle();
                bundle.PutString("DOK", JsonConvert.SerializeObject(dok));
-               intentDelivery.PutExtras(bundle);
-               this.StartActivityForResult(intentDelivery, 1);
+               intentNowaInwentura.PutExtras(bundle);
+               this.StartActivityForResult(intentNowaInwentura, 1);
           }
      }
 }

@@ -148,7 +148,7 @@ namespace Ecadencier
                 Program.Start();
             }
 
-            if (Build.VERSION.SdkInt == (BuildVersionCodes)29)
+            if (Build.VERSION.SdkInt == BuildVersionCodes.Q)
             {
                 Program.AndroidWersja = 10;
                 try
@@ -164,7 +164,7 @@ namespace Ecadencier
                 }
             }
 
-            if (Build.VERSION.SdkInt == (BuildVersionCodes)30)
+            if (Build.VERSION.SdkInt == BuildVersionCodes.R)
             {
                 Program.AndroidWersja = 11;
                 try// usuniete podczas update z 10 na 11
@@ -191,7 +191,7 @@ namespace Ecadencier
             }
 
 
-            if (Build.VERSION.SdkInt == (BuildVersionCodes)33)
+            if (Build.VERSION.SdkInt == BuildVersionCodes.Tiramisu)
             {
                 Program.AndroidWersja = 13;
 
@@ -269,7 +269,7 @@ namespace Ecadencier
 
             }
 
-            if (Build.VERSION.SdkInt == (BuildVersionCodes)34)
+            if (Build.VERSION.SdkInt == BuildVersionCodes.UpsideDownCake)
             {
                 Program.AndroidWersja = 14;
                 try // usuniete podczas update 
@@ -586,9 +586,9 @@ namespace Ecadencier
             IntentFilter ifilter = new IntentFilter(Intent.ActionBatteryChanged);
             Intent batteryStatus = this.RegisterReceiver(null, ifilter);
 
-            int status = batteryStatus.GetIntExtra("plugged", -1);
+            int plugged = batteryStatus.GetIntExtra("plugged", -1);
 
-            if ((status > 0)  && (Parametry.AutoImportDanych==true))
+            if ((plugged > 0)  && (Parametry.AutoImportDanych==true))
             {
                 ImportDanych();
             }

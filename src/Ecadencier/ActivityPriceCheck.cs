@@ -49,7 +49,7 @@ namespace Ecadencier
             {
                 if (resultCode == Result.Ok)
                 {
-                    ClassItem i = JsonConvert.DeserializeObject<ClassItem>(data.GetStringExtra("android.intent.extra.TEXT"));
+                    ClassItem i = JsonConvert.DeserializeObject<ClassItem>(data.GetStringExtra(Intent.ExtraText));
 
                     Items[0] = i;
                     labelDodatkowe.Text = i.InfoDodatkowe;
@@ -111,7 +111,7 @@ namespace Ecadencier
                 {
                     skaner.EnableInThread();
 
-                    ClassItem i = JsonConvert.DeserializeObject<ClassItem>(data.GetStringExtra("android.intent.extra.TEXT"));
+                    ClassItem i = JsonConvert.DeserializeObject<ClassItem>(data.GetStringExtra(Intent.ExtraText));
                     Items = new List<ClassItem>();
                     Items.Add(i);
 
@@ -310,17 +310,17 @@ namespace Ecadencier
                 }
                 catch { }
                 wiersz = wiersz + termin.PadRight(11, ' ');
-                string data = "";
+                string nrZamowienia = "";
                 try
                 {
                     long.Parse(dr["nrzamitm"].ToString());
                 }
                 catch
                 {
-                    data = dr["nrzamitm"].ToString();
+                    nrZamowienia = dr["nrzamitm"].ToString();
                 }
-                if (data.Length > 10) data = data.Substring(0, 10);
-                wiersz = wiersz + data;
+                if (nrZamowienia.Length > 10) nrZamowienia = nrZamowienia.Substring(0, 10);
+                wiersz = wiersz + nrZamowienia;
                 wiersz = wiersz + "\r\n";
                 msg = msg + wiersz;
             }
@@ -957,7 +957,7 @@ namespace Ecadencier
         {
             try
             {
-                Android.App.Activity activity = (Android.App.Activity)this;
+                Android.App.Activity activity = this;
                 InputMethodManager inputManager = activity.GetSystemService(Context.InputMethodService) as InputMethodManager;
                 if (inputManager != null && activity != null)
                 {

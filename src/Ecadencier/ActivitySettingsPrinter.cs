@@ -80,7 +80,7 @@ namespace Ecadencier
             comboBoxEtykietaSize = FindViewById<Spinner>(Resource.Id.comboBoxEtykietaSize);
 			numericUpDownBTPrzesuniecie = FindViewById<Spinner>(Resource.Id.numericUpDownBTPrzesuniecie);
 
-			Button btTest = (Button)FindViewById<Button>(Resource.Id.buttonTest);
+			Button btTest = FindViewById<Button>(Resource.Id.buttonTest);
 			btTest.Click += ActivitySettingsPrinter2_Click1;
 
             LoadStartState();
@@ -145,9 +145,9 @@ namespace Ecadencier
 			{
 				try
 				{
-					if (this.CheckSelfPermission("android.permission.BLUETOOTH_CONNECT") != Permission.Granted)
+					if (this.CheckSelfPermission(Android.Manifest.Permission.BluetoothConnect) != Permission.Granted)
 					{
-						this.RequestPermissions(new string[] { "android.permission.BLUETOOTH_CONNECT" }, 1);
+						this.RequestPermissions(new string[] { Android.Manifest.Permission.BluetoothConnect }, 1);
 						return;
 					}
 				}
@@ -155,9 +155,9 @@ namespace Ecadencier
 
 				try
 				{
-					if (this.CheckSelfPermission("android.permission.BLUETOOTH_SCAN") != Permission.Granted)
+					if (this.CheckSelfPermission(Android.Manifest.Permission.BluetoothScan) != Permission.Granted)
 					{
-						this.RequestPermissions(new string[] { "android.permission.BLUETOOTH_SCAN" }, 1);
+						this.RequestPermissions(new string[] { Android.Manifest.Permission.BluetoothScan }, 1);
 					}
 				}
 				catch { }
@@ -202,9 +202,9 @@ namespace Ecadencier
             {
                 try
                 {
-                    if (this.CheckSelfPermission("android.permission.BLUETOOTH_CONNECT") != Permission.Granted)
+                    if (this.CheckSelfPermission(Android.Manifest.Permission.BluetoothConnect) != Permission.Granted)
                     {
-                        this.RequestPermissions(new string[] { "android.permission.BLUETOOTH_CONNECT" }, 1);
+                        this.RequestPermissions(new string[] { Android.Manifest.Permission.BluetoothConnect }, 1);
                         return;
                     }
                 }
@@ -212,9 +212,9 @@ namespace Ecadencier
 
                 try
                 {
-                    if (this.CheckSelfPermission("android.permission.BLUETOOTH_SCAN") != Permission.Granted)
+                    if (this.CheckSelfPermission(Android.Manifest.Permission.BluetoothScan) != Permission.Granted)
                     {
-                        this.RequestPermissions(new string[] { "android.permission.BLUETOOTH_SCAN" }, 1);
+                        this.RequestPermissions(new string[] { Android.Manifest.Permission.BluetoothScan }, 1);
                     }
                 }
                 catch { }
@@ -393,26 +393,26 @@ namespace Ecadencier
 		// Test wydruku
 		void TestWydruku()
 		{
-			string adres = "";
+			string nazwaDrukarki = "";
 			try
 			{
-				adres = labelPrinterName.Text.Split('\n')[0];
+				nazwaDrukarki = labelPrinterName.Text.Split('\n')[0];
 			}
 			catch { }
 
-			if (adres == "") return;
+			if (nazwaDrukarki == "") return;
 
 			SaveEndState();
 
 			PriceChecker.ClassItem item = new PriceChecker.ClassItem();
-			PriceChecker.ClassItemPromo item2 = new PriceChecker.ClassItemPromo();
+			PriceChecker.ClassItemPromo oferta = new PriceChecker.ClassItemPromo();
 			enumRodzajEtykiety Typ = enumRodzajEtykiety.Promocyjna;
 
-			item2.IsPromo = true;
-			item2.data_start = DateTime.Today;
-			item2.data_end = DateTime.Today.AddDays(1);
-			item2.stara = 149.99m;
-			item2.promocyjna = 139.99m;
+			oferta.IsPromo = true;
+			oferta.data_start = DateTime.Today;
+			oferta.data_end = DateTime.Today.AddDays(1);
+			oferta.stara = 149.99m;
+			oferta.promocyjna = 139.99m;
 
 			item.EAN = "5908241721430";
 			item.Nazwa = "KOSTKA WC LEMON RINGS";
@@ -435,7 +435,7 @@ namespace Ecadencier
 			{
 				Parametry.BTEtykietaJakoNaklejka = checkBoxEtykietaJakoNaklejka.Checked;
 				ClassWydrukEtykiet w = new ClassWydrukEtykiet(this);
-				w.PrintPolkaWithPrinterName(item, item2, Typ, adres, comboBoxEtykietaSize.SelectedItem.ToString(), 200, Parametry.PolkiDrukujRozszerzone);
+				w.PrintPolkaWithPrinterName(item, oferta, Typ, nazwaDrukarki, comboBoxEtykietaSize.SelectedItem.ToString(), 200, Parametry.PolkiDrukujRozszerzone);
 			}
 			catch { }
 		}

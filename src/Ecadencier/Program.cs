@@ -159,7 +159,7 @@ namespace Ecadencier
             ABPath10 = ApplicationBackupPath;
             AExPath10 = ApplicationPathExternal;
 
-            if ((int)Android.OS.Build.VERSION.SdkInt >= 30)
+            if (Android.OS.Build.VERSION.SdkInt >= Android.OS.BuildVersionCodes.R)
             {
                 ApplicationPathExternal = Path.Combine(Android.OS.Environment.ExternalStorageDirectory.AbsolutePath, "");
                 ApplicationBackupPath = Path.Combine(Android.OS.Environment.ExternalStorageDirectory.AbsolutePath, "Android");
