@@ -1583,11 +1583,10 @@ namespace Ecadencier.Klasy
         }
         public static string TekstPtaszek(string itm)
         {
-            decimal ile = default;
-            ile = new Jalvezo.JalvezoSQLite().GetDecimal("SELECT SUM(ilosc) FROM kodydostaw WHERE itm8='" + itm?.Replace("'", "''") + "'", Program.SqlConnTowary);
+            decimal ile = new Jalvezo.JalvezoSQLite().GetDecimal("SELECT SUM(ilosc) FROM kodydostaw WHERE itm8='" + itm?.Replace("'", "''") + "'", Program.SqlConnTowary);
             if (ile == 0)
                 return "";
-            if (ile == -001)
+            if (ile == -1)
                 return "";
             return ile.ToString("0.##");
         }

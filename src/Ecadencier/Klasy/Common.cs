@@ -177,11 +177,9 @@ namespace Ecadencier.Klasy
 
         public void HideKeyboard(Activity activity)
         {
-            Activity tawy = activity;
-
-            Android.Views.InputMethods.InputMethodManager imm = tawy.GetSystemService(Android.Content.Context.InputMethodService) as Android.Views.InputMethods.InputMethodManager;
+            Android.Views.InputMethods.InputMethodManager imm = activity.GetSystemService(Android.Content.Context.InputMethodService) as Android.Views.InputMethods.InputMethodManager;
             
-                if (imm != null && tawy != null)
+                if (imm != null && activity != null)
                 {
                     Android.OS.IBinder iBind =activity.CurrentFocus == null ? null : activity.CurrentFocus.WindowToken;
 
@@ -394,7 +392,7 @@ namespace Ecadencier.Klasy
             return isOk;
         }
 
-        public string SzczegolyBazyDanych(string andek)
+        public string SzczegolyBazyDanych(string systemAndroid)
         {
             Mono.Data.Sqlite.SqliteCommand c = new Mono.Data.Sqlite.SqliteCommand("", Program.SqlConnTowary);
             string info = "";
@@ -402,7 +400,7 @@ namespace Ecadencier.Klasy
             {
                 info += "Urządzenie: " + Program.Model + "\r\n";
                 info += "SN: " + Program.SerialNumber + "\r\n";
-                if (andek != "") info += andek + "\r\n";
+                if (systemAndroid != "") info += systemAndroid + "\r\n";
 
                 c.CommandText = "SELECT stringvalue from parametry WHERE nazwa='pdv'";
                 string pdv = "";
@@ -696,7 +694,6 @@ namespace Ecadencier.Klasy
                     nazwa_arkusza = "Arkusz 1";
                 }
                 OfficeOpenXml.ExcelWorksheet ws = pck.Workbook.Worksheets.Add(nazwa_arkusza);
-                DataTable tbl = dt;
                 int colstart = 1;
                 int rowstart = 1;
                 if (nazwy_kolumn)
@@ -724,7 +721,7 @@ namespace Ecadencier.Klasy
 
                         }
                         bool writed = false;
-                        if (tbl.Columns[j].DataType == typeof(DateTime))
+                        if (dt.Columns[j].DataType == typeof(DateTime))
                         {
                             try
                             {
@@ -738,7 +735,7 @@ namespace Ecadencier.Klasy
                             }
                             catch { }
                         }
-                        if (tbl.Columns[j].DataType == typeof(decimal))
+                        if (dt.Columns[j].DataType == typeof(decimal))
                         {
                             try
                             {
@@ -754,7 +751,7 @@ namespace Ecadencier.Klasy
                         }
                         else
                         {
-                            if (tbl.Columns[j].DataType == typeof(int))
+                            if (dt.Columns[j].DataType == typeof(int))
                             {
                                 try
                                 {

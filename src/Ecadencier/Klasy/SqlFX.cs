@@ -735,9 +735,9 @@ namespace Ecadencier.Klasy
             cnt.Dispose();
         }
 
-        public void UsunDokumentyWyslane(SqliteConnection q1, bool tylko_znaczniki)
+        public void UsunDokumentyWyslane(SqliteConnection polaczenie, bool tylko_znaczniki)
         {
-            SqliteCommand cnt = new SqliteCommand("", q1);
+            SqliteCommand cnt = new SqliteCommand("", polaczenie);
             try
             {
                 if (tylko_znaczniki)
@@ -747,7 +747,7 @@ namespace Ecadencier.Klasy
                 }
                 else
                 {
-                    List<Int32> lista = new Jalvezo.JalvezoSQLite().FillListOfInt32(new SqliteCommand("SELECT IdDok FROM dokumenty WHERE (flaga&2)=2", q1), 0);
+                    List<Int32> lista = new Jalvezo.JalvezoSQLite().FillListOfInt32(new SqliteCommand("SELECT IdDok FROM dokumenty WHERE (flaga&2)=2", polaczenie), 0);
                     foreach (int id in lista)
                     {
                         cnt.CommandText = "Delete from pozycje WHERE IdDok=@IdDok";
