@@ -429,7 +429,7 @@ namespace Ecadencier.Klasy
             }
         }
 
-        public void setEan218(bool enable)
+        public void setEan128(bool enable)
         {
             try
             {

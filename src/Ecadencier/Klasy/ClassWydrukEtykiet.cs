@@ -280,7 +280,7 @@ namespace Ecadencier.Klasy
                 szablon_label = EtykietaTermotransfer(szablon_label);
             }
 
-            string etykieta_na_polke = EtykietaNaPolke(szablon_label, printitem, ipromo, rodzaj, Parametry.PolkiDrukujRozszerzone, er, DateTime.Today, 1); ;
+            string etykieta_na_polke = EtykietaNaPolke(szablon_label, printitem, ipromo, rodzaj, Parametry.PolkiDrukujRozszerzone, er, DateTime.Today, 1);
 
           
             return etykieta_na_polke;
@@ -626,7 +626,7 @@ namespace Ecadencier.Klasy
                 bitGoraPrawaKolumna = (int)widthCyfraZl;
                 bitGoraPrawaKolumna2 = (int)widthCyfraGr;
 
-                bitGoraPrawaKolumna = (int)(bitGoraPrawaKolumna + szPrz);
+                bitGoraPrawaKolumna = bitGoraPrawaKolumna + szPrz;
 
                 plDrukWysokosc = bitGoraPrawaKolumna;
 

@@ -233,7 +233,7 @@ namespace Ecadencier.Klasy
 
         private void Lista_ItemClick(object sender, AdapterView.ItemClickEventArgs e)
         {
-            wybrane = ((object)lista[e.Position]).ToString();
+            wybrane = lista[e.Position].ToString();
             mQuitModal = true;
             mChoice = true;
             result = MessageBox.DialogResult.OK;
