@@ -54,10 +54,10 @@ namespace Jalvezo
             {
                 try
                 {
-                    int num = sqliteDataReader.GetInt32(nr_pola);
-                    if (!list.Contains(num))
+                    int item = sqliteDataReader.GetInt32(nr_pola);
+                    if (!list.Contains(item))
                     {
-                        list.Add(num);
+                        list.Add(item);
                     }
                 }
                 catch
@@ -290,7 +290,7 @@ namespace Jalvezo
 
         public bool CreateSQLiteFile(string plik)
         {
-            bool flag = false;
+            bool utworzono = false;
             if (plik == "")
             {
                 return false;
@@ -302,12 +302,12 @@ namespace Jalvezo
             try
             {
                 SqliteConnection.CreateFile(plik);
-                flag = true;
+                utworzono = true;
             }
             catch
             {
             }
-            return flag;
+            return utworzono;
         }
 
         public DateTime GetDateTime(SqliteCommand select)

@@ -192,7 +192,7 @@ namespace PriceChecker
 
 		public bool Wczytaj(int _id)
 		{
-			bool flag = false;
+			bool rt = false;
 			SqliteCommand sqliteCommand = new SqliteCommand("", Program.SqlConnZamowienia);
 			sqliteCommand.CommandText = "SELECT IdDok,opis,flaga ,data_start FROM dokumenty_detal WHERE IdDok=@IdDok";
 			sqliteCommand.Parameters.AddWithValue("@IdDok", _id);
@@ -205,7 +205,7 @@ namespace PriceChecker
 					this.opis = sqliteDataReader.GetString(1);
 					this.flaga = sqliteDataReader.GetInt32(2);
 					this.dataUtworzenia = sqliteDataReader.GetDateTime(3);
-					flag = true;
+					rt = true;
 				}
 			}
 			catch
@@ -220,14 +220,14 @@ namespace PriceChecker
 				sqliteDataReader.Dispose();
 			}
 			sqliteCommand.Dispose();
-			return flag;
+			return rt;
 		}
 
 		internal bool DodajPozycje(string ean, string itm8, string nazwa, decimal ilosc, decimal cb, bool probuj_aktualizowac)
 		{
 			bool result = false;
 			SqliteCommand sqliteCommand = new SqliteCommand("", Program.SqlConnZamowienia);
-			decimal num = 0m;
+			decimal istnieje = 0m;
 			if (probuj_aktualizowac)
 			{
 				sqliteCommand.CommandText = "select COUNT(id) FROM pozycje_detal WHERE ean=@ean AND idDok=@idDok";
@@ -235,14 +235,14 @@ namespace PriceChecker
 				sqliteCommand.Parameters.AddWithValue("@IdDok", this.idDok);
 				try
 				{
-					num = Convert.ToDecimal(sqliteCommand.ExecuteScalar());
+					istnieje = Convert.ToDecimal(sqliteCommand.ExecuteScalar());
 				}
 				catch
 				{
 				}
 				sqliteCommand.Parameters.Clear();
 			}
-			if (num == 0m)
+			if (istnieje == 0m)
 			{
 				sqliteCommand.CommandText = "INSERT INTO pozycje_detal(IdDok,ean,itm8,nazwa,ilosc,cb) VALUES (@IdDok,@ean,@itm8,@nazwa,@ilosc,@cb)";
 				sqliteCommand.Parameters.AddWithValue("@IdDok", this.idDok);

@@ -935,15 +935,7 @@ namespace PriceChecker
             CMD.Parameters.AddWithValue("@operator", oper);
             CMD.Parameters.AddWithValue("@marka", marka);
             CMD.Parameters.AddWithValue("@data", DateTime.Now);
-            decimal czaku;
-            czaku = 0;
-            try
-            {
-                czaku = _czakup;
-            }
-            catch
-            { }
-            CMD.Parameters.AddWithValue("@czakup", czaku);
+            CMD.Parameters.AddWithValue("@czakup", _czakup);
 
 
             try

@@ -840,7 +840,7 @@ namespace PriceChecker
 			}
 			set
 			{
-				cenaSprzedazy = Convert.ToDecimal(value);
+				cenaSprzedazy = value;
 			}
 		}
 
@@ -1066,7 +1066,7 @@ namespace PriceChecker
 							catch { }
 						}
 					}
-					return 100 * (((cs / (((decimal)(100 + vat)) / 100.0m)) - cz) / cs);
+					return 100 * (((cs / ((100 + vat) / 100.0m)) - cz) / cs);
 				}
                 catch
                 {
@@ -1153,8 +1153,7 @@ namespace PriceChecker
 					{
 						if (rdr.Read())
 						{
-							var isinplano = rdr.GetInt32(0) == 1;
-							outp = isinplano;
+							outp = rdr.GetInt32(0) == 1;
 						}
 					}
 					catch
